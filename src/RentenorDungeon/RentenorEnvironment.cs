@@ -1,6 +1,4 @@
-using DG.Tweening;
 using RentenorDungeon;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;

@@ -1,0 +1,945 @@
+// Stand-in for the Unity engine: components and assets that only keep state (animation, audio, camera, light, particles, rendering, textures, screen, device and input).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+	// ---- Animation ----
+
+	public class RuntimeAnimatorController : Object
+	{
+		public AnimationClip[] animationClips = new AnimationClip[0];
+	}
+
+	public class AnimatorOverrideController : RuntimeAnimatorController
+	{
+		RuntimeAnimatorController _controller;
+		readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
+
+		public AnimatorOverrideController() { }
+		public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
+
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get { return _controller; }
+			set { _controller = value; animationClips = value == null ? new AnimationClip[0] : value.animationClips; }
+		}
+
+		/// <summary>The clip that replaces the controller's clip of this name (the original clip if none does).</summary>
+		public AnimationClip this[string name]
+		{
+			get
+			{
+				if (overrides.TryGetValue(name, out var c)) return c;
+				return animationClips.FirstOrDefault(x => x != null && x.name == name);
+			}
+			set { overrides[name] = value; }
+		}
+
+		public AnimationClip this[AnimationClip clip]
+		{
+			get { return clip == null ? null : this[clip.name]; }
+			set { if (clip != null) this[clip.name] = value; }
+		}
+
+		public int overridesCount { get { return overrides.Count; } }
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length;
+		public float frameRate = 60f;
+		public bool isLooping;
+	}
+
+	public struct AnimatorStateInfo
+	{
+		public int fullPathHash, shortNameHash;
+		public float normalizedTime, length, speed;
+		public bool loop;
+		internal string stateName;
+		public bool IsName(string name) { return stateName == name; }
+		public bool IsTag(string tag) { return false; }
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+
+	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+
+	/// <summary>Plays nothing: keeps its parameters and the name of the last state asked to play.</summary>
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+		readonly HashSet<string> triggers = new HashSet<string>();
+
+		public RuntimeAnimatorController runtimeAnimatorController;
+		public float speed = 1f;
+		public bool applyRootMotion;
+		public AnimatorCullingMode cullingMode;
+		public string currentStateName;
+
+		public bool isInitialized { get { return true; } }
+		public bool hasBoundPlayables { get { return runtimeAnimatorController != null; } }
+		public int layerCount { get { return 1; } }
+
+		public void SetTrigger(string name) { triggers.Add(name); }
+		public void ResetTrigger(string name) { triggers.Remove(name); }
+		public bool IsTriggerSet(string name) { return triggers.Contains(name); }
+		public void SetBool(string name, bool value) { bools[name] = value; }
+		public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
+		public void SetFloat(string name, float value) { floats[name] = value; }
+		public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
+		public void SetInteger(string name, int value) { ints[name] = value; }
+		public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
+
+		public void SetTrigger(int id) { SetTrigger(id.ToString()); }
+		public void SetBool(int id, bool value) { SetBool(id.ToString(), value); }
+		public void SetFloat(int id, float value) { SetFloat(id.ToString(), value); }
+		public void SetInteger(int id, int value) { SetInteger(id.ToString(), value); }
+		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
+
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { currentStateName = stateName; }
+		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { currentStateName = stateName; }
+		public void Rebind() { bools.Clear(); floats.Clear(); ints.Clear(); triggers.Clear(); }
+		public void Update(float deltaTime) { }
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo { stateName = currentStateName, speed = speed, shortNameHash = StringToHash(currentStateName) };
+		}
+	}
+
+	// ---- Audio ----
+
+	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
+
+	public class AudioClip : Object
+	{
+		public float length;
+		public int samples, channels = 1, frequency = 44100;
+		public bool preloadAudioData = true;
+		AudioDataLoadState _loadState;
+
+		public AudioDataLoadState loadState { get { return _loadState; } }
+
+		/// <summary>There is no audio data to load: it marks the clip loaded.</summary>
+		public bool LoadAudioData() { _loadState = AudioDataLoadState.Loaded; return true; }
+		public bool UnloadAudioData() { _loadState = AudioDataLoadState.Unloaded; return true; }
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+		}
+	}
+
+	/// <summary>Makes no sound: keeps its settings and whether it is playing (until Stop, or the clip's length has passed unless it loops).</summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f, panStereo, spatialBlend;
+		public bool loop, mute, playOnAwake = true, ignoreListenerPause, bypassEffects;
+		public int priority = 128;
+		public Audio.AudioMixerGroup outputAudioMixerGroup;
+		public float time;
+
+		[NonSerialized] float startedAt = float.NaN;
+		[NonSerialized] bool paused;
+
+		/// <summary>Every clip played with PlayOneShot, in order, for a test to read.</summary>
+		[NonSerialized] public readonly List<AudioClip> oneShots = new List<AudioClip>();
+
+		public bool isPlaying
+		{
+			get
+			{
+				if (float.IsNaN(startedAt) || paused) return false;
+				if (loop || clip == null || clip.length <= 0f) return true;
+				return Time.time < startedAt + clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch));
+			}
+		}
+
+		public void Play() { startedAt = Time.time; paused = false; }
+		public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
+		public void PlayDelayed(float delay) { startedAt = Time.time + delay; paused = false; }
+		public void PlayScheduled(double time) { startedAt = Time.time; paused = false; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { oneShots.Add(clip); }
+		public void Stop() { startedAt = float.NaN; paused = false; }
+		public void Pause() { paused = true; }
+		public void UnPause() { paused = false; }
+
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume = 1f;
+		public static bool pause;
+	}
+
+	// ---- Camera, light, rendering ----
+
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public class Camera : Behaviour
+	{
+		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public RenderTexture targetTexture;
+		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth, aspect = 9f / 16f;
+		public bool orthographic;
+		public int cullingMask = -1;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+
+		/// <summary>The first enabled camera tagged MainCamera.</summary>
+		public static Camera main
+		{
+			get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera")); }
+		}
+
+		/// <summary>Draws nothing: the target texture is left holding only the background colour.</summary>
+		public void Render() { if (targetTexture != null) targetTexture.contents = backgroundColor; }
+
+		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
+		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
+		public Vector3 WorldToViewportPoint(Vector3 p) { return p; }
+		public Vector3 ViewportToWorldPoint(Vector3 p) { return p; }
+	}
+
+	public enum LightType { Spot, Directional, Point, Area }
+
+	public class Light : Behaviour
+	{
+		public Color color = Color.white;
+		public float intensity = 1f, range = 10f, spotAngle = 30f;
+		public LightType type = LightType.Directional;
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Material : Object
+	{
+		public Shader shader;
+		public Texture mainTexture;
+		public int renderQueue = 2000;
+		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+
+		public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
+		public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); shader = source.shader; }
+		Material() { }
+
+		public Color color = Color.white;
+
+		public void SetColor(string name, Color value) { if (name == "_Color") color = value; else colors[name] = value; }
+		public Color GetColor(string name) { return name == "_Color" ? color : colors.TryGetValue(name, out var c) ? c : Color.white; }
+		public void SetFloat(string name, float value) { floats[name] = value; }
+		public float GetFloat(string name) { return floats.TryGetValue(name, out var f) ? f : 0f; }
+		public void SetTexture(string name, Texture value) { textures[name] = value; if (name == "_MainTex") mainTexture = value; }
+		public Texture GetTexture(string name) { return name == "_MainTex" ? mainTexture : textures.TryGetValue(name, out var t) ? t : null; }
+		public bool HasProperty(string name) { return name == "_Color" || colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name); }
+
+		/// <summary>Copies every property (colours, floats, textures and the shader).</summary>
+		public void CopyPropertiesFromMaterial(Material mat)
+		{
+			if (mat == null) throw new ArgumentNullException(nameof(mat));
+			if (ReferenceEquals(mat, this)) return;
+			colors.Clear(); floats.Clear(); textures.Clear();
+			color = mat.color;
+			foreach (var p in mat.colors) colors[p.Key] = p.Value;
+			foreach (var p in mat.floats) floats[p.Key] = p.Value;
+			foreach (var p in mat.textures) textures[p.Key] = p.Value;
+			mainTexture = mat.mainTexture;
+			renderQueue = mat.renderQueue;
+			shader = mat.shader;
+		}
+	}
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public int[] triangles = new int[0];
+		public Vector2[] uv = new Vector2[0];
+		public int vertexCount { get { return vertices.Length; } }
+		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
+		public void RecalculateNormals() { }
+		public void RecalculateBounds() { }
+	}
+
+	public class MeshFilter : Component
+	{
+		public Mesh sharedMesh;
+
+		/// <summary>The filter's own copy of its mesh, made on first use as the engine does.</summary>
+		public Mesh mesh
+		{
+			get
+			{
+				if (sharedMesh != null && !ownMesh)
+				{
+					sharedMesh = new Mesh { name = sharedMesh.name + " Instance", vertices = sharedMesh.vertices.ToArray(), triangles = sharedMesh.triangles.ToArray(), uv = sharedMesh.uv.ToArray() };
+					ownMesh = true;
+				}
+				return sharedMesh;
+			}
+			set { sharedMesh = value; ownMesh = true; }
+		}
+		[NonSerialized] bool ownMesh;
+	}
+
+	/// <summary>Draws nothing. <c>material</c> gives the renderer its own copy of its first material on first use, as the engine does.</summary>
+	public class Renderer : Behaviour
+	{
+		public Material[] sharedMaterials = new Material[0];
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public bool receiveShadows = true;
+		[NonSerialized] bool instanced;
+
+		public Material sharedMaterial
+		{
+			get { return sharedMaterials.Length == 0 ? null : sharedMaterials[0]; }
+			set
+			{
+				if (sharedMaterials.Length == 0) sharedMaterials = new Material[1];
+				sharedMaterials[0] = value;
+				instanced = false;
+			}
+		}
+
+		public Material material
+		{
+			get
+			{
+				if (!instanced)
+				{
+					var src = sharedMaterial;
+					var copy = src == null ? new Material(Shader.Find("Standard")) : new Material(src) { name = src.name + " (Instance)" };
+					sharedMaterial = copy;
+					instanced = true;
+				}
+				return sharedMaterial;
+			}
+			set { sharedMaterial = value; instanced = true; }
+		}
+
+		public Material[] materials
+		{
+			get
+			{
+				if (!instanced)
+				{
+					sharedMaterials = sharedMaterials.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
+					instanced = true;
+				}
+				return sharedMaterials;
+			}
+			set { sharedMaterials = value ?? new Material[0]; instanced = true; }
+		}
+
+		public bool isVisible { get { return false; } }
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh;
+		public Transform[] bones = new Transform[0];
+		public Transform rootBone;
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX, flipY;
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture;
+		public Rect rect;
+		public Vector2 pivot;
+		public float pixelsPerUnit = 100f;
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+		}
+	}
+
+	// ---- Textures ----
+
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode;
+		public int anisoLevel = 1;
+	}
+
+	/// <summary>A real buffer of pixels; row 0 is the bottom row, as in the engine.</summary>
+	public class Texture2D : Texture
+	{
+		Color[] pixels;
+		int w, h;
+		public TextureFormat format;
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+		{
+			w = Math.Max(1, width); h = Math.Max(1, height); format = textureFormat;
+			pixels = new Color[w * h]; // starts clear
+		}
+		Texture2D() : this(1, 1) { }
+
+		public override int width { get { return w; } set { } }
+		public override int height { get { return h; } set { } }
+
+		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
+		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
+		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+		public void SetPixels(Color[] colors) { if (colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height"); Array.Copy(colors, pixels, pixels.Length); }
+
+		public bool Resize(int width, int height)
+		{
+			w = Math.Max(1, width); h = Math.Max(1, height);
+			pixels = new Color[w * h];
+			return true;
+		}
+
+		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
+
+		/// <summary>Copies the rectangle of RenderTexture.active into the texture at (destX, destY). Nothing is ever
+		/// drawn, so it holds the colour its camera cleared it to (black when no texture is active).</summary>
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+		{
+			var fill = RenderTexture.active != null ? RenderTexture.active.contents : Color.black;
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++)
+					SetPixel(destX + x, destY + y, fill);
+		}
+
+		/// <summary>An 8-bit RGBA PNG of the pixels.</summary>
+		public byte[] EncodeToPNG()
+		{
+			var raw = new byte[h * (w * 4 + 1)];
+			int i = 0;
+			for (int y = h - 1; y >= 0; y--)
+			{
+				raw[i++] = 0; // filter: none
+				for (int x = 0; x < w; x++)
+				{
+					var c = pixels[y * w + x];
+					raw[i++] = ToByte(c.r); raw[i++] = ToByte(c.g); raw[i++] = ToByte(c.b); raw[i++] = ToByte(c.a);
+				}
+			}
+			byte[] idat;
+			using (var ms = new MemoryStream())
+			{
+				using (var z = new ZLibStream(ms, CompressionLevel.Optimal, true)) z.Write(raw, 0, raw.Length);
+				idat = ms.ToArray();
+			}
+			using (var png = new MemoryStream())
+			{
+				png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
+				var ihdr = new byte[13];
+				BigEndian(ihdr, 0, w); BigEndian(ihdr, 4, h);
+				ihdr[8] = 8; ihdr[9] = 6; // 8 bits, RGBA
+				WriteChunk(png, "IHDR", ihdr);
+				WriteChunk(png, "IDAT", idat);
+				WriteChunk(png, "IEND", new byte[0]);
+				return png.ToArray();
+			}
+		}
+
+		/// <summary>A valid baseline JPEG, but coarse: each 8x8 block keeps only its average colour (its DC
+		/// term), with no quantization, so flat areas are exact and detail is lost. quality is ignored.</summary>
+		public byte[] EncodeToJPG(int quality = 75)
+		{
+			var o = new MemoryStream();
+			void Marker(int m, params byte[] data)
+			{
+				o.WriteByte(0xFF); o.WriteByte((byte)m);
+				o.WriteByte((byte)((data.Length + 2) >> 8)); o.WriteByte((byte)(data.Length + 2));
+				o.Write(data, 0, data.Length);
+			}
+			o.WriteByte(0xFF); o.WriteByte(0xD8);
+			var dqt = new byte[65]; for (int k = 1; k < 65; k++) dqt[k] = 1;
+			Marker(0xDB, dqt);
+			Marker(0xC0, 8, (byte)(h >> 8), (byte)h, (byte)(w >> 8), (byte)w, 3, 1, 0x11, 0, 2, 0x11, 0, 3, 0x11, 0);
+			// DC table: the standard luminance one (categories 0-11); AC table: only end-of-block, code "0".
+			byte[] dcBits = { 0, 1, 5, 1, 1, 1, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0 };
+			var dht = new List<byte> { 0x00 }; dht.AddRange(dcBits); for (byte v = 0; v < 12; v++) dht.Add(v);
+			dht.Add(0x10); dht.Add(1); for (int k = 1; k < 16; k++) dht.Add(0); dht.Add(0);
+			Marker(0xC4, dht.ToArray());
+			Marker(0xDA, 3, 1, 0x00, 2, 0x00, 3, 0x00, 0, 63, 0);
+
+			var dcCode = new int[12]; var dcLen = new int[12];
+			for (int len = 1, code = 0, sym = 0; len <= 16; len++, code <<= 1)
+				for (int n = 0; n < dcBits[len - 1]; n++, code++, sym++) { dcCode[sym] = code; dcLen[sym] = len; }
+
+			int acc = 0, nbits = 0;
+			void Bits(int value, int count)
+			{
+				for (int b = count - 1; b >= 0; b--)
+				{
+					acc = (acc << 1) | ((value >> b) & 1);
+					if (++nbits == 8) { o.WriteByte((byte)acc); if (acc == 0xFF) o.WriteByte(0); acc = 0; nbits = 0; }
+				}
+			}
+			var prev = new int[3];
+			for (int by = 0; by < (h + 7) / 8; by++)
+				for (int bx = 0; bx < (w + 7) / 8; bx++)
+				{
+					var sum = new double[3];
+					for (int y = 0; y < 8; y++)
+						for (int x = 0; x < 8; x++)
+						{
+							// JPEG rows run top to bottom; edge blocks repeat the last row and column.
+							var c = pixels[(h - 1 - Math.Min(by * 8 + y, h - 1)) * w + Math.Min(bx * 8 + x, w - 1)];
+							double r = ToByte(c.r), g = ToByte(c.g), b = ToByte(c.b);
+							sum[0] += 0.299 * r + 0.587 * g + 0.114 * b - 128;
+							sum[1] += -0.168736 * r - 0.331264 * g + 0.5 * b;
+							sum[2] += 0.5 * r - 0.418688 * g - 0.081312 * b;
+						}
+					for (int k = 0; k < 3; k++)
+					{
+						int dc = (int)Math.Round(sum[k] / 8); // DCT DC term = 8 x block mean
+						int diff = dc - prev[k]; prev[k] = dc;
+						int mag = Math.Abs(diff), cat = 0;
+						while (mag >> cat != 0) cat++;
+						Bits(dcCode[cat], dcLen[cat]);
+						if (cat > 0) Bits(diff < 0 ? diff + (1 << cat) - 1 : diff, cat);
+						Bits(0, 1); // end of block
+					}
+				}
+			if (nbits > 0) Bits(0x7F, 8 - nbits); // pad with ones
+			o.WriteByte(0xFF); o.WriteByte(0xD9);
+			return o.ToArray();
+		}
+
+		static byte ToByte(float v) { return (byte)Math.Round(Mathf.Clamp01(v) * 255f); }
+
+		static void BigEndian(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+
+		static void WriteChunk(Stream s, string type, byte[] data)
+		{
+			var len = new byte[4]; BigEndian(len, 0, data.Length);
+			s.Write(len, 0, 4);
+			var body = new byte[4 + data.Length];
+			Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
+			Array.Copy(data, 0, body, 4, data.Length);
+			s.Write(body, 0, body.Length);
+			var crc = new byte[4]; BigEndian(crc, 0, (int)Crc32(body));
+			s.Write(crc, 0, 4);
+		}
+
+		static uint[] crcTable;
+
+		static uint Crc32(byte[] data)
+		{
+			if (crcTable == null)
+			{
+				var t = new uint[256];
+				for (uint n = 0; n < 256; n++)
+				{
+					uint c = n;
+					for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+					t[n] = c;
+				}
+				crcTable = t;
+			}
+			uint crc = 0xFFFFFFFFu;
+			foreach (var b in data) crc = crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
+			return crc ^ 0xFFFFFFFFu;
+		}
+	}
+
+	public class RenderTexture : Texture
+	{
+		public static RenderTexture active;
+		public int depth;
+		public RenderTextureFormat format;
+		/// <summary>What the texture holds: nothing is drawn, so only the colour a camera last cleared it to.</summary>
+		internal Color contents = Color.clear;
+
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
+		RenderTexture() : this(256, 256, 24) { }
+
+		public bool Create() { return true; }
+		public void Release() { }
+		public bool IsCreated() { return true; }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
+		public static void ReleaseTemporary(RenderTexture temp) { }
+	}
+
+	// ---- Particles ----
+
+	public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+
+	/// <summary>Simulates nothing: keeps whether it plays and how many particles were emitted since the last Clear.</summary>
+	public class ParticleSystem : Component
+	{
+		public struct MinMaxCurve
+		{
+			public float constantMin, constantMax;
+			/// <summary>The same value as constantMax, as in the engine.</summary>
+			public float constant { get { return constantMax; } set { constantMax = value; } }
+			public MinMaxCurve(float constant) { constantMin = constantMax = constant; }
+			public MinMaxCurve(float min, float max) { constantMin = min; constantMax = max; }
+			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+		}
+
+		public struct MinMaxGradient
+		{
+			public Color colorMin, colorMax;
+			/// <summary>The same value as colorMax, as in the engine.</summary>
+			public Color color { get { return colorMax; } set { colorMax = value; } }
+			public MinMaxGradient(Color color) { colorMin = colorMax = color; }
+			public MinMaxGradient(Color min, Color max) { colorMin = min; colorMax = max; }
+			public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
+		}
+
+		public struct EmissionModule
+		{
+			internal ParticleSystem ps;
+			public bool enabled { get { return ps.emissionEnabled; } set { ps.emissionEnabled = value; } }
+			public MinMaxCurve rateOverTime { get { return ps.rateOverTime; } set { ps.rateOverTime = value; } }
+			public float rateOverTimeMultiplier { get { return ps.rateOverTime.constant; } set { ps.rateOverTime = value; } }
+			[Obsolete("use rateOverTime")]
+			public MinMaxCurve rate { get { return ps.rateOverTime; } set { ps.rateOverTime = value; } }
+		}
+
+		public struct MainModule
+		{
+			internal ParticleSystem ps;
+			public MinMaxGradient startColor { get { return ps.mainStartColor; } set { ps.mainStartColor = value; } }
+			public MinMaxCurve startSize { get { return ps.mainStartSize; } set { ps.mainStartSize = value; } }
+			public MinMaxCurve startLifetime { get { return ps.mainStartLifetime; } set { ps.mainStartLifetime = value; } }
+			public MinMaxCurve startSpeed { get { return ps.mainStartSpeed; } set { ps.mainStartSpeed = value; } }
+			public float duration { get { return ps.mainDuration; } set { ps.mainDuration = value; } }
+			public bool loop { get { return ps.mainLoop; } set { ps.mainLoop = value; } }
+			public bool playOnAwake { get { return ps.mainPlayOnAwake; } set { ps.mainPlayOnAwake = value; } }
+			public float simulationSpeed { get { return ps.mainSimulationSpeed; } set { ps.mainSimulationSpeed = value; } }
+		}
+
+		internal bool emissionEnabled = true;
+		internal MinMaxCurve rateOverTime = 10f;
+		internal MinMaxGradient mainStartColor = Color.white;
+		internal MinMaxCurve mainStartSize = 1f, mainStartLifetime = 5f, mainStartSpeed = 5f;
+		internal float mainDuration = 5f, mainSimulationSpeed = 1f;
+		internal bool mainLoop = true, mainPlayOnAwake = true;
+
+		[NonSerialized] bool playing, paused;
+		[NonSerialized] int count;
+
+		public EmissionModule emission { get { return new EmissionModule { ps = this }; } }
+		public MainModule main { get { return new MainModule { ps = this }; } }
+
+		[Obsolete("use main.startColor")]
+		public Color startColor { get { return mainStartColor.color; } set { mainStartColor = value; } }
+
+		public bool isPlaying { get { return playing && !paused; } }
+		public bool isPaused { get { return paused; } }
+		public bool isStopped { get { return !playing; } }
+		public bool isEmitting { get { return playing && !paused && emissionEnabled; } }
+		/// <summary>Particles emitted since the last Clear (they never die, as nothing is simulated).</summary>
+		public int particleCount { get { return count; } }
+
+		public void Play(bool withChildren = true) { playing = true; paused = false; ForChildren(withChildren, p => p.Play(false)); }
+		public void Pause(bool withChildren = true) { paused = true; ForChildren(withChildren, p => p.Pause(false)); }
+
+		public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+		{
+			playing = paused = false;
+			if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) count = 0;
+			ForChildren(withChildren, p => p.Stop(false, stopBehavior));
+		}
+
+		public void Clear(bool withChildren = true) { count = 0; ForChildren(withChildren, p => p.Clear(false)); }
+		public void Emit(int count) { this.count += Math.Max(0, count); }
+		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
+		public bool IsAlive(bool withChildren = true) { return playing || count > 0; }
+
+		void ForChildren(bool withChildren, Action<ParticleSystem> action)
+		{
+			if (!withChildren || gameObject == null) return;
+			foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) action(p);
+		}
+	}
+
+	public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh }
+
+	public class ParticleSystemRenderer : Renderer
+	{
+		public ParticleSystemRenderMode renderMode;
+		public Mesh mesh;
+	}
+
+	// ---- UI canvas parts kept in namespace UnityEngine ----
+
+	public class CanvasGroup : Behaviour
+	{
+		public float alpha = 1f;
+		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+	}
+
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+	public class Canvas : Behaviour
+	{
+		public RenderMode renderMode;
+		public Camera worldCamera;
+		public float scaleFactor = 1f, planeDistance = 100f;
+		public int sortingOrder;
+		public bool overrideSorting, pixelPerfect;
+		public static void ForceUpdateCanvases() { }
+	}
+
+	public class CanvasRenderer : Component
+	{
+		public bool cull;
+		float alpha = 1f;
+		Color color = Color.white;
+		public float GetAlpha() { return alpha; }
+		public void SetAlpha(float a) { alpha = a; }
+		public Color GetColor() { return color; }
+		public void SetColor(Color c) { color = c; }
+	}
+
+	// ---- Physics (no simulation) ----
+
+	public struct Bounds
+	{
+		public Vector3 center, size;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Vector3 extents { get { return size * 0.5f; } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
+	}
+
+	public class Collider : Behaviour
+	{
+		public bool isTrigger;
+		public Bounds bounds { get { return new Bounds(transform == null ? Vector3.zero : transform.position, Vector3.zero); } }
+	}
+
+	public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
+	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
+	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2f; }
+	public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
+
+	// ---- Screen, device and input ----
+
+	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public struct Resolution
+	{
+		public int width, height, refreshRate;
+		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+	}
+
+	/// <summary>A portrait phone screen of 1080 x 1920; width and height swap when set to a landscape orientation.</summary>
+	public static class Screen
+	{
+		static int w = 1080, h = 1920;
+		static ScreenOrientation _orientation = ScreenOrientation.Portrait;
+
+		public static int width { get { return w; } }
+		public static int height { get { return h; } }
+		public static float dpi { get; set; } = 440f;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static bool fullScreen { get; set; } = true;
+		public static bool autorotateToPortrait { get; set; } = true;
+		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+		public static bool autorotateToLandscapeLeft { get; set; } = true;
+		public static bool autorotateToLandscapeRight { get; set; } = true;
+		public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
+		public static Rect safeArea { get { return new Rect(0, 0, w, h); } }
+
+		public static ScreenOrientation orientation
+		{
+			get { return _orientation; }
+			set
+			{
+				_orientation = value;
+				bool landscape = value == ScreenOrientation.LandscapeLeft || value == ScreenOrientation.LandscapeRight;
+				if (landscape != (w > h)) { var t = w; w = h; h = t; }
+			}
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; fullScreen = fullscreen; }
+	}
+
+	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+	/// <summary>The machine the program runs on, seen as a desktop.</summary>
+	public static class SystemInfo
+	{
+		public const string unsupportedIdentifier = "n/a";
+		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
+		public static string deviceName { get { return Environment.MachineName; } }
+		public static string deviceModel { get { return RuntimeInformation.OSArchitecture + " " + Environment.MachineName; } }
+		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+		public static int graphicsMemorySize { get { return 0; } }
+		public static string graphicsDeviceName { get { return "Null Device"; } }
+		public static bool supportsVibration { get { return false; } }
+
+		/// <summary>A SHA-1 of the machine name, in hex, so it is the same on every run on this machine.</summary>
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				using (var sha = SHA1.Create())
+					return string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName)).Select(b => b.ToString("x2")));
+			}
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+		Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public int fingerId, tapCount;
+		public Vector2 position, deltaPosition, rawPosition;
+		public float deltaTime;
+		public TouchPhase phase;
+	}
+
+	/// <summary>No input device: nothing is ever pressed, touched or moved.</summary>
+	public static class Input
+	{
+		public static bool multiTouchEnabled { get; set; }
+		public static int touchCount { get { return 0; } }
+		public static Touch[] touches { get { return new Touch[0]; } }
+		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
+		public static bool anyKey { get { return false; } }
+		public static bool anyKeyDown { get { return false; } }
+		public static bool touchSupported { get { return false; } }
+		public static bool mousePresent { get { return false; } }
+		public static string inputString { get { return ""; } }
+
+		public static float GetAxis(string axisName) { return 0f; }
+		public static float GetAxisRaw(string axisName) { return 0f; }
+		public static bool GetButton(string buttonName) { return false; }
+		public static bool GetButtonDown(string buttonName) { return false; }
+		public static bool GetButtonUp(string buttonName) { return false; }
+		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKey(string name) { return false; }
+		public static bool GetKeyDown(string name) { return false; }
+		public static bool GetKeyUp(string name) { return false; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+	}
+
+	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+
+	/// <summary>No screen to play on: logs what it is asked.</summary>
+	public static class Handheld
+	{
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode = FullScreenMovieControlMode.Full,
+			FullScreenMovieScalingMode scalingMode = FullScreenMovieScalingMode.AspectFit)
+		{
+			Debug.Log("Handheld.PlayFullScreenMovie(\"" + path + "\", " + bgColor + ", " + controlMode + ", " + scalingMode + "): no movie is played");
+			return true;
+		}
+
+		public static void Vibrate() { Debug.Log("Handheld.Vibrate()"); }
+	}
+
+	/// <summary>Keeps the quality level chosen; the names are the engine's default set.</summary>
+	public static class QualitySettings
+	{
+		static int level = 5;
+		public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
+		public static int GetQualityLevel() { return level; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = Mathf.Clamp(index, 0, names.Length - 1); }
+		public static int vSyncCount { get; set; } = 1;
+		public static int antiAliasing { get; set; }
+		public static int pixelLightCount { get; set; } = 4;
+		public static float shadowDistance { get; set; } = 150f;
+	}
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixerGroup : Object
+	{
+		public AudioMixer audioMixer;
+	}
+
+	/// <summary>Mixes nothing: keeps the exposed parameters' values by name. Every name counts as exposed;
+	/// one never set reads 0 (0 dB, the engine's default volume).</summary>
+	public class AudioMixer : Object
+	{
+		readonly Dictionary<string, float> values = new Dictionary<string, float>();
+		public AudioMixerGroup outputAudioMixerGroup;
+
+		public bool SetFloat(string name, float value) { values[name] = value; return true; }
+		public bool GetFloat(string name, out float value) { values.TryGetValue(name, out value); return true; }
+		public bool ClearFloat(string name) { return values.Remove(name); }
+		public AudioMixerGroup[] FindMatchingGroups(string subPath) { return new AudioMixerGroup[0]; }
+	}
+}
+
+namespace UnityEngine.CrashLog
+{
+	/// <summary>Reports nothing: logs what it was asked.</summary>
+	public static class CrashReporting
+	{
+		public static void Init(string appId, string version = "", string userMetadata = "")
+		{
+			Debug.Log("CrashReporting.Init(\"" + appId + "\", \"" + version + "\", \"" + userMetadata + "\"): crash reports are not sent");
+		}
+	}
+}

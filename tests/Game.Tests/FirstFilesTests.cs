@@ -1,0 +1,77 @@
+using System.Linq;
+using RentenorDungeon;
+using UnityEngine;
+using Xunit;
+
+public class FirstFilesTests : GameTestBase
+{
+	[Fact]
+	public void OpeningMoviePlaysOnceAndIsRememberedInPlayerPrefs()
+	{
+		var manager = PlayMovieManager.Instance;
+		Assert.False(manager.IsOpenningMoviePlayed());
+
+		manager.PlayOpenningMovie();
+
+		Assert.Contains(Debug.Lines, l => l.Contains("startCG.mp4"));
+		Assert.True(manager.IsOpenningMoviePlayed());
+		PlayerPrefs.Save();
+		EngineLoop.Reset();
+		Assert.Equal(1, PlayerPrefs.GetInt("OpenningMoviePlayed"));
+	}
+
+	[Fact]
+	public void PlayMovieManagerKeepsOneInstance()
+	{
+		var first = PlayMovieManager.Instance;
+		var second = new GameObject("Another").AddComponent<PlayMovieManager>();
+		EngineLoop.Step();
+
+		Assert.True(second == null);
+		Assert.Same(first, PlayMovieManager.Instance);
+	}
+
+	[Fact]
+	public void ChanceToSpawnIsOneWhenAlwaysAllowedAndFollowsTheCurveOtherwise()
+	{
+		var chance = new GameObject("Spawner").AddComponent<ChanceToSpawn>();
+		chance.ChancePerRoomNumber = new RangedCurve(0.2f, 0.8f);
+
+		Assert.Equal(0.2f, chance.GetChanceToSpawnAtRoomNumber(0), 3);
+		Assert.Equal(0.5f, chance.GetChanceToSpawnAtRoomNumber(30), 3);
+		Assert.Equal(0.8f, chance.GetChanceToSpawnAtRoomNumber(60), 3);
+		Assert.Equal(0.8f, chance.GetChanceToSpawnAtRoomNumber(200), 3);
+
+		chance.alwaysAllowedToSpawn = true;
+		Assert.Equal(1f, chance.GetChanceToSpawnAtRoomNumber(0));
+	}
+
+	[Fact]
+	public void LevelUpRewardLocalizationIds()
+	{
+		Assert.Equal("costume_unlocked", new LevelUpRewardInfo { RewardType = LevelUpRewardType.Costume }.GetLocalizationID());
+		Assert.Equal("stat_skilldamage", new LevelUpRewardInfo { RewardType = LevelUpRewardType.SkillDamage }.GetLocalizationID());
+	}
+
+	[Fact]
+	public void RandomRotationTiltsWithinItsMaximumAngle()
+	{
+		var go = new GameObject("Prop");
+		var rotation = go.AddComponent<RandomRotation>();
+		rotation.rotationDirection = Vector3.up;
+		rotation.maximumAngle = 5;
+		EngineLoop.Step();
+
+		float angle = go.transform.eulerAngles.y;
+		Assert.True(angle <= 5.01f || angle >= 354.99f, "angle " + angle);
+		Assert.Equal(0f, Vector3.Angle(go.transform.up, Vector3.up), 2);
+	}
+
+	[Fact]
+	public void DesktopBuildUsesControllerInputAndNoCheats()
+	{
+		Assert.False(RentenorEnvironment.usesTouchInput);
+		Assert.True(RentenorEnvironment.usesControllerInput);
+		Assert.False(RentenorEnvironment.isUseCheats);
+	}
+}
