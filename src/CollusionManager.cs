@@ -1,4 +1,5 @@
 using UnityEngine;
+using RentenorDungeon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -275,10 +276,10 @@ public class CollusionManager : Singleton<CollusionManager>
 		}
 	}
 
-	public void CompletePurchase(string purchaseId, HeroPurchaseLocation location = HeroPurchaseLocation.None)
+	public void CompletePurchase(string purchaseId, HeroPurchaseLocation location = HeroPurchaseLocation.Unknown)
 	{
 		ProcessingAppStoreRequest = false;
-		if (location == HeroPurchaseLocation.None) {
+		if (location == HeroPurchaseLocation.Unknown) {
 			location = lastPurchaseLocation;
 		}
 		var package = SaveManager.Instance.GetPurchasePackage(purchaseId);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using RentenorDungeon;
 using UnityEngine.EventSystems;
 
 /// <summary>

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using RentenorDungeon;
 using UnityEngine.CrashLog;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

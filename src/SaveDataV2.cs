@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using Newtonsoft.Json;
-using Game;
 
 
 /// <summary>
@@ -79,7 +78,7 @@ public class SaveDataV2
 
         // Missing quests get a fresh set; unlike options, this does not request a resave.
         if (this.quests == null) {
-            this.quests = new QuestSaveDataV2("1.0");
+            this.quests = new QuestSaveDataV2("1.0", null, 0, 0);
         }
     }
 }

@@ -45,9 +45,9 @@ public class SaveFileUpgraderV3 : SaveFileUpgraderBase
 
 		QuestSaveDataV2 questSaveDataV2 = new QuestSaveDataV2(
 			    													version: "1.0",
-																	currentQuests: null,
-																	UTCDayOfLastDailyQuestReset: 0,
-																	UTCDayOfLastChallengeResetQuestSet: 0);
+																	quests: null,
+																	endTime: 0,
+																	lastCooldownSkip: 0);
 
 		return new SaveDataV2(this.outputVersion,
 															"1.0.0",

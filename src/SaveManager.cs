@@ -762,7 +762,7 @@ public class SaveManager : Singleton<SaveManager> {
 			var savedValue = SaveData();
 			Yodo1Manager.Instance.SaveGameToCloud(savedValue, (x) => {
 				Debug.Log("SyncData Complete");
-				SyncDataCallbackInvoke(x ? SyncResult.SaveSuccess : SyncResult.SaveFailed);
+				SyncDataCallbackInvoke(x ? SyncResult.SaveComplete : SyncResult.SaveFailed);
 			});
 		}
 		else
@@ -776,7 +776,7 @@ public class SaveManager : Singleton<SaveManager> {
 					combineSuccess = CombineData(value);
 				}
 
-				SyncDataCallbackInvoke(combineSuccess ? SyncResult.LoadSuccess : SyncResult.LoadFailed, false);
+				SyncDataCallbackInvoke(combineSuccess ? SyncResult.LoadComplete : SyncResult.LoadFailed, false);
 				if (combineSuccess) {
 					CoAnimator.Callback(() => SyncData(startTimeout: false, forceReload: false), 0.5f);
 				}
@@ -1002,7 +1002,7 @@ public class SaveManager : Singleton<SaveManager> {
 					dynamicConfigs = loadedSaveData.dynamicConfigs;
 				}
 				if (Stats==null) {
-					Stats = new StatsSaveDataV2();
+					Stats = new StatsSaveDataV2(null, null);
 				}
 
 				QuestsManager.LoadQuests(loadedSaveData.quests);

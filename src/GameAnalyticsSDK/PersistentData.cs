@@ -663,6 +663,8 @@ using UnityEngine;
   Normal,
   Large,
   Tiny,
+  Medium,
+  Fit,
  }
  public enum TutorialStage {
   NotStarted,

@@ -76,6 +76,27 @@ namespace UnityEngine
 			catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
 		}
 
+		/// <summary>As the engine's serializer does for a new object: a serialized string, list, array
+		/// or serializable class is never null.</summary>
+		internal static void InitDefaults(object target, int depth = 0)
+		{
+			if (depth > 7) return;
+			foreach (var f in Fields(target.GetType()))
+			{
+				if (f.GetValue(target) != null) continue;
+				var t = f.FieldType;
+				if (t == typeof(string)) f.SetValue(target, "");
+				else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+				else if (typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+				else
+				{
+					var v = Create(t);
+					if (!(v is IList)) InitDefaults(v, depth + 1);
+					f.SetValue(target, v);
+				}
+			}
+		}
+
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
 		{
 			foreach (var f in Fields(from.GetType())) f.SetValue(to, Copy(f.GetValue(from), map, depth));

@@ -168,14 +168,14 @@ namespace UnityEngine
 			{
 				if (float.IsNaN(startedAt) || paused) return false;
 				if (loop || clip == null || clip.length <= 0f) return true;
-				return Time.time < startedAt + clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch));
+				return Time.unscaledTime < startedAt + clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch));
 			}
 		}
 
-		public void Play() { startedAt = Time.time; paused = false; }
+		public void Play() { startedAt = Time.unscaledTime; paused = false; }
 		public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
-		public void PlayDelayed(float delay) { startedAt = Time.time + delay; paused = false; }
-		public void PlayScheduled(double time) { startedAt = Time.time; paused = false; }
+		public void PlayDelayed(float delay) { startedAt = Time.unscaledTime + delay; paused = false; }
+		public void PlayScheduled(double time) { startedAt = Time.unscaledTime; paused = false; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { oneShots.Add(clip); }
 		public void Stop() { startedAt = float.NaN; paused = false; }
 		public void Pause() { paused = true; }
@@ -711,6 +711,7 @@ namespace UnityEngine
 
 	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
 	{
 		public RenderMode renderMode;

@@ -80,7 +80,9 @@ namespace UnityEngine
 		/// <summary>Destroys every object and restarts the clock, as a fresh start of the program.</summary>
 		public static void Reset()
 		{
-			foreach (var go in objects.ToArray()) if (!go.isAsset && go.transform.parentInternal == null) go.DestroyNow();
+			// Objects made while the scene is destroyed (an OnDestroy that reaches a singleton) go too.
+			for (int pass = 0; pass < 5 && objects.Any(g => !g.isAsset); pass++)
+				foreach (var go in objects.ToArray()) if (!go.isAsset && go.transform.parentInternal == null) go.DestroyNow();
 			objects.RemoveAll(g => !g.isAsset);
 			startQueue.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear();
 			time = unscaledTime = deltaTime = unscaledDeltaTime = 0f;

@@ -80,6 +80,7 @@ namespace UnityEngine
 			}
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObjectRef = this;
+			Serialized.InitDefaults(c);
 			components.Add(c);
 			if (wake && activeInHierarchy) EngineLoop.Wake(c);
 			return c;

@@ -88,13 +88,21 @@ namespace UnityEngine
 		static void WriteFields(Utf8JsonWriter w, object obj, Type t, int depth)
 		{
 			w.WriteStartObject();
-			foreach (var f in Serialized.Fields(t))
+			foreach (var f in Ordered(t))
 			{
 				w.WritePropertyName(f.Name);
 				WriteValue(w, obj == null ? null : f.GetValue(obj), f.FieldType, depth + 1);
 			}
 			w.WriteEndObject();
 		}
+
+		/// <summary>Base class fields first, each class's in declaration order, as the engine writes them.</summary>
+		static IEnumerable<System.Reflection.FieldInfo> Ordered(Type t)
+		{
+			return Serialized.Fields(t).OrderBy(f => Depth(f.DeclaringType)).ThenBy(f => f.MetadataToken);
+		}
+
+		static int Depth(Type t) { int d = 0; for (; t != null; t = t.BaseType) d++; return d; }
 
 		static void WriteValue(Utf8JsonWriter w, object v, Type t, int depth)
 		{

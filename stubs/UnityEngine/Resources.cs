@@ -31,7 +31,12 @@ namespace UnityEngine
 	public class ScriptableObject : Object
 	{
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Serialized.InitDefaults(so);
+			return so;
+		}
 	}
 
 	public static class Resources
@@ -114,6 +119,7 @@ namespace UnityEngine
 					return LoadPrefab(json, name);
 				var type = FindType(json.GetProperty("type").GetString());
 				var asset = (Object)Serialized.Create(type);
+				Serialized.InitDefaults(asset);
 				asset.name = name;
 				if (json.TryGetProperty("fields", out var fields)) SetFields(asset, fields, null);
 				return asset;

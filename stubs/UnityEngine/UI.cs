@@ -363,9 +363,12 @@ namespace UnityEngine.UI
 		public bool useGraphicAlpha = true;
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
+	[RequireComponent(typeof(RectTransform))]
 	public class RectMask2D : UIBehaviour { }
 
+	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : UIBehaviour
 	{
 		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
@@ -376,6 +379,7 @@ namespace UnityEngine.UI
 		public float matchWidthOrHeight, scaleFactor = 1f, referencePixelsPerUnit = 100f;
 	}
 
+	[RequireComponent(typeof(Canvas))]
 	public class GraphicRaycaster : BaseRaycaster { public bool ignoreReversedGraphics = true; }
 
 	// ---- Controls ----
@@ -473,6 +477,7 @@ namespace UnityEngine.UI
 		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
 	{
 		public enum ToggleTransition { None, Fade }
@@ -543,6 +548,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Slider : Selectable
 	{
 		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
@@ -574,6 +580,7 @@ namespace UnityEngine.UI
 		}
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Scrollbar : Selectable
 	{
 		[Serializable] public class ScrollEvent : UnityEvent<float> { }
@@ -629,6 +636,7 @@ namespace UnityEngine.UI
 		public virtual void OnSubmit(BaseEventData eventData) { onSubmit.Invoke(m_Text); DeactivateInputField(); }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler
 	{
 		[Serializable]
@@ -692,6 +700,7 @@ namespace UnityEngine.UI
 		public virtual void OnSubmit(BaseEventData eventData) { Show(); }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
@@ -733,6 +742,7 @@ namespace UnityEngine.UI
 	public interface ILayoutElement { }
 	public interface ILayoutIgnorer { bool ignoreLayout { get; } }
 
+	[RequireComponent(typeof(RectTransform))]
 	public class LayoutElement : UIBehaviour, ILayoutElement, ILayoutIgnorer
 	{
 		public bool m_IgnoreLayout;
@@ -741,6 +751,7 @@ namespace UnityEngine.UI
 		public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour, ILayoutElement
 	{
 		public RectOffset padding = new RectOffset();
@@ -773,6 +784,7 @@ namespace UnityEngine.UI
 		public int constraintCount = 2;
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ContentSizeFitter : UIBehaviour
 	{
 		public enum FitMode { Unconstrained, MinSize, PreferredSize }
@@ -781,6 +793,7 @@ namespace UnityEngine.UI
 		public virtual void SetLayoutVertical() { }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class AspectRatioFitter : UIBehaviour
 	{
 		public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A named list of grid objects, an asset listed in the resource list (ResourcesManager finds it
+/// by name), to draw one of them from.
+/// </summary>
+[CreateAssetMenu]
+public class GameObjectList : ScriptableObject
+{
+	public List<GridObject> gridObjects = new List<GridObject>();
+
+	/// <summary>
+	/// Any one of the list, each as likely; null for an empty list.
+	/// </summary>
+	public GridObject RandomGridObject()
+	{
+		if (gridObjects == null || gridObjects.Count == 0)
+		{
+			return null;
+		}
+		return gridObjects[Random.Range(0, gridObjects.Count)];
+	}
+}

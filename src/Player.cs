@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// A hero: the grid object the player plays. Its id is the key of its save data; the
+/// localization ids name it, describe it and give its unlock quest text. The flags say how a
+/// locked hero can be had: bought, drawn from the prize machine, or found as a secret.
+/// </summary>
+public class Player : GridObject
+{
+	[Header("Hero")]
+	public string localizationID;
+	public string localizationDescID;
+	public string localizationQuestID;
+
+	public bool availableForPurchase;
+	public bool availableInVendingMachine;
+	public bool isSecretUnlockable;
+	/// <summary>
+	/// A locked hero with this flag is announced on the start screen once.
+	/// </summary>
+	public bool announceOnRelease;
+
+	/// <summary>
+	/// A copy shown in the interface rather than played: it never collects, never counts for
+	/// quests. Cleared when the copy is reused from the pool.
+	/// </summary>
+	public bool isDummy;
+
+	[Header("Levels")]
+	/// <summary>
+	/// The reward for reaching level 2 is the first entry, level 3 the second, and so on.
+	/// </summary>
+	[SerializeField]
+	private LevelUpRewardType[] levelUpRewards = new LevelUpRewardType[0];
+
+	/// <summary>
+	/// Stats by tier, in rising tier order; the last one whose tier the hero's level has reached is
+	/// in force.
+	/// </summary>
+	[SerializeField]
+	private List<TieredStats> tieredStats = new List<TieredStats>();
+
+	[Header("Costumes")]
+	/// <summary>
+	/// Idle figure of each costume, index 0 the starting one; a Costume level-up reward opens the
+	/// next.
+	/// </summary>
+	public Transform[] CostumeIdleDisplays = new Transform[0];
+
+	/// <summary>
+	/// The highest level the hero's rewards go to: 1 plus one level per reward.
+	/// </summary>
+	public int MaxLevelFromRewards { get { return levelUpRewards.Length + 1; } }
+
+	/// <summary>
+	/// What the hero gets on reaching the given level; Unknown for level 1 and past the last
+	/// reward.
+	/// </summary>
+	public LevelUpRewardType GetLevelUpReward(int level)
+	{
+		int index = level - 2;
+		if (index < 0 || index >= levelUpRewards.Length)
+		{
+			return LevelUpRewardType.Unknown;
+		}
+		return levelUpRewards[index];
+	}
+
+	/// <summary>
+	/// The hero's tier is its saved level. The stats of that tier are handed to the tiered
+	/// components (health, attack), so the hero shows and plays with its levelled stats.
+	/// </summary>
+	public int GetTier()
+	{
+		int tier = SaveManager.Instance.GetHeroLevel(this);
+
+		TieredStats stats = tieredStats.Where(x => x != null && x.tier <= tier).LastOrDefault();
+		if (stats != null)
+		{
+			foreach (var component in GetComponentsInChildren<ITieredComponent>(true))
+			{
+				component.SetStats(stats);
+			}
+		}
+		return tier;
+	}
+
+	/// <summary>
+	/// Shows the costume the save holds for this hero on each of its mesh animators.
+	/// </summary>
+	public void RefreshMeshAnimators()
+	{
+		int costumeIndex = SaveManager.Instance.GetHeroCostumeIndex(this);
+		foreach (var meshAnimator in GetComponentsInChildren<MeshAnimator>(true))
+		{
+			meshAnimator.SetSkinIndex(costumeIndex);
+		}
+	}
+
+	/// <summary>
+	/// A pickup the hero walked onto: coins go to the save (and the CollectCoin quests), hearts
+	/// to its health. Dummies take nothing.
+	/// </summary>
+	public void Pickup(Pickup pickup)
+	{
+		if (isDummy || pickup == null)
+		{
+			return;
+		}
+
+		switch (pickup.effect)
+		{
+			case PickupEffect.Coin:
+				SaveManager.Instance.AddCoins(pickup.value, CoinSourceReason.Pickup, pickup.name);
+				QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.CollectCoin, pickup.gridObject, pickup.value), this);
+				break;
+			case PickupEffect.Heal:
+				if (health != null)
+				{
+					health.Heal(pickup.value);
+				}
+				break;
+		}
+	}
+
+	public override void BecomeActiveFromPool()
+	{
+		isDummy = false;
+		base.BecomeActiveFromPool();
+	}
+}

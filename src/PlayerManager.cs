@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The hero of the run and the run's figures, and the hero levelling rules: the experience each
+/// level needs, the highest level, and what a duplicate hero from the prize machine is worth.
+/// </summary>
+public class PlayerManager : Singleton<PlayerManager>
+{
+	[Header("Levels")]
+	/// <summary>
+	/// Experience to go from level 1 to 2 is the first entry, from 2 to 3 the second, and so on;
+	/// the highest level is one more than the number of entries.
+	/// </summary>
+	[SerializeField]
+	private int[] experienceToLevelUp = new int[] { 100, 200, 350, 500, 700, 950, 1250, 1600, 2000 };
+
+	/// <summary>
+	/// A duplicate hero gives this share of the experience its current level needs.
+	/// </summary>
+	[SerializeField]
+	private float duplicateExperienceShare = 1f;
+
+	public Action<Player> onPlayerSpawned;
+
+	/// <summary>
+	/// The hero in play; null outside a run.
+	/// </summary>
+	public Player CurrentPlayer { get; private set; }
+	/// <summary>
+	/// The prefab of the hero of the latest run, kept after the run ends for the results.
+	/// </summary>
+	public Player PreviousPlayerPrefab { get; private set; }
+	public int RoomsCompleted { get; private set; }
+	public List<GridObject> MonstersDefeated { get; private set; } = new List<GridObject>();
+
+	/// <summary>
+	/// The secret heroes still locked, which the dungeon may hide behind a blocker.
+	/// </summary>
+	public List<Player> SecretHeroes { get; private set; } = new List<Player>();
+	public bool SecretHeroBlockerSpawnedThisRun { get; set; }
+	public bool CanSpawnSecretHeroBlocker
+	{
+		get { return !SecretHeroBlockerSpawnedThisRun && SecretHeroes.Count > 0; }
+	}
+
+	/// <summary>
+	/// Starts a run with the hero chosen in the save: a copy from the pool becomes the current
+	/// hero and the run's figures start again.
+	/// </summary>
+	public Player SpawnPlayer(Transform container)
+	{
+		Player prefab = SaveManager.Instance.SelectedPlayer;
+		if (prefab == null)
+		{
+			Debug.LogError("No hero to spawn!");
+			return null;
+		}
+
+		if (CurrentPlayer != null)
+		{
+			CurrentPlayer.BecomePoolableAndDisableComponents();
+		}
+
+		PreviousPlayerPrefab = prefab;
+		RoomsCompleted = 0;
+		MonstersDefeated.Clear();
+		SecretHeroBlockerSpawnedThisRun = false;
+
+		CurrentPlayer = ResourcesManager.InstantiatePoolable(prefab, container, true, true, true);
+		CurrentPlayer.GetTier();
+		CurrentPlayer.RefreshMeshAnimators();
+
+		if (onPlayerSpawned != null)
+		{
+			onPlayerSpawned(CurrentPlayer);
+		}
+		return CurrentPlayer;
+	}
+
+	/// <summary>
+	/// Ends the run: the hero goes back to the pool; its prefab stays as PreviousPlayerPrefab and
+	/// the figures stay until the next run.
+	/// </summary>
+	public void DespawnPlayer()
+	{
+		if (CurrentPlayer == null)
+		{
+			return;
+		}
+		CurrentPlayer.BecomePoolableAndDisableComponents();
+		CurrentPlayer = null;
+	}
+
+	public void RoomCompleted()
+	{
+		RoomsCompleted++;
+	}
+
+	public void MonsterDefeated(GridObject monster)
+	{
+		MonstersDefeated.Add(monster);
+	}
+
+	/// <summary>
+	/// Experience to go from the given level to the next. Levels below 1 count as 1; at and past
+	/// the highest level it is the last step's, so a bar always has a size.
+	/// </summary>
+	public int GetExperienceToLevelUp(int level)
+	{
+		int index = Mathf.Clamp(level - 1, 0, experienceToLevelUp.Length - 1);
+		return experienceToLevelUp[index];
+	}
+
+	/// <summary>
+	/// The hero's highest level: its level-up rewards run out there, or the experience table does,
+	/// whichever is first. Without a hero, the table's.
+	/// </summary>
+	public int GetMaxLevel(Player hero = null)
+	{
+		int maxLevel = experienceToLevelUp.Length + 1;
+		if (hero != null)
+		{
+			maxLevel = Mathf.Min(maxLevel, hero.MaxLevelFromRewards);
+		}
+		return maxLevel;
+	}
+
+	public int GetExperienceToAddFromDuplicate(int level)
+	{
+		return Mathf.CeilToInt(GetExperienceToLevelUp(level) * duplicateExperienceShare);
+	}
+
+	/// <summary>
+	/// Reads which secret heroes are still locked.
+	/// </summary>
+	public void RefreshSecretHeroes()
+	{
+		SecretHeroes = ResourcesManager.GetAllPlayers()
+			.Where(x => x.isSecretUnlockable && !SaveManager.Instance.IsHeroUnlocked(x))
+			.ToList();
+	}
+}

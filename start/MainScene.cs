@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// The main scene as the engine would load it: the managers, the interface with its screens, and
+/// the scene settings. Serialized references are filled the way a loaded scene holds them: a
+/// reference to a component gets a child object holding that component, art a blank placeholder.
+/// </summary>
+public static class MainScene
+{
+	public static void Build()
+	{
+		var objects = new List<GameObject>();
+		Func<string, Type[], GameObject> make = (name, types) =>
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			foreach (var t in types) go.AddComponent(t);
+			objects.Add(go);
+			return go;
+		};
+
+		make("EventSystem", new[] { typeof(EventSystem) });
+		var pool = make("Resources Manager", new[] { typeof(ResourcesManager) }).GetComponent<ResourcesManager>();
+		var save = make("SaveManager", new[] { typeof(SaveManager) });
+		make("CollusionManager", new[] { typeof(CollusionManager) });
+		make("Yodo1Manager", new[] { typeof(Yodo1Manager) });
+		make("UnbiasedTime", new[] { typeof(UnbiasedTime) });
+		make("AudioManager", new[] { typeof(AudioManager) });
+		make("InterfaceSoundsList", new[] { typeof(InterfaceSoundsList) });
+		make("SoundEffectManager", new[] { typeof(SoundEffectManager) });
+		make("QualityManager", new[] { typeof(QualityManager) });
+		make("RecordingManager", new[] { typeof(RecordingManager) });
+		make("PlayerManager", new[] { typeof(PlayerManager) });
+		make("StartupManager", new[] { typeof(StartupManager) });
+		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }));
+		foreach (var go in objects) foreach (var t in go.GetComponentsInChildren<Transform>(true)) FillReferences(t.gameObject, 0);
+		SceneSettings.Apply(save.GetComponent<SaveManager>());
+		pool.onPoolProgress += p => Debug.Log("Loading: " + (p * 100).ToString("F0") + "%");
+		foreach (var go in objects) go.SetActive(true);
+	}
+
+	/// <summary>The interface: a screen per screen type (a plain InterfaceScreen where the type has no
+	/// class of its own) and the pieces the interface manager shows for every screen.</summary>
+	static void BuildInterface(GameObject root)
+	{
+		var manager = root.GetComponent<InterfaceManager>();
+		Func<string, Type[], Component> child = (name, types) =>
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(root.transform, false);
+			foreach (var t in types) go.AddComponent(t);
+			return go.GetComponent(types[types.Length - 1]);
+		};
+		foreach (InterfaceScreenType type in Enum.GetValues(typeof(InterfaceScreenType)))
+		{
+			if (type == InterfaceScreenType.Unknown) continue;
+			var screen = (InterfaceScreen)child(type + " Screen", new[] { type == InterfaceScreenType.StartOfRun ? typeof(StartOfRunInterfaceScreen) : typeof(InterfaceScreen) });
+			screen.type = type;
+			screen.displayGameplayInterface = type == InterfaceScreenType.Gameplay;
+			screen.displayCoins = screen.displayLevel = screen.displayLogo = screen.requiresLogoTransition = type == InterfaceScreenType.StartOfRun;
+		}
+		var underlay = (InterfaceUnderlay)child("Underlay", new[] { typeof(UnityEngine.UI.Image), typeof(InterfaceUnderlay) });
+		SceneSettings.Set(underlay, "lightUnderlayColor", new Color(0, 0, 0, 0.3f));
+		SceneSettings.Set(underlay, "darkUnderlayColor", new Color(0, 0, 0, 0.6f));
+		SceneSettings.Set(underlay, "opaqueUnderlayColor", Color.black);
+		SceneSettings.Set(manager, "underlay", underlay);
+		var gameplay = (GameplayInterface)child("Gameplay Interface", new[] { typeof(CanvasGroup), typeof(GameplayInterface) });
+		SceneSettings.Set(gameplay, "group", gameplay.GetComponent<CanvasGroup>());
+		SceneSettings.Set(manager, "gameplayInterface", gameplay);
+		SceneSettings.Set(manager, "restartOverlay", child("Restart Overlay", new[] { typeof(RestartOverlay) }));
+		var dialog = (DialogOverlay)child("Dialog", new[] { typeof(CanvasGroup), typeof(DialogOverlay) });
+		FillReferences(dialog.gameObject, 1);
+		((RentenorButton)Get(dialog, "confirmButton")).onClick.AddListener(dialog.Confirm);
+		((RentenorButton)Get(dialog, "cancelButton")).onClick.AddListener(dialog.Cannel);
+		SceneSettings.Set(manager, "dialogOverlay", dialog);
+		SceneSettings.Set(manager, "inGamePushOverlay", child("In Game Push", new[] { typeof(CanvasGroup), typeof(InGamePushOverlay) }));
+	}
+
+	static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+	}
+
+	/// <summary>Fills each unset serialized reference of the object's components, as a saved scene holds them.</summary>
+	public static void FillReferences(GameObject go, int depth)
+	{
+		if (depth > 3) return;
+		foreach (var c in go.GetComponents<Component>().ToList())
+		{
+			for (var t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+			{
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized) continue;
+					if (!typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract) continue;
+					if ((UnityEngine.Object)f.GetValue(c) != null) continue;
+					f.SetValue(c, Placeholder(go, f.Name, f.FieldType, depth));
+				}
+			}
+		}
+	}
+
+	static UnityEngine.Object Placeholder(GameObject owner, string name, Type type, int depth)
+	{
+		if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+		{
+			var child = new GameObject(name);
+			child.transform.SetParent(owner.transform, false);
+			if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) child.SetActive(false);
+			if (type == typeof(GameObject)) return child;
+			var component = type == typeof(Transform) ? child.transform : child.AddComponent(type);
+			FillReferences(child, depth + 1);
+			return component;
+		}
+		var blank = (UnityEngine.Object)Activator.CreateInstance(type, true);
+		blank.name = name;
+		return blank;
+	}
+}

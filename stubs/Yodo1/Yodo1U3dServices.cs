@@ -1,0 +1,367 @@
+// Plain stand-in for the Yodo1 U3d SDK (account, billing, ads, analytics, cloud save and the rest), used so the game's code can run on .NET.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+
+namespace Yodo1U3d
+{
+	public static class Yodo1U3dUtils
+	{
+		/// <summary>This build is not published through any store channel, so the code is empty.</summary>
+		public static string GetPublishChannelCode() { return string.Empty; }
+
+		/// <summary>A stable id for this machine and user: a hash of the machine and user names.</summary>
+		public static string getDeviceId()
+		{
+			byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+			return Convert.ToHexString(hash, 0, 16).ToLowerInvariant();
+		}
+
+		/// <summary>The version of the running program (the entry assembly, else this one).</summary>
+		public static string getVersionName()
+		{
+			Assembly assembly = Assembly.GetEntryAssembly() ?? typeof(Yodo1U3dUtils).Assembly;
+			Version version = assembly.GetName().Version;
+			return version == null ? string.Empty : version.ToString();
+		}
+
+		/// <summary>Review pages asked to open, in order.</summary>
+		public static readonly List<string> OpenedReviewPages = new List<string>();
+		public static int MoreGameShown;
+
+		public static void openReviewPage(string url)
+		{
+			Debug.Log("Yodo1U3dUtils.openReviewPage: " + url);
+			OpenedReviewPages.Add(url);
+		}
+
+		/// <summary>Whether a "more games" page can be shown; there is none here.</summary>
+		public static bool SwitchMoreGame() { return false; }
+
+		public static void ShowMoreGame()
+		{
+			Debug.Log("Yodo1U3dUtils.ShowMoreGame");
+			MoreGameShown++;
+		}
+	}
+
+	public static class Yodo1U3dAccount
+	{
+		/// <summary>The user the game last submitted.</summary>
+		public static Yodo1U3dUser SubmittedUser { get; private set; }
+		/// <summary>The signed-in user, or null when signed out.</summary>
+		public static Yodo1U3dUser CurrentUser { get; private set; }
+		public static bool IsLoggedIn { get { return CurrentUser != null; } }
+
+		public static void submitUser(Yodo1U3dUser user)
+		{
+			Debug.Log("Yodo1U3dAccount.submitUser: " + user);
+			SubmittedUser = user;
+		}
+
+		/// <summary>Signs in a local user named after the machine's user and reports it to the login delegate.</summary>
+		public static void login(int loginType, string extra)
+		{
+			CurrentUser = new Yodo1U3dUser() { PlayedId = Environment.UserName };
+			Debug.Log("Yodo1U3dAccount.login(" + loginType + "): " + CurrentUser);
+			if (Yodo1U3dSDK.login != null)
+			{
+				Yodo1U3dSDK.login(1, CurrentUser);
+			}
+		}
+
+		public static void logout()
+		{
+			Debug.Log("Yodo1U3dAccount.logout: " + CurrentUser);
+			CurrentUser = null;
+			if (Yodo1U3dSDK.logout != null)
+			{
+				Yodo1U3dSDK.logout(1);
+			}
+		}
+	}
+
+	/// <summary>Billing with no store behind it: purchases fail, restores and product queries find nothing.</summary>
+	public static class Yodo1U3dPayment
+	{
+		/// <summary>For tests only: when true, purchases succeed and restores return what was bought. Default false.</summary>
+		public static bool TestAnswersPaid;
+
+		/// <summary>Products bought while TestAnswersPaid was on.</summary>
+		public static readonly List<string> PaidProducts = new List<string>();
+		/// <summary>Order ids the game confirmed as delivered.</summary>
+		public static readonly List<string> SentGoods = new List<string>();
+
+		public static void purchase(string productId, Yodo1U3dConstants.PayType payType)
+		{
+			Debug.Log("Yodo1U3dPayment.purchase: " + productId + " (paid: " + TestAnswersPaid + ")");
+			Yodo1U3dConstants.PayStatus status = Yodo1U3dConstants.PayStatus.PayFailed;
+			string orderId = string.Empty;
+			if (TestAnswersPaid)
+			{
+				status = Yodo1U3dConstants.PayStatus.PaySuccess;
+				orderId = Guid.NewGuid().ToString("N");
+				PaidProducts.Add(productId);
+			}
+			if (Yodo1U3dSDK.purchase != null)
+			{
+				Yodo1U3dSDK.purchase(status, orderId, productId, payType);
+			}
+		}
+
+		public static void restorePurchases()
+		{
+			List<Yodo1U3dProductData> found = new List<Yodo1U3dProductData>();
+			if (TestAnswersPaid)
+			{
+				foreach (string productId in PaidProducts)
+				{
+					found.Add(new Yodo1U3dProductData() { ProductId = productId });
+				}
+			}
+			Debug.Log("Yodo1U3dPayment.restorePurchases: " + found.Count + " found");
+			if (Yodo1U3dSDK.restorePurchases != null)
+			{
+				Yodo1U3dSDK.restorePurchases(found.Count > 0 ? 1 : 0, found);
+			}
+		}
+
+		/// <summary>Answers with no products, so the store reads as not ready.</summary>
+		public static void requestProductsData()
+		{
+			Debug.Log("Yodo1U3dPayment.requestProductsData: no store");
+			if (Yodo1U3dSDK.requestProductsInfo != null)
+			{
+				Yodo1U3dSDK.requestProductsInfo(0, new List<Yodo1U3dProductData>());
+			}
+		}
+
+		/// <summary>Looks for paid but undelivered orders; there are none.</summary>
+		public static void QueryLossOrder()
+		{
+			Debug.Log("Yodo1U3dPayment.QueryLossOrder");
+			if (Yodo1U3dSDK.lossOrderIdPurchases != null)
+			{
+				Yodo1U3dSDK.lossOrderIdPurchases(1, new List<Yodo1U3dProductData>());
+			}
+		}
+
+		public static void sendGoods(string orderId)
+		{
+			Debug.Log("Yodo1U3dPayment.sendGoods: " + orderId);
+			SentGoods.Add(orderId);
+		}
+	}
+
+	/// <summary>Ads that show at once and finish.</summary>
+	public static class Yodo1U3dAdvert
+	{
+		public static int RewardVideosShown;
+
+		public static bool HasVideoAd() { return true; }
+
+		public static void showRewardVideo()
+		{
+			Debug.Log("Yodo1U3dAdvert.showRewardVideo");
+			RewardVideosShown++;
+			if (Yodo1U3dSDK.rewardVideo != null)
+			{
+				Yodo1U3dSDK.rewardVideo(Yodo1U3dConstants.AdEvent.AdEventFinish, 1);
+				Yodo1U3dSDK.rewardVideo(Yodo1U3dConstants.AdEvent.AdEventClose, 0);
+			}
+		}
+	}
+
+	public static class Yodo1U3dAnalytics
+	{
+		/// <summary>Every analytics call, as one line each, in order.</summary>
+		public static readonly List<string> Events = new List<string>();
+		public static long PlayerLevel;
+
+		static void Record(string line)
+		{
+			Debug.Log("Yodo1U3dAnalytics." + line);
+			Events.Add(line);
+		}
+
+		public static void setPlayerLevel(long level)
+		{
+			PlayerLevel = level;
+			Record("setPlayerLevel: " + level);
+		}
+
+		public static void customEvent(string eventName, Dictionary<string, string> eventData)
+		{
+			StringBuilder line = new StringBuilder("customEvent: " + eventName);
+			if (eventData != null)
+			{
+				foreach (KeyValuePair<string, string> pair in eventData)
+				{
+					line.Append(" " + pair.Key + "=" + pair.Value);
+				}
+			}
+			Record(line.ToString());
+		}
+
+		public static void onGameReward(double coin, string reason, int source)
+		{
+			Record("onGameReward: " + coin + " " + reason + " " + source);
+		}
+
+		public static void onPurchanseGamecoin(string item, int number, double price)
+		{
+			Record("onPurchanseGamecoin: " + item + " x" + number + " " + price);
+		}
+
+		public static void onUseItem(string item, int number, double price)
+		{
+			Record("onUseItem: " + item + " x" + number + " " + price);
+		}
+
+		public static void missionBegin(string missionId) { Record("missionBegin: " + missionId); }
+		public static void missionCompleted(string missionId) { Record("missionCompleted: " + missionId); }
+		public static void missionFailed(string missionId) { Record("missionFailed: " + missionId); }
+	}
+
+	public static class Yodo1LocalPushNotification
+	{
+		public class Notification
+		{
+			public string Key;
+			public int Id;
+			public DateTime FireTime;
+			public string Title;
+			public string Content;
+		}
+
+		/// <summary>Scheduled notifications by id.</summary>
+		public static readonly Dictionary<int, Notification> Pending = new Dictionary<int, Notification>();
+
+		public static void PushNotification(string key, int id, long secondsFromNow, string title, string content)
+		{
+			Debug.Log("Yodo1LocalPushNotification.PushNotification " + id + " in " + secondsFromNow + "s: " + title + ": " + content);
+			Pending[id] = new Notification()
+			{
+				Key = key, Id = id, FireTime = DateTime.Now.AddSeconds(secondsFromNow), Title = title, Content = content,
+			};
+		}
+
+		public static void CancelNotification(string key, int id)
+		{
+			Debug.Log("Yodo1LocalPushNotification.CancelNotification " + id);
+			Pending.Remove(id);
+		}
+	}
+
+	public static class Yodo1U3dLeaderboard
+	{
+		/// <summary>Best score sent per leaderboard id.</summary>
+		public static readonly Dictionary<string, long> BestScores = new Dictionary<string, long>();
+		public static int OpenCount;
+
+		public static void updateScore(string leaderboardId, long score)
+		{
+			Debug.Log("Yodo1U3dLeaderboard.updateScore: " + leaderboardId + " " + score);
+			long best;
+			if (!BestScores.TryGetValue(leaderboardId, out best) || score > best)
+			{
+				BestScores[leaderboardId] = score;
+			}
+		}
+
+		public static void leaderboardsOpen()
+		{
+			Debug.Log("Yodo1U3dLeaderboard.leaderboardsOpen");
+			OpenCount++;
+		}
+	}
+
+	public static class Yodo1U3dAchievement
+	{
+		public static readonly HashSet<string> Unlocked = new HashSet<string>();
+		public static int OpenCount;
+
+		public static void achievementsUnlock(string achievementId)
+		{
+			Debug.Log("Yodo1U3dAchievement.achievementsUnlock: " + achievementId);
+			Unlocked.Add(achievementId);
+		}
+
+		public static void achievementsOpen()
+		{
+			Debug.Log("Yodo1U3dAchievement.achievementsOpen");
+			OpenCount++;
+		}
+	}
+
+	/// <summary>Cloud save kept as files under Application.persistentDataPath/Yodo1Cloud.</summary>
+	public static class Yodo1U3diCloud
+	{
+		public delegate void ValueReceiver(int resultCode, string saveName, string saveValue);
+
+		public static string PathFor(string saveName)
+		{
+			return Path.Combine(Application.persistentDataPath, "Yodo1Cloud", saveName + ".txt");
+		}
+
+		public static void saveToCloud(string saveName, string saveValue)
+		{
+			string path = PathFor(saveName);
+			Debug.Log("Yodo1U3diCloud.saveToCloud: " + saveName + " -> " + path);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, saveValue ?? string.Empty);
+		}
+
+		/// <summary>
+		/// Reads the value saved under saveName and hands it to callback (the SDK's result receiver, which
+		/// passes it on to the get-value delegate): code 1 with the value, 2 if nothing is saved, 0 on a read error.
+		/// </summary>
+		public static void loadToCloud(string saveName, Yodo1U3dSDK receiver, ValueReceiver callback)
+		{
+			string path = PathFor(saveName);
+			int resultCode;
+			string value = string.Empty;
+			if (!File.Exists(path))
+			{
+				resultCode = 2;
+			}
+			else
+			{
+				try
+				{
+					value = File.ReadAllText(path);
+					resultCode = 1;
+				}
+				catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+				{
+					Debug.Log("Yodo1U3diCloud.loadToCloud: " + e.Message);
+					resultCode = 0;
+				}
+			}
+			Debug.Log("Yodo1U3diCloud.loadToCloud: " + saveName + " result " + resultCode);
+			if (callback == null && receiver != null)
+			{
+				callback = receiver.Yodo1U3dSDKCallBackResult;
+			}
+			if (callback != null)
+			{
+				callback(resultCode, saveName, value);
+			}
+		}
+	}
+
+	public static class Yodo1U3dRecordVideo
+	{
+		public static int RecordingsStarted;
+
+		public static void BeginRecordVideo()
+		{
+			Debug.Log("Yodo1U3dRecordVideo.BeginRecordVideo");
+			RecordingsStarted++;
+		}
+	}
+}
