@@ -326,7 +326,7 @@ public class Yodo1Bridge : MonoBehaviour
 					userLoadCloudDataCallback(resultCode != 0, resultCode != 0 ? saveValue : string.Empty);
 				}
 			}
-			userSaveCloudDataCallback = null;
+			userLoadCloudDataCallback = null;
 		});
 
 		//---

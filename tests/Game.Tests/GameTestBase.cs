@@ -21,6 +21,24 @@ public abstract class GameTestBase : IDisposable
 		UnityEngine.Random.InitState(1234);
 	}
 
+	/// <summary>Starts the program as the start does: the main scene, then frames until the first screen shows.</summary>
+	protected void Boot()
+	{
+		MainScene.Build();
+		Assert.True(EngineLoop.RunUntil(() => Singleton<InterfaceManager>.Instance.CurrentScreen != null, 30), "no first screen");
+		EngineLoop.RunFrames(30);
+	}
+
+	/// <summary>Ends the program and starts it again on the same save folder.</summary>
+	protected void Restart()
+	{
+		Application.Quit();
+		EngineLoop.Step();
+		EngineLoop.Reset();
+		Application.persistentDataPath = DataPath;
+		Boot();
+	}
+
 	public virtual void Dispose()
 	{
 		EngineLoop.Reset();
