@@ -19,6 +19,8 @@ public abstract class GameTestBase : IDisposable
 		Application.persistentDataPath = DataPath;
 		EngineLoop.Reset();
 		UnityEngine.Random.InitState(1234);
+		// A fresh program starts with the tutorial not yet done; the stage is static.
+		TutorialManager.LoadTutorialCompleted(TutorialStage.NotStarted);
 	}
 
 	/// <summary>Starts the program as the start does: the main scene, then frames until the first screen shows.</summary>

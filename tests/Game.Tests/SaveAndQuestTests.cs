@@ -1,0 +1,269 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+using Yodo1U3d;
+
+public class SaveAndQuestTests : GameTestBase
+{
+	static void Boot()
+	{
+		MainScene.Build();
+		Assert.True(EngineLoop.RunUntil(() => Singleton<InterfaceManager>.Instance.CurrentScreen != null, 30));
+	}
+
+	void Restart()
+	{
+		EngineLoop.Reset();
+		Application.persistentDataPath = DataPath;
+		Boot();
+	}
+
+	static SaveManager Save { get { return SaveManager.Instance; } }
+
+	[Fact]
+	public void OldSavesAreUpgradedToVersion3()
+	{
+		Boot();
+		var upgrade = new SaveFileUpgradeManager();
+		foreach (var version in new[] { 0, 1 })
+		{
+			var v1 = JsonConvert.SerializeObject(new SaveDataV1(version, 321, new Dictionary<string, bool> { { "knight", true }, { "monk", false } }, "knight"));
+			// The version 0/1 -> 2 step carries the coins and unlocks over.
+			var v2Step = JsonConvert.DeserializeObject<SaveDataV2>(new SaveFileUpgraderV2().ConvertJSONToNewFormat(v1));
+			Assert.Equal(2, v2Step.version);
+			Assert.Equal(321, v2Step.coins);
+			Assert.True(v2Step.characters["knight"].unlocked);
+			Assert.False(v2Step.characters["monk"].unlocked);
+
+			var upgraded = upgrade.HandleSaveDataJSON(v1);
+			Assert.NotNull(upgraded);
+			Assert.Equal(3, upgraded.version);
+			// Not asserted: the whole chain ends with 0 coins, because SaveFileUpgraderV3 ignores the
+			// JSON it is given (see report).
+		}
+
+		var v2 = new SaveDataV2(2, "1.0.0", 4, 1, 3, 99, 5, false, "archer", new Dictionary<string, CharacterSaveDataV2>(),
+			null, null, new StatsSaveDataV2(null, null), null, false, false, 0L, null, null);
+		var fromV2 = upgrade.HandleSaveDataJSON(JsonConvert.SerializeObject(v2));
+		Assert.NotNull(fromV2);
+		Assert.Equal(3, fromV2.version);
+	}
+
+	[Fact]
+	public void EncryptedSaveReadsBackWithItsKeyAndSurvivesARestart()
+	{
+		Boot();
+		const string json = "{\"coins\":42,\"name\":\"ü\"}";
+		var encrypted = Save.EncryptString(json);
+		Assert.NotEqual(Encoding.UTF8.GetBytes(json), encrypted);
+		Assert.Equal(json, Save.DecryptString(encrypted));
+
+		var coinsBefore = Save.Coins;
+		Save.AddCoins(250, CoinSourceReason.Cheating, "test");
+		Save.ResaveOptions();
+		Assert.Equal(DataPath + "/save.dat", Save.SaveDataPath);
+		var text = File.ReadAllText(Save.SaveDataPath);
+		Assert.DoesNotContain("\"coins\"", text);
+		Assert.ThrowsAny<JsonException>(() => JsonConvert.DeserializeObject<Dictionary<string, object>>(text));
+
+		Restart();
+		Assert.Equal(coinsBefore + 250, Save.Coins);
+	}
+
+	[Fact]
+	public void CloudMergeTakesHigherLevelOrsUnlocksAndKeepsMaxHighscores()
+	{
+		Boot();
+		var knight = ResourcesManager.GetAllPlayers().First(p => p.id == "knight");
+		var locked = ResourcesManager.GetAllPlayers().First(p => !Save.IsHeroUnlocked(p));
+		Save.SetTutorialCompleted(TutorialStage.Completed);
+		TutorialManager.LoadTutorialCompleted(TutorialStage.Completed); // highscores are not kept during the tutorial
+		Save.SaveHighscore(knight, 500);
+		Assert.Equal(500, Save.GetHighscore(knight));
+		Assert.Equal(1, Save.Level);
+
+		var cloudChars = new Dictionary<string, CharacterSaveDataV2>
+		{
+			{ knight.id, new CharacterSaveDataV2 { unlocked = false, highscore = 200 } },
+			{ locked.id, new CharacterSaveDataV2 { unlocked = true, highscore = 700 } },
+		};
+		var cloud = new SaveDataV2(3, "1.0.0", 4, 2, 3, 10, 5, false, "knight", cloudChars,
+			null, null, new StatsSaveDataV2(null, null), null, false, false, 0L, null, null);
+		Yodo1U3diCloud.saveToCloud("DefaultCloudData", JsonConvert.SerializeObject(cloud));
+
+		SyncResult? result = null;
+		bool signedIn = false;
+		Yodo1Manager.Instance.UserLogin((s, cancelled) => signedIn = s);
+		Assert.True(EngineLoop.RunUntil(() => signedIn, 10));
+		Assert.True(Yodo1Manager.Instance.UserIsSignedIn());
+		Save.SyncData(r => result = r, true, true);
+		Assert.True(EngineLoop.RunUntil(() => result != null, 10));
+		Assert.Equal(SyncResult.LoadComplete, result);
+
+		Assert.Equal(4, Save.Level);
+		Assert.Equal(2, Save.LevelKeys);
+		Assert.Equal(3, Save.RewardedLevel);
+		Assert.True(Save.IsHeroUnlocked(knight));
+		Assert.True(Save.IsHeroUnlocked(locked));
+		Assert.Equal(500, Save.GetHighscore(knight));
+		Assert.Equal(700, Save.GetHighscore(locked));
+	}
+
+	static Quest MakeQuest(string id, int dataId, int goal, int keys = 1, string target = "", string preQuestId = "")
+	{
+		return new Quest(id, dataId, false, keys, 0, goal, target, preQuestId);
+	}
+
+	static void SetContinueUsed(bool used)
+	{
+		typeof(InterfaceManager).GetProperty("ContinueUsed").SetValue(InterfaceManager.Instance, used);
+	}
+
+	[Fact]
+	public void QuestEventsAdvanceMatchingQuestsClampAndComplete()
+	{
+		Boot();
+		var monsters = MakeQuest("a", 1, 3);          // DefeatMonster
+		var rooms = MakeQuest("b", 2, 3);             // CompleteRoom
+		QuestsManager.LoadQuests(new QuestSaveDataV2("1.0", new List<Quest> { monsters, rooms }, 0, 0));
+
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonster, null, 1));
+		Assert.Equal(1, monsters.currentProgress);
+		Assert.Equal(0, rooms.currentProgress);
+		Assert.False(monsters.completed);
+
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonster, null, 10));
+		Assert.Equal(3, monsters.currentProgress);
+		Assert.True(monsters.completed);
+
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonster, null, 1));
+		Assert.Equal(3, monsters.currentProgress);
+	}
+
+	[Fact]
+	public void QuestIsBlockedByUnfinishedPreQuestReviveRuleAndWrongHero()
+	{
+		Boot();
+		var boss = MakeQuest("boss", 10, 5);                                  // DefeatBoss
+		var shield = MakeQuest("shield", 17, 5, preQuestId: "boss");          // DefeatBossShield after boss
+		var noRevive = MakeQuest("drop", 13, 5);                              // DefeatMonsterDrop, NoRevive
+		var needRevive = MakeQuest("rev", 15, 5);                             // DefeatBossNoAttack, NeedRevive
+		var players = ResourcesManager.GetAllPlayers().Where(p => !p.isDummy).ToList();
+		var hero = players[0];
+		var other = players.First(p => p.localizationID != hero.localizationID);
+		var asHero = MakeQuest("as", 8, 5, target: hero.localizationID);     // CompleteRoomNoBack, Specify
+		QuestsManager.LoadQuests(new QuestSaveDataV2("1.0", new List<Quest> { boss, shield, noRevive, needRevive, asHero }, 0, 0));
+
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatBossShield), hero);
+		Assert.Equal(0, shield.currentProgress);
+		boss.completed = true;
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatBossShield), hero);
+		Assert.Equal(1, shield.currentProgress);
+
+		SetContinueUsed(false);
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonsterDrop), hero);
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatBossNoAttack), hero);
+		Assert.Equal(1, noRevive.currentProgress);
+		Assert.Equal(0, needRevive.currentProgress);
+		SetContinueUsed(true);
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonsterDrop), hero);
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatBossNoAttack), hero);
+		Assert.Equal(1, noRevive.currentProgress);
+		Assert.Equal(1, needRevive.currentProgress);
+
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.CompleteRoomNoBack), other);
+		Assert.Equal(0, asHero.currentProgress);
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.CompleteRoomNoBack), hero);
+		Assert.Equal(1, asHero.currentProgress);
+	}
+
+	[Fact]
+	public void CompletedQuestPaysKeysOneByOneAndLevelsUpWithOverflow()
+	{
+		Boot();
+		Assert.Equal(1, Save.Level);
+		var need = QuestsManager.GetQuestLevelData(1).NeedKeys; // 3
+		var quest = MakeQuest("k", 1, 1, keys: 2);
+		QuestsManager.LoadQuests(new QuestSaveDataV2("1.0", new List<Quest> { quest }, 0, 0));
+		Assert.False(quest.ShouldRewardPlayer(true));
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonster));
+
+		Assert.True(quest.ShouldRewardPlayer(true));
+		Assert.Equal(1, quest.keyReward);
+		Assert.Equal(1, Save.LevelKeys);
+		Assert.False(quest.rewarded);
+		Assert.True(quest.ShouldRewardPlayer(true));
+		Assert.True(quest.rewarded);
+		Assert.Equal(2, Save.LevelKeys);
+		Assert.False(quest.ShouldRewardPlayer(true));
+
+		int levelSeen = 0;
+		Save.onLevelChanged += l => levelSeen = l;
+		Assert.Equal(1, Save.AddLevelKeys(need - 2 + 1)); // 2 held + 2 added = need + 1
+		Assert.Equal(2, Save.Level);
+		Assert.Equal(2, levelSeen);
+		Assert.Equal(0, Save.LevelKeys);
+		Assert.Equal(-1, Save.AddLevelKeys(1));
+		Assert.Equal(1, Save.LevelKeys);
+	}
+
+	[Fact]
+	public void StatsAddUpPerTypeAndGridObjectAndSumWithoutId()
+	{
+		var stats = new StatsSaveDataV2(null, null);
+		var slime = new GameObject("Slime").AddComponent<GridObject>();
+		slime.id = "slime";
+		var bat = new GameObject("Bat").AddComponent<GridObject>();
+		bat.id = "bat";
+
+		stats.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonster, slime));
+		stats.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonster, slime));
+		stats.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonster, bat));
+		stats.HandleQuestEvent(new QuestEvent(QuestEventType.DefeatMonster));
+		stats.HandleQuestEvent(new QuestEvent(QuestEventType.CompleteRoom));
+
+		Assert.Equal(2, stats.GetStatAmount(QuestEventType.DefeatMonster, "slime"));
+		Assert.Equal(1, stats.GetStatAmount(QuestEventType.DefeatMonster, bat));
+		Assert.Equal(4, stats.GetStatAmount(QuestEventType.DefeatMonster));
+		Assert.Equal(4, stats.GetStatAmount(QuestEventType.DefeatMonster, ""));
+		Assert.Equal(1, stats.GetStatAmount(QuestEventType.CompleteRoom));
+		Assert.Equal(0, stats.GetStatAmount(QuestEventType.DefeatBoss, "slime"));
+	}
+
+	[Fact]
+	public void PoolReusesReturnedObjectsAndTrimsExtrasDownToTheCap()
+	{
+		Boot();
+		var prefab = new GameObject("Crate").AddComponent<PoolableObject>();
+		prefab.id = "test_crate";
+		var pool = ResourcesManager.Instance;
+
+		var first = ResourcesManager.InstantiatePoolable(prefab);
+		first.BecomePoolableAndDisableComponents();
+		ResourcesManager.PoolAllObjectsAndClearOverload(0);
+		int pooled = pool.pooled, created = pool.created;
+		var again = ResourcesManager.InstantiatePoolable(prefab);
+		Assert.Same(first, again);
+		Assert.Equal(pooled + 1, pool.pooled);
+		Assert.Equal(created, pool.created);
+
+		var copies = new List<PoolableObject> { again };
+		for (int i = 0; i < 5; i++) copies.Add(ResourcesManager.InstantiatePoolable(prefab));
+		foreach (var c in copies) c.BecomePoolableAndDisableComponents();
+		SceneSettings.Set(pool, "clearAlways", true);
+		created = pool.created;
+		ResourcesManager.PoolAllObjectsAndClearOverload(0);
+		EngineLoop.RunFrames(5);
+
+		// No cap configured: the cap becomes a third of the 6 pooled copies.
+		Assert.Equal(2, copies.Count(c => c != null));
+		Assert.Equal(4, copies.Count(c => c == null));
+		Assert.True(created - pool.created >= 4);
+	}
+}
