@@ -112,10 +112,10 @@ public static class DalritoHelper
 		}
 	}
 
-	/// <summary>Makes the component's transform a child of the parent, resetting the chosen parts of its local placement.</summary>
-	public static T AttachTo<T>(this T component, Transform parent, bool setPosition = false, bool setRotation = false, bool setScale = false) where T : Component
+	/// <summary>Makes the component's transform a child of the parent's, resetting the chosen parts of its local placement.</summary>
+	public static T AttachTo<T>(this T component, Component parent, bool setPosition = false, bool setRotation = false, bool setScale = false) where T : Component
 	{
-		component.transform.SetParent(parent, false);
+		component.transform.SetParent(parent.transform, false);
 		component.ResetLocal(setPosition, setRotation, setScale);
 		return component;
 	}

@@ -70,6 +70,10 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	[SerializeField]
 	private LanguageFont[] languageFonts;
 
+	[Header("Colours")]
+	/// <summary>The colour of a highlighted icon, e.g. a quest key once earned.</summary>
+	public Color lightColor = Color.white;
+
 	[Header("Debug")]
 	/// <summary>Lets unfinished quests pay out their keys, so a new set of quests comes at once; only in builds with cheats.</summary>
 	[SerializeField]
@@ -84,7 +88,6 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	private readonly HashSet<InterfaceScreen> exitingScreens = new HashSet<InterfaceScreen>();
 	private InterfaceScreen enterAfterExit;
 	private InterfaceScreen enterAfterExitPrevious;
-	private bool runInProgress;
 
 	private Dictionary<SystemLanguage, Dictionary<string, string>> table;
 	private SystemLanguage? currentLanguage;
@@ -92,6 +95,12 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	public InterfaceScreen CurrentScreen { get; private set; }
 	public InterfaceScreen PreviousScreen { get; private set; }
 	public RestartOverlay RestartOverlay { get { return restartOverlay; } }
+
+	/// <summary>Before a run, during one (Running), or after it ended on its results.</summary>
+	public InterfaceState currentState { get; private set; }
+
+	/// <summary>Whether the hero takes the player's moves; the pause screen sets it.</summary>
+	public bool PlayerCanMove { get; set; } = true;
 
 	/// <summary>Whether the player was revived (Continue, then back to Gameplay) in the current run.</summary>
 	public bool ContinueUsed { get; private set; }
@@ -203,6 +212,14 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	{
 		Debug.Log("Hero unlocked: " + playerID + (newCharacter ? " (new)" : " (already owned)"));
 		TransitionToScreenType(InterfaceScreenType.CharacterUnlocked);
+	}
+
+	/// <summary>Shows a tip (localization ids of its title and text) on the GameTip screen.</summary>
+	public void TransitionToTip(string title, string content, bool center = false, bool enforceEnglish = false)
+	{
+		var tipScreen = (TipInterfaceScreen)GetScreen(InterfaceScreenType.GameTip);
+		tipScreen.SetTip(title, content, center, enforceEnglish);
+		TransitionToScreen(tipScreen);
 	}
 
 	public void TransitionBackToPreviousScreen()
@@ -333,10 +350,7 @@ public class InterfaceManager : Singleton<InterfaceManager>
 				restartOverlay.TransitionOut();
 			}
 		}
-		if (backButton != null)
-		{
-			backButton.SetVisibleAndInteractable(screen.displayBackButton);
-		}
+		DisplayBackButton(screen.displayBackButton);
 		if (optionsButton != null)
 		{
 			optionsButton.SetVisibleAndInteractable(screen.displayOptionsButton);
@@ -351,9 +365,9 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	{
 		if (next.type == InterfaceScreenType.Gameplay)
 		{
-			if (!runInProgress)
+			if (currentState != InterfaceState.Running)
 			{
-				runInProgress = true;
+				currentState = InterfaceState.Running;
 				ContinueUsed = false;
 			}
 			else if (previous != null && previous.type == InterfaceScreenType.Continue)
@@ -361,13 +375,17 @@ public class InterfaceManager : Singleton<InterfaceManager>
 				ContinueUsed = true;
 			}
 		}
-		else if (runInProgress && (next.type == InterfaceScreenType.ScoreResults || next.type == InterfaceScreenType.GameOverActions || next.type == InterfaceScreenType.StartOfRun))
+		else if (currentState == InterfaceState.Running && (next.type == InterfaceScreenType.ScoreResults || next.type == InterfaceScreenType.GameOverActions || next.type == InterfaceScreenType.StartOfRun))
 		{
-			runInProgress = false;
+			currentState = next.type == InterfaceScreenType.StartOfRun ? InterfaceState.ReadyToStart : InterfaceState.AfterDeath;
 			if (onRunComplete != null)
 			{
 				onRunComplete();
 			}
+		}
+		else if (next.type == InterfaceScreenType.StartOfRun)
+		{
+			currentState = InterfaceState.ReadyToStart;
 		}
 	}
 
@@ -380,6 +398,15 @@ public class InterfaceManager : Singleton<InterfaceManager>
 		else
 		{
 			TransitionBackToPreviousScreen();
+		}
+	}
+
+	/// <summary>Shows or hides the back button over the current screen.</summary>
+	public void DisplayBackButton(bool show)
+	{
+		if (backButton != null)
+		{
+			backButton.SetVisibleAndInteractable(show);
 		}
 	}
 
@@ -416,6 +443,27 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	public void ShowWaiting(bool show)
 	{
 		waitingOverlay.SetVisibleAndInteractable(show);
+	}
+
+	/// <summary>
+	/// Schedules the local notifications again: that the daily gift is ready and that new quests
+	/// have come, at their times. None while the player turned notifications off.
+	/// </summary>
+	public void ScheduleQuestNotifications()
+	{
+		Yodo1Manager.Instance.CancelAllNotification();
+		if (SaveManager.Instance.DisabledNotifications)
+		{
+			return;
+		}
+		if (SaveManager.Instance.DailyChestTimer.HasValue)
+		{
+			Yodo1Manager.Instance.SendNotification(GetLocalizedString("gift_notifications_body"), SaveManager.Instance.DailyChestTimer.Value);
+		}
+		if (QuestsManager.NewQuestsTime.HasValue)
+		{
+			Yodo1Manager.Instance.SendNotification(GetLocalizedString("quest_notifications_body"), QuestsManager.NewQuestsTime.Value);
+		}
 	}
 
 	public void TryShowInGamePush()
@@ -577,6 +625,12 @@ public class InterfaceManager : Singleton<InterfaceManager>
 			}
 		}
 		return result;
+	}
+
+	/// <summary>Each language of the table with its own name for itself (its text of language_name).</summary>
+	public Dictionary<SystemLanguage, string> LanguageNames
+	{
+		get { return Table.ToDictionary(x => x.Key, x => x.Value.ContainsKey("language_name") ? x.Value["language_name"] : x.Key.ToString()); }
 	}
 
 	/// <summary>The language texts are shown in; setting it saves it as the player's choice and refreshes every text.</summary>

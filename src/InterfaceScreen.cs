@@ -129,12 +129,13 @@ public class InterfaceScreen : MonoBehaviour
     protected virtual void EnterTransition(bool instant)
     {
         // The transition sound plays when the delay ends, not when it starts. An instant
-        // transition uses a delay of zero.
+        // transition uses a delay of zero. The delay is real time, so a screen that stops the
+        // game's time (pause, cheats) still enters and leaves.
         CoAnimator.Callback(() =>
         {
             PlayTransitionSound(true);
             EnterTransitionCompleted();
-        }, instant ? 0 : EnterDuration);
+        }, instant ? 0 : EnterDuration, true);
     }
 
     protected void EnterTransitionCompleted()
@@ -191,7 +192,7 @@ public class InterfaceScreen : MonoBehaviour
         {
             PlayTransitionSound(false);
             ExitTransitionCompleted();
-        }, instant ? 0 : ExitDuration);
+        }, instant ? 0 : ExitDuration, true);
     }
 
     protected void ExitTransitionCompleted()

@@ -1,5 +1,4 @@
 using GameAnalyticsSDK;
-using DalritoCore;
 using UnityEngine;
 using UnityEngine.UI;
 

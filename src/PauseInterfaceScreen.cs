@@ -1,4 +1,3 @@
-using DalritoCore;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -193,7 +193,7 @@ public class QuestPanel : MonoBehaviour
             Refresh(false, keyReward - 1);
         }, offset);
         // Evaluated now, before the delayed callback runs.
-        return this.quest.ShouldRewardPlayer(pretend: true);
+        return this.quest.ShouldRewardPlayer(awardKeys: false);
     }
     public bool AnimateAndReward(float offset, bool rewardPlayer)
     {
@@ -271,7 +271,7 @@ public class QuestPanel : MonoBehaviour
                                 action: null
                             );
                         }
-                        Yodo1Manager.Instance.AnalyticsEvent(success ? AnalyticsType.RewardVideoAdCompleted : AnalyticsType.RewardVideoAdFailed, "replaceQuest");
+                        Yodo1Manager.Instance.AnalyticsEvent(success ? AnalyticsType.EventAdFinish : AnalyticsType.EventAdFailed, "replaceQuest");
                     }
                 );
             }

@@ -222,6 +222,49 @@ public class QuestsManager : Singleton<QuestsManager>
 	}
 
 	/// <summary>
+	/// The current set.
+	/// </summary>
+	public static List<Quest> CurrentQuests
+	{
+		get { return Instance.quests; }
+	}
+
+	/// <summary>
+	/// When the next set comes; null while a quest of the set has not paid out its keys.
+	/// </summary>
+	public static DateTime? NewQuestsTime
+	{
+		get { return Instance.endTime == 0L ? (DateTime?)null : DateTime.FromBinary(Instance.endTime); }
+	}
+
+	/// <summary>
+	/// Swaps a quest of the set for a new one of its difficulty (of any, when none is left), with an
+	/// event no quest of the set has, and saves; null when there is none.
+	/// </summary>
+	public static Quest ReplaceQuest(Quest quest)
+	{
+		var instance = Instance;
+		int index = instance.quests.IndexOf(quest);
+		if (index < 0)
+		{
+			return null;
+		}
+		var data = instance.PickQuestData(instance.quests, 1, quest.Data.Difficulty) ?? instance.PickQuestData(instance.quests, 1, null);
+		if (data == null)
+		{
+			return null;
+		}
+		var newQuest = instance.CreateQuest(data, string.Empty);
+		instance.quests[index] = newQuest;
+		Debug.Log("Quest replaced: " + newQuest.Data.Type + " " + newQuest.progressGoal);
+		if (onNewQuestsGenerated != null)
+		{
+			onNewQuestsGenerated();
+		}
+		return newQuest;
+	}
+
+	/// <summary>
 	/// Once every quest of the set has paid out its keys, the next set is due after the cooldown.
 	/// </summary>
 	public static void UpdateNewQuestsTime()

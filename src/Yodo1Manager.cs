@@ -110,6 +110,17 @@ public class Yodo1Manager : Singleton<Yodo1Manager>
 
 	public bool NotificationSupport { get { return Yodo1Bridge.NotificationSupport; } }
 
+	public void CancelAllNotification()
+	{
+		Yodo1Bridge.CancelAllNotification();
+	}
+
+	/// <summary>A local notification with the text, shown at the date.</summary>
+	public void SendNotification(string content, DateTime date)
+	{
+		Yodo1Bridge.SendNotification(content, date);
+	}
+
 	public bool RecordingSupport { get { return Yodo1Bridge.RecordingSupport; } }
 
 	public void OpenShareDialog(string shareText, Texture2D texture = null)

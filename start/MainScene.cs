@@ -37,12 +37,25 @@ public static class MainScene
 		make("RecordingManager", new[] { typeof(RecordingManager) });
 		make("PlayerManager", new[] { typeof(PlayerManager) });
 		make("StartupManager", new[] { typeof(StartupManager) });
+		make("PlayMovieManager", new[] { typeof(PlayMovieManager) });
 		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }));
 		foreach (var go in objects) foreach (var t in go.GetComponentsInChildren<Transform>(true)) FillReferences(t.gameObject, 0);
 		SceneSettings.Apply(save.GetComponent<SaveManager>());
 		pool.onPoolProgress += p => Debug.Log("Loading: " + (p * 100).ToString("F0") + "%");
 		foreach (var go in objects) go.SetActive(true);
 	}
+
+	/// <summary>The screen types that have a class of their own.</summary>
+	static readonly Dictionary<InterfaceScreenType, Type> ScreenClasses = new Dictionary<InterfaceScreenType, Type>
+	{
+		{ InterfaceScreenType.StartOfRun, typeof(StartOfRunInterfaceScreen) },
+		{ InterfaceScreenType.Options, typeof(OptionsInterfaceScreen) },
+		{ InterfaceScreenType.LanguageSelect, typeof(LanguageSelectInterfaceScreen) },
+		{ InterfaceScreenType.PauseGameplay, typeof(PauseInterfaceScreen) },
+		{ InterfaceScreenType.Cheat, typeof(CheatsInterfaceScreen) },
+		{ InterfaceScreenType.Quests, typeof(QuestsInterfaceScreen) },
+		{ InterfaceScreenType.GameTip, typeof(TipInterfaceScreen) },
+	};
 
 	/// <summary>The interface: a screen per screen type (a plain InterfaceScreen where the type has no
 	/// class of its own) and the pieces the interface manager shows for every screen.</summary>
@@ -59,11 +72,15 @@ public static class MainScene
 		foreach (InterfaceScreenType type in Enum.GetValues(typeof(InterfaceScreenType)))
 		{
 			if (type == InterfaceScreenType.Unknown) continue;
-			var screen = (InterfaceScreen)child(type + " Screen", new[] { type == InterfaceScreenType.StartOfRun ? typeof(StartOfRunInterfaceScreen) : typeof(InterfaceScreen) });
+			var screen = (InterfaceScreen)child(type + " Screen", new[] { ScreenClasses.TryGetValue(type, out var screenClass) ? screenClass : typeof(InterfaceScreen) });
 			screen.type = type;
 			screen.displayGameplayInterface = type == InterfaceScreenType.Gameplay;
 			screen.displayCoins = screen.displayLevel = screen.displayLogo = screen.requiresLogoTransition = type == InterfaceScreenType.StartOfRun;
 		}
+		var questPanel = new GameObject("Quest Panel", typeof(CanvasGroup), typeof(QuestPanel));
+		questPanel.transform.SetParent(root.GetComponentInChildren<QuestsInterfaceScreen>(true).transform, false);
+		questPanel.SetActive(false);
+		SceneSettings.Set(root.GetComponentInChildren<QuestsInterfaceScreen>(true), "questPanelPrefab", questPanel.GetComponent<QuestPanel>());
 		var underlay = (InterfaceUnderlay)child("Underlay", new[] { typeof(UnityEngine.UI.Image), typeof(InterfaceUnderlay) });
 		SceneSettings.Set(underlay, "lightUnderlayColor", new Color(0, 0, 0, 0.3f));
 		SceneSettings.Set(underlay, "darkUnderlayColor", new Color(0, 0, 0, 0.6f));

@@ -517,6 +517,10 @@ using UnityEngine;
   /// Unspecified shifts the rest by one: Fast is 1 here but 0 in RentenorDungeon.QualityLevel.
   /// </summary>
   Unspecified,
+  /// <summary>
+  /// The same value as Unspecified: no quality chosen, so the device's level is used.
+  /// </summary>
+  AutoDetermine = Unspecified,
   Fast,
   Normal,
   Extra,
