@@ -737,45 +737,35 @@ namespace UnityEngine
 		Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch
-	{
-		public int fingerId, tapCount;
-		public Vector2 position, deltaPosition, rawPosition;
-		public float deltaTime;
-		public TouchPhase phase;
-	}
-
-	/// <summary>No input device: nothing is ever pressed, touched or moved.</summary>
+	/// <summary>
+	/// Stand-in for the engine's input: there is no device, so a key is down only when the start (or a
+	/// test) presses it with PressKey. A pressed key is held down for one frame, the next
+	/// EngineLoop.Step: GetKeyDown and GetKey answer true then, and GetAxisRaw("Horizontal") reads
+	/// LeftArrow as -1 and RightArrow as 1. Buttons are never held.
+	/// </summary>
 	public static class Input
 	{
-		public static bool multiTouchEnabled { get; set; }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-		public static bool anyKey { get { return false; } }
-		public static bool anyKeyDown { get { return false; } }
-		public static bool touchSupported { get { return false; } }
-		public static bool mousePresent { get { return false; } }
-		public static string inputString { get { return ""; } }
+		static readonly List<KeyCode> pressed = new List<KeyCode>(), down = new List<KeyCode>();
 
-		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
+		/// <summary>Holds the key down for the next frame.</summary>
+		public static void PressKey(KeyCode key) { pressed.Add(key); }
+
+		/// <summary>Called by EngineLoop.Step as a frame begins: the keys pressed since the last frame are down in this one.</summary>
+		internal static void NextFrame()
+		{
+			down.Clear();
+			down.AddRange(pressed);
+			pressed.Clear();
+		}
+
+		public static float GetAxisRaw(string axisName)
+		{
+			return axisName != "Horizontal" ? 0f : (GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) ? 1f : 0f);
+		}
+
 		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetKey(string name) { return false; }
-		public static bool GetKeyDown(string name) { return false; }
-		public static bool GetKeyUp(string name) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetKey(KeyCode key) { return down.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 	}
 
 	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }

@@ -36,7 +36,8 @@ namespace UnityEngine
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static void Unregister(GameObject go) { objects.Remove(go); }
 
-		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed && !g.isAsset).ToList(); }
+		/// <summary>The scene's objects, active or not, in the order they were made.</summary>
+		public static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed && !g.isAsset).ToList(); }
 
 		/// <summary>Runs one frame: Start, Update, timers, coroutines, LateUpdate, end of frame, then destroys.</summary>
 		public static void Step()
@@ -46,6 +47,7 @@ namespace UnityEngine
 			deltaTime = FrameStep * timeScale;
 			unscaledTime += unscaledDeltaTime;
 			time += deltaTime;
+			Input.NextFrame();
 
 			RunStarts();
 			foreach (var b in LiveBehaviours()) if (b.started && b.isActiveAndEnabled) CallMessage(b, "Update");
