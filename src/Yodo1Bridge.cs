@@ -273,7 +273,7 @@ public class Yodo1Bridge : MonoBehaviour
 				
 				Yodo1U3dPayment.sendGoods(orderId);
 			} else {
-				Singleton<CollusionManager>.Instance.onPurchaseResult(heroId, false);
+				if (Singleton<CollusionManager>.Instance.onPurchaseResult != null) Singleton<CollusionManager>.Instance.onPurchaseResult(heroId, false);
 			}
 			Singleton<InterfaceManager>.Instance.ShowWaiting(false);
 		});

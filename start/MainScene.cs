@@ -77,7 +77,7 @@ public static class MainScene
 			screen.displayGameplayInterface = type == InterfaceScreenType.Gameplay;
 			screen.displayCoins = screen.displayLevel = screen.displayLogo = screen.requiresLogoTransition = type == InterfaceScreenType.StartOfRun;
 		}
-		var questPanel = new GameObject("Quest Panel", typeof(CanvasGroup), typeof(QuestPanel));
+		var questPanel = new GameObject("Quest Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(QuestPanel));
 		questPanel.transform.SetParent(root.GetComponentInChildren<QuestsInterfaceScreen>(true).transform, false);
 		questPanel.SetActive(false);
 		SceneSettings.Set(root.GetComponentInChildren<QuestsInterfaceScreen>(true), "questPanelPrefab", questPanel.GetComponent<QuestPanel>());
@@ -130,6 +130,9 @@ public static class MainScene
 			child.transform.SetParent(owner.transform, false);
 			if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) child.SetActive(false);
 			if (type == typeof(GameObject)) return child;
+			// Interface pieces sit on a RectTransform; a progress bar sizes its bar, its first child.
+			if (typeof(UIBehaviour).IsAssignableFrom(type)) child.AddComponent<RectTransform>();
+			if (type == typeof(ProgressBar)) new GameObject("Bar", typeof(RectTransform)).transform.SetParent(child.transform, false);
 			var component = type == typeof(Transform) ? child.transform : child.AddComponent(type);
 			FillReferences(child, depth + 1);
 			return component;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// Taps: the engine's event system, as a stand-in. A tap calls the handler a scene wires to a button:
@@ -56,10 +57,11 @@ public static class Taps
 		{
 			var go = GameObject.Find(string.Join(" ", words.Take(k)));
 			string argument = k + 1 < words.Length ? string.Join(" ", words.Skip(k + 1)) : null;
+			// A pointer handler (OnPointerClick of a button made from code) gets the event system's data.
 			var target = go == null ? null : go.GetComponents<Component>().Select(c => new { c, m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-				.FirstOrDefault(m => m.Name == words[k] && m.GetParameters().Length == (argument == null ? 0 : 1)) }).FirstOrDefault(x => x.m != null);
+				.FirstOrDefault(m => m.Name == words[k] && (m.GetParameters().Length == (argument == null ? 0 : 1) || argument == null && IsEventData(m))) }).FirstOrDefault(x => x.m != null);
 			if (target == null) continue;
-			object[] args = null;
+			object[] args = IsEventData(target.m) && argument == null ? new object[] { new PointerEventData(EventSystem.current) } : null;
 			if (argument != null)
 			{
 				object value = Parse(argument, target.m.GetParameters()[0].ParameterType);
@@ -75,6 +77,11 @@ public static class Taps
 			return;
 		}
 		Debug.LogError("Tap: no active scene object with such a public method: " + tap);
+	}
+
+	static bool IsEventData(MethodInfo m)
+	{
+		return m.GetParameters().Length == 1 && typeof(BaseEventData).IsAssignableFrom(m.GetParameters()[0].ParameterType);
 	}
 
 	/// <summary>The argument as the parameter's type: a number, true/false, a text, an enum value by name,
