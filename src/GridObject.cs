@@ -86,6 +86,10 @@ public class GridObject : PoolableObject
 	/// </summary>
 	public override void BecomePoolableAndDisableComponents()
 	{
+		if (room != null)
+		{
+			room.RemoveGridObject(this);
+		}
 		room = null;
 		base.BecomePoolableAndDisableComponents();
 	}

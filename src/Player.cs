@@ -49,6 +49,69 @@ public class Player : GridObject
 	/// </summary>
 	public Transform[] CostumeIdleDisplays = new Transform[0];
 
+	[Header("Character select")]
+	/// <summary>
+	/// What the hero shows off toward each direction, in the order of IntVector2.cardinalDirections
+	/// (up, right, down, left).
+	/// </summary>
+	[SerializeField]
+	private CharacterSelectDisplay[] characterSelectDisplays = { new CharacterSelectDisplay(), new CharacterSelectDisplay(), new CharacterSelectDisplay(), new CharacterSelectDisplay() };
+	/// <summary>
+	/// The enemies above and below (left and right) are woken together.
+	/// </summary>
+	public bool downAndUpDisplaySimultaneous;
+	public bool leftAndRightDisplaySimultaneous;
+	/// <summary>
+	/// Seconds to wait before turning to the next direction; -1 keeps the screen's.
+	/// </summary>
+	public float turnWaitTimeOverride = -1f;
+
+	private Animator _animator;
+	private bool powersReady;
+
+	public Animator animator
+	{
+		get
+		{
+			if (_animator == null) _animator = GetComponent<Animator>();
+			return _animator;
+		}
+	}
+
+	public CharacterSelectDisplay GetCharacterSelectDisplayForDirection(IntVector2 direction)
+	{
+		return characterSelectDisplays[System.Array.IndexOf(IntVector2.cardinalDirections, direction)];
+	}
+
+	/// <summary>
+	/// Readies the hero's power (its "power ready" animation); ExecutePowers then lets it go and
+	/// InterruptPowers calls it off. Both do nothing when no power is ready.
+	/// </summary>
+	public void ReadyPowers()
+	{
+		powersReady = true;
+		animator.SetTriggerIfExists("power ready");
+	}
+
+	public void ExecutePowers()
+	{
+		EndPowers("power execute");
+	}
+
+	public void InterruptPowers()
+	{
+		EndPowers("power interrupt");
+	}
+
+	private void EndPowers(string trigger)
+	{
+		if (powersReady)
+		{
+			powersReady = false;
+			animator.SetTriggerIfExists(trigger);
+		}
+	}
+
 	/// <summary>
 	/// The highest level the hero's rewards go to: 1 plus one level per reward.
 	/// </summary>
@@ -130,4 +193,16 @@ public class Player : GridObject
 		isDummy = false;
 		base.BecomeActiveFromPool();
 	}
+}
+
+/// <summary>
+/// What a hero does on the character select screen toward one direction: its action, the seconds
+/// before it, and the seconds before the enemies of that direction are woken.
+/// </summary>
+[System.Serializable]
+public class CharacterSelectDisplay
+{
+	public CharacterSelectAction characterAction;
+	public float characterActionDelay;
+	public float enemyDelay;
 }
