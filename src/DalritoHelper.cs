@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Small helpers and extension methods used across the game: sequences, canvas groups,
-/// transforms and their children, layers and animators.
+/// transforms and their children, layers, animators and rects.
 /// </summary>
 public static class DalritoHelper
 {
@@ -170,6 +170,17 @@ public static class DalritoHelper
 	{
 		var engineObject = value as UnityEngine.Object;
 		return value == null || (!ReferenceEquals(engineObject, null) && engineObject == null);
+	}
+
+	public static float Area(this Rect rect)
+	{
+		return rect.width * rect.height;
+	}
+
+	/// <summary>A whole-numbered point of the rect, each as likely: x from xMin up to xMax, y from yMin up to yMax (not included).</summary>
+	public static IntVector2 RandomIntPointXY(this Rect rect)
+	{
+		return new IntVector2(UnityEngine.Random.Range(Mathf.FloorToInt(rect.xMin), Mathf.FloorToInt(rect.xMax)), UnityEngine.Random.Range(Mathf.FloorToInt(rect.yMin), Mathf.FloorToInt(rect.yMax)));
 	}
 
 	/// <summary>

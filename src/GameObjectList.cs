@@ -10,6 +10,11 @@ public class GameObjectList : ScriptableObject
 {
 	public List<GridObject> gridObjects = new List<GridObject>();
 
+	public int Count
+	{
+		get { return gridObjects.Count; }
+	}
+
 	/// <summary>
 	/// Any one of the list, each as likely; null for an empty list.
 	/// </summary>

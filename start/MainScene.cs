@@ -38,6 +38,11 @@ public static class MainScene
 		make("PlayerManager", new[] { typeof(PlayerManager) });
 		make("StartupManager", new[] { typeof(StartupManager) });
 		make("PlayMovieManager", new[] { typeof(PlayMovieManager) });
+		var ambience = make("AmbientEffectsManager", new[] { typeof(AmbientEffectsManager) }).GetComponent<AmbientEffectsManager>();
+		var theme = Resources.Load<EnvironmentTheme>("Lists/Environment/Standard/Dungeon/Dungeon Theme");
+		ambience.DefaultEnvironmentTheme = theme;
+		ambience.EnvironmentThemes = new[] { theme };
+		make("MaterialManager", new[] { typeof(MaterialManager) }).GetComponent<MaterialManager>().Materials = new[] { theme.TileAndWallsMaterial, theme.ColorizableGridObjectsMaterial };
 		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }));
 		foreach (var go in objects) foreach (var t in go.GetComponentsInChildren<Transform>(true)) FillReferences(t.gameObject, 0);
 		SceneSettings.Apply(save.GetComponent<SaveManager>());
