@@ -33,6 +33,14 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	private CanvasGroup waitingOverlay;
 	[SerializeField]
 	private InGamePushOverlay inGamePushOverlay;
+	/// <summary>White over the whole interface, shown for a moment by FlashWhite.</summary>
+	[SerializeField]
+	private CanvasGroup flashWhiteOverlay;
+	[SerializeField]
+	private float flashWhiteDuration = 0.5f;
+	/// <summary>The room where a newly unlocked hero is posed for the picture its share sends.</summary>
+	[SerializeField]
+	private HeroShareRoom heroShareRoom;
 	/// <summary>Shown on screens with displayBackButton; its click calls BackButtonClicked.</summary>
 	[SerializeField]
 	private CanvasGroup backButton;
@@ -73,6 +81,15 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	[Header("Colours")]
 	/// <summary>The colour of a highlighted icon, e.g. a quest key once earned.</summary>
 	public Color lightColor = Color.white;
+	/// <summary>The fill of a hero's experience bar, and of the bar of a hero at the highest level.</summary>
+	public Color ExperienceBarNormalColor = new Color(0.3f, 0.75f, 1f);
+	public Color ExperienceBarMaxedColor = new Color(1f, 0.8f, 0.2f);
+
+	[Header("Heroes")]
+	/// <summary>The icon and text of each level-up reward type (Unknown: no reward, and a locked one).</summary>
+	public LevelUpRewardInfo[] rewardInfos = new LevelUpRewardInfo[0];
+	/// <summary>Ids of heroes whose custom unlock (CustomHeroUnlock) was earned during the run.</summary>
+	public List<string> PlayersToUnlockAtEndOfRun = new List<string>();
 
 	[Header("Debug")]
 	/// <summary>Lets unfinished quests pay out their keys, so a new set of quests comes at once; only in builds with cheats.</summary>
@@ -95,6 +112,7 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	public InterfaceScreen CurrentScreen { get; private set; }
 	public InterfaceScreen PreviousScreen { get; private set; }
 	public RestartOverlay RestartOverlay { get { return restartOverlay; } }
+	public HeroShareRoom HeroShareRoom { get { return heroShareRoom; } }
 
 	/// <summary>Before a run, during one (Running), or after it ended on its results.</summary>
 	public InterfaceState currentState { get; private set; }
@@ -137,6 +155,10 @@ public class InterfaceManager : Singleton<InterfaceManager>
 		if (inGamePushOverlay != null)
 		{
 			inGamePushOverlay.gameObject.SetActive(false);
+		}
+		if (flashWhiteOverlay != null)
+		{
+			flashWhiteOverlay.SetVisibleAndInteractable(false);
 		}
 		if (backButton != null)
 		{
@@ -206,12 +228,31 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	}
 
 	/// <summary>
-	/// Shows the screen that announces an unlocked hero, new or old.
+	/// Shows the screen that announces an unlocked hero, new or old: it spawns the hero (with
+	/// skipIntro its parts come in at once) before it enters.
 	/// </summary>
-	public void TransitionToCharacterUnlock(string playerID, bool newCharacter = true)
+	public void TransitionToCharacterUnlock(string playerID, bool newCharacter = true, bool skipIntro = false)
 	{
 		Debug.Log("Hero unlocked: " + playerID + (newCharacter ? " (new)" : " (already owned)"));
-		TransitionToScreenType(InterfaceScreenType.CharacterUnlocked);
+		var unlockScreen = (CharacterUnlockedInterfaceScreen)GetScreen(InterfaceScreenType.CharacterUnlocked);
+		unlockScreen.PrepareToDisplayPlayer(playerID, newCharacter, skipIntro);
+		TransitionToScreen(unlockScreen);
+	}
+
+	/// <summary>Shows the reward of the level the hero has just reached.</summary>
+	public void TransitionToLevelUp(Player hero)
+	{
+		Debug.Log("Level up: " + hero.id);
+		var levelUpScreen = (LevelUpInterfaceScreen)GetScreen(InterfaceScreenType.LevelUp);
+		levelUpScreen.SetHero(hero);
+		TransitionToScreen(levelUpScreen);
+	}
+
+	/// <summary>Opens character select on the hero: it starts on the hero the save has selected.</summary>
+	public void TransitionToCharacterSelectWithNewCharacter(Player hero)
+	{
+		SaveManager.Instance.SetSelectedPlayer(hero.id);
+		TransitionToScreenType(InterfaceScreenType.CharacterSelect);
 	}
 
 	/// <summary>Shows a tip (localization ids of its title and text) on the GameTip screen.</summary>
@@ -469,6 +510,31 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	public void TryShowInGamePush()
 	{
 		inGamePushOverlay.Show();
+	}
+
+	/// <summary>Covers the interface in white at once, then fades the white out.</summary>
+	public void FlashWhite()
+	{
+		flashWhiteOverlay.alpha = 1f;
+		flashWhiteOverlay.LerpAlphaTo(0f, flashWhiteDuration);
+	}
+
+	/// <summary>Poses the hero in the share room for the picture that sharing the unlock sends.</summary>
+	public void CaptureSnapshotOfNewUnlockedHero(Player hero)
+	{
+		heroShareRoom.TakeSnapshot(hero);
+	}
+
+	/// <summary>The share dialog with the picture of the newly unlocked hero.</summary>
+	public void OpenShareNewHeroOverlay()
+	{
+		heroShareRoom.Share();
+	}
+
+	/// <summary>A new stand that shows a 3D object in the interface; the caller attaches it where it shows.</summary>
+	public TransformUIContainer GetNewTransformUIContainer()
+	{
+		return new GameObject("Transform UI Container", typeof(RectTransform)).AddComponent<TransformUIContainer>();
 	}
 
 	/// <summary>

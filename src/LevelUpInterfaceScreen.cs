@@ -136,8 +136,8 @@ public class LevelUpInterfaceScreen : InterfaceScreen
             }
             switch (rewardInfo.RewardType)
             {
-                // An Invalid reward only logs a warning. The screen is still shown.
-                case LevelUpRewardType.Invalid:
+                // An Unknown reward only logs a warning. The screen is still shown.
+                case LevelUpRewardType.Unknown:
                     Debug.LogWarning("Unknown level up reward type for " + hero + " at level " + heroLevel);
                     break;
             }

@@ -15,6 +15,11 @@ public class PlayerManager : Singleton<PlayerManager>
 	/// </summary>
 	[SerializeField]
 	private int[] experienceToLevelUp = new int[] { 100, 200, 350, 500, 700, 950, 1250, 1600, 2000 };
+	/// <summary>
+	/// A hero won again from the prize machine brings this share of the experience its level needs.
+	/// </summary>
+	[SerializeField]
+	private float duplicateExperienceShare = 0.5f;
 
 	/// <summary>
 	/// The hero in play; null outside a run.
@@ -66,6 +71,15 @@ public class PlayerManager : Singleton<PlayerManager>
 	{
 		int index = Mathf.Clamp(level - 1, 0, experienceToLevelUp.Length - 1);
 		return experienceToLevelUp[index];
+	}
+
+	/// <summary>
+	/// Experience a duplicate of a hero at the given level brings: duplicateExperienceShare of the
+	/// experience that level needs, so a duplicate moves a hero on as far at every level.
+	/// </summary>
+	public int GetExperienceToAddFromDuplicate(int level)
+	{
+		return Mathf.CeilToInt(GetExperienceToLevelUp(level) * duplicateExperienceShare);
 	}
 
 	/// <summary>

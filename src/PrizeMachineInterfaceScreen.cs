@@ -1,4 +1,3 @@
-using DalritoCore;
 using System.Linq;
 using System.Security.Cryptography;
 using GameAnalyticsSDK;
@@ -152,7 +151,7 @@ using UnityEngine.UI;
                 string unlock = "unknown";
                 // Labels the analytics event by the screen shown before this one: start, again,
                 // end, or unknown otherwise.
-                if (InterfaceManager.Instance.PreviousScreen.type == InterfaceScreenType.Undecided)
+                if (InterfaceManager.Instance.PreviousScreen.type == InterfaceScreenType.StartOfRun)
                 {
                     unlock = "start";
                 } 

@@ -79,6 +79,28 @@ public class Yodo1Manager : Singleton<Yodo1Manager>
 		}
 	}
 
+	public bool IsTicketInterstitialAdLoaded()
+	{
+		return Yodo1Bridge.IsTicketInterstitialAdLoaded();
+	}
+
+	public void ShowTicketInterstitialAd()
+	{
+		Yodo1Bridge.ShowTicketInterstitialAd();
+	}
+
+	// offerwall
+
+	public bool IsOfferwallReady()
+	{
+		return Yodo1Bridge.IsOfferwallReady();
+	}
+
+	public void ShowOfferwall()
+	{
+		Yodo1Bridge.ShowOfferwall();
+	}
+
 	// analytics
 
 	public void AnalyticsEvent(AnalyticsType eventName, string eventData = null)

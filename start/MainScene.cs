@@ -38,8 +38,15 @@ public static class MainScene
 		make("PlayerManager", new[] { typeof(PlayerManager) });
 		make("StartupManager", new[] { typeof(StartupManager) });
 		make("PlayMovieManager", new[] { typeof(PlayMovieManager) });
-		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }));
+		var shareRoom = make("Hero Share Room", new[] { typeof(HeroShareRoom) }).GetComponent<HeroShareRoom>();
+		var cameraPosition = new GameObject("Camera Position").transform;
+		cameraPosition.SetParent(shareRoom.transform, false);
+		cameraPosition.localPosition = new Vector3(0, 2, -4);
+		SceneSettings.Set(shareRoom, "cameraPositions", new[] { cameraPosition });
+		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }), shareRoom);
 		foreach (var go in objects) foreach (var t in go.GetComponentsInChildren<Transform>(true)) FillReferences(t.gameObject, 0);
+		// The share picture is 512 x 512.
+		((Camera)Get(shareRoom, "Camera")).targetTexture = new RenderTexture(512, 512, 16);
 		SceneSettings.Apply(save.GetComponent<SaveManager>());
 		pool.onPoolProgress += p => Debug.Log("Loading: " + (p * 100).ToString("F0") + "%");
 		foreach (var go in objects) go.SetActive(true);
@@ -55,11 +62,14 @@ public static class MainScene
 		{ InterfaceScreenType.Cheat, typeof(CheatsInterfaceScreen) },
 		{ InterfaceScreenType.Quests, typeof(QuestsInterfaceScreen) },
 		{ InterfaceScreenType.GameTip, typeof(TipInterfaceScreen) },
+		{ InterfaceScreenType.PrizeMachine, typeof(PrizeMachineInterfaceScreen) },
+		{ InterfaceScreenType.CharacterUnlocked, typeof(CharacterUnlockedInterfaceScreen) },
+		{ InterfaceScreenType.LevelUp, typeof(LevelUpInterfaceScreen) },
 	};
 
 	/// <summary>The interface: a screen per screen type (a plain InterfaceScreen where the type has no
 	/// class of its own) and the pieces the interface manager shows for every screen.</summary>
-	static void BuildInterface(GameObject root)
+	static void BuildInterface(GameObject root, HeroShareRoom shareRoom)
 	{
 		var manager = root.GetComponent<InterfaceManager>();
 		Func<string, Type[], Component> child = (name, types) =>
@@ -96,6 +106,15 @@ public static class MainScene
 		((RentenorButton)Get(dialog, "cancelButton")).onClick.AddListener(dialog.Cannel);
 		SceneSettings.Set(manager, "dialogOverlay", dialog);
 		SceneSettings.Set(manager, "inGamePushOverlay", child("In Game Push", new[] { typeof(CanvasGroup), typeof(InGamePushOverlay) }));
+		SceneSettings.Set(manager, "heroShareRoom", shareRoom);
+		manager.rewardInfos = Enum.GetValues(typeof(LevelUpRewardType)).Cast<LevelUpRewardType>()
+			.Select(t => new LevelUpRewardInfo { RewardType = t, Icon = Resources.Load<Sprite>("Interface/Reward " + t) }).ToArray();
+		// The prize machine stands in its poser's first child.
+		var prize = root.GetComponentInChildren<PrizeMachineInterfaceScreen>(true);
+		var poser = new GameObject("Machine Poser", typeof(RectTransform));
+		poser.transform.SetParent(prize.transform, false);
+		new GameObject("Machine Stand", typeof(RectTransform)).transform.SetParent(poser.transform, false);
+		SceneSettings.Set(prize, "machinePoserPrefab", poser.GetComponent<RectTransform>());
 	}
 
 	static object Get(object target, string field)
