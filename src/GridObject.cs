@@ -23,6 +23,13 @@ public class GridObject : PoolableObject
 	public Transform ScoreResultsDisplayPrefab;
 
 	/// <summary>
+	/// What the object is worth to the run's score when defeated, picked up or passed through.
+	/// </summary>
+	public GridObjectExperienceValue experience;
+
+	public ExperienceRewardType ExperienceType { get { return experience.Type; } }
+
+	/// <summary>
 	/// Raised each time the object is placed in a room, after room and gridPos are set.
 	/// </summary>
 	public Action<GridObject> OnInitialized;

@@ -28,19 +28,25 @@ public class Movement : MonoBehaviour
 
 	/// <summary>
 	/// Moves to the cell, keeping the facing, unless the cell is outside the room or something with
-	/// hearts (a hero, a monster, a blocker) stands there; forceMovement moves regardless. True
-	/// when it moved.
+	/// hearts (a hero, a monster, a blocker) or a blocking InteractableMovementBlocker stands there;
+	/// forceMovement moves regardless. True when it moved.
 	/// </summary>
 	public bool TryMoveTo(IntVector2 cell, bool visual = true, bool forceMovement = false)
 	{
 		Room room = gridObject.room;
 		bool inside = room != null && cell.x >= 0 && cell.y >= 0 && cell.x < room.dimensions.x && cell.y < room.dimensions.y;
-		if (!forceMovement && (!inside || room.gridObjects.Any(x => x != null && x.gridPos == cell && x.health != null)))
+		if (!forceMovement && (!inside || room.gridObjects.Any(x => x != null && x.gridPos == cell && (x.health != null || Blocks(x)))))
 		{
 			return false;
 		}
 		MoveTo(cell, visual, gridObject.facingDirection);
 		return true;
+	}
+
+	private static bool Blocks(GridObject gridObject)
+	{
+		InteractableMovementBlocker blocker = gridObject.GetComponent<InteractableMovementBlocker>();
+		return blocker != null && blocker.blockMovement;
 	}
 
 	/// <summary>

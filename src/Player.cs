@@ -66,6 +66,8 @@ public class Player : GridObject
 	/// </summary>
 	public float turnWaitTimeOverride = -1f;
 
+	private static readonly KeyCode[] moveKeys = { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow };
+
 	private Animator _animator;
 	private bool powersReady;
 
@@ -75,6 +77,61 @@ public class Player : GridObject
 		{
 			if (_animator == null) _animator = GetComponent<Animator>();
 			return _animator;
+		}
+	}
+
+	/// <summary>
+	/// The hero in a room takes the player's moves (the arrow keys) while gameplay is shown and the
+	/// interface lets it move.
+	/// </summary>
+	void Update()
+	{
+		InterfaceManager ui = InterfaceManager.Instance;
+		if (isDummy || room == null || health.dead || !ui.PlayerCanMove || ui.CurrentScreen == null || ui.CurrentScreen.type != InterfaceScreenType.Gameplay)
+		{
+			return;
+		}
+		int key = System.Array.FindIndex(moveKeys, Input.GetKeyDown);
+		if (key >= 0)
+		{
+			Step(IntVector2.cardinalDirections[key]);
+		}
+	}
+
+	/// <summary>
+	/// One step in the direction: the hero turns that way, then an open door there leads into the
+	/// next room (a locked one shows why), a blocker there is interacted with, something with
+	/// hearts there is attacked, and otherwise the hero moves there and picks up what lies there.
+	/// </summary>
+	private void Step(IntVector2 direction)
+	{
+		IntVector2 cell = gridPos + direction;
+		movement.TryRotateTo(direction);
+		List<GridObject> there = room.gridObjects.Where(x => x != null && x != this && x.gridPos == cell).ToList();
+		RoomDoor door = there.SelectNotNull(x => x.GetComponent<RoomDoor>()).FirstOrDefault();
+		InteractableMovementBlocker blocker = there.SelectNotNull(x => x.GetComponent<InteractableMovementBlocker>()).FirstOrDefault(x => x.blockMovement);
+		if (door != null)
+		{
+			if (door.locked)
+			{
+				door.ShowLockedFeedback();
+			}
+			else
+			{
+				LevelDirector.Instance.EnterNextRoom(door);
+			}
+		}
+		else if (blocker != null)
+		{
+			blocker.Interact();
+		}
+		else if (there.Any(x => x.health != null))
+		{
+			attack.TryAttack(false);
+		}
+		else if (movement.TryMoveTo(cell))
+		{
+			room.GetPickups(true).Where(x => x.gridObject.gridPos == cell).ToList().ForEach(x => x.PickedUpBy(this));
 		}
 	}
 
@@ -163,8 +220,8 @@ public class Player : GridObject
 	}
 
 	/// <summary>
-	/// A pickup the hero walked onto: coins go to the save (and the CollectCoin quests), hearts
-	/// to its health. Dummies take nothing.
+	/// A pickup the hero walked onto: it counts to the run's score, coins go to the save (and the
+	/// CollectCoin quests), hearts to its health. Dummies take nothing.
 	/// </summary>
 	public void Pickup(Pickup pickup)
 	{
@@ -172,6 +229,7 @@ public class Player : GridObject
 		{
 			return;
 		}
+		PlayerManager.Instance.AddScore(pickup.gridObject);
 
 		switch (pickup.effect)
 		{

@@ -1,10 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The hero of the run and the run's figures, and the hero levelling rules: the experience each
-/// level needs and the highest level.
+/// The hero of the run and the run's figures (its score by experience type, the monsters defeated,
+/// the rooms completed), and the hero levelling rules: the experience each level needs and the
+/// highest level.
 /// </summary>
 public class PlayerManager : Singleton<PlayerManager>
 {
@@ -25,6 +27,17 @@ public class PlayerManager : Singleton<PlayerManager>
 	/// </summary>
 	public Player PreviousPlayerPrefab { get; private set; }
 	public int RoomsCompleted { get; private set; }
+	/// <summary>
+	/// The monsters and bosses the hero defeated in the run.
+	/// </summary>
+	public List<GridObject> MonstersDefeated { get; private set; } = new List<GridObject>();
+
+	/// <summary>
+	/// Raised each time the current hero is placed in a room.
+	/// </summary>
+	public event Action<Player> onPlayerSpawned;
+
+	private Dictionary<ExperienceRewardType, int> scores = new Dictionary<ExperienceRewardType, int>();
 
 	/// <summary>
 	/// The secret heroes still locked, which the dungeon may hide behind a blocker.
@@ -51,11 +64,57 @@ public class PlayerManager : Singleton<PlayerManager>
 
 		PreviousPlayerPrefab = prefab;
 		RoomsCompleted = 0;
+		MonstersDefeated = new List<GridObject>();
+		scores.Clear();
 
 		CurrentPlayer = ResourcesManager.InstantiatePoolable(prefab, container, true, true, true);
+		CurrentPlayer.OnInitialized -= OnPlayerPlaced;
+		CurrentPlayer.OnInitialized += OnPlayerPlaced;
 		CurrentPlayer.GetTier();
 		CurrentPlayer.RefreshMeshAnimators();
 		return CurrentPlayer;
+	}
+
+	private void OnPlayerPlaced(GridObject hero)
+	{
+		if (hero == CurrentPlayer && onPlayerSpawned != null)
+		{
+			onPlayerSpawned(CurrentPlayer);
+		}
+	}
+
+	/// <summary>
+	/// Counts what the object is worth to the run's score under its experience type. A defeated
+	/// monster or boss also joins MonstersDefeated; the door of a cleared room (RoomCleared) counts
+	/// a completed room.
+	/// </summary>
+	public void AddScore(GridObject source)
+	{
+		ExperienceRewardType type = source.ExperienceType;
+		scores[type] = GetTotalScore(type) + source.experience.Value;
+		if (source.type == GridObjectType.Monster || source.type == GridObjectType.Boss)
+		{
+			MonstersDefeated.Add(source);
+		}
+		if (type == ExperienceRewardType.RoomCleared)
+		{
+			RoomsCompleted++;
+		}
+	}
+
+	/// <summary>
+	/// The run's score of one experience type.
+	/// </summary>
+	public int GetTotalScore(ExperienceRewardType type)
+	{
+		int score;
+		scores.TryGetValue(type, out score);
+		return score;
+	}
+
+	public int GetTotalScoreForAllTypes()
+	{
+		return scores.Values.Sum();
 	}
 
 	/// <summary>

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// A saved room fragment, one JSON entry of the resource list: the piece of a room the level
-/// builder puts together, with its kind, its environment and its length in rows.
+/// builder puts together, with its kind, its environment, its length in rows and the spawners of
+/// its grid objects.
 /// </summary>
 [Serializable]
 public class RoomFragmentData
@@ -14,4 +16,5 @@ public class RoomFragmentData
 	public int length = 1;
 	public bool isGeneric;
 	public bool unfinished;
+	public List<GridObjectSpawnerData> spawners = new List<GridObjectSpawnerData>();
 }

@@ -38,6 +38,17 @@ public static class MainScene
 		make("PlayerManager", new[] { typeof(PlayerManager) });
 		make("StartupManager", new[] { typeof(StartupManager) });
 		make("PlayMovieManager", new[] { typeof(PlayMovieManager) });
+		make("Main Camera", new[] { typeof(Camera), typeof(CameraManager) });
+		var capturer = make("Hero Death Capturer", new[] { typeof(HeroDeathCapturer) }).GetComponent<HeroDeathCapturer>();
+		var angle = new GameObject("Camera Angle").transform;
+		angle.SetParent(capturer.transform, false);
+		angle.localPosition = new Vector3(1.5f, 2f, -2f);
+		SceneSettings.Set(capturer, "cameraPositions", new[] { angle });
+		var captureCamera = new GameObject("Camera").AddComponent<Camera>();
+		captureCamera.transform.SetParent(capturer.transform, false);
+		captureCamera.targetTexture = new RenderTexture(512, 512, 24);
+		SceneSettings.Set(capturer, "Camera", captureCamera);
+		SceneSettings.Set(make("LevelDirector", new[] { typeof(LevelDirector) }).GetComponent<LevelDirector>(), "heroDeathCapturer", capturer);
 		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }));
 		foreach (var go in objects) foreach (var t in go.GetComponentsInChildren<Transform>(true)) FillReferences(t.gameObject, 0);
 		SceneSettings.Apply(save.GetComponent<SaveManager>());

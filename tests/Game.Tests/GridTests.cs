@@ -11,6 +11,7 @@ public class GridTests : GameTestBase
 	Room StartingRoom()
 	{
 		Boot();
+		SaveManager.Instance.SetSelectedPlayer("knight");
 		Singleton<LevelDirector>.Instance.Reset(false);
 		return PlayerManager.Instance.CurrentPlayer.room;
 	}
@@ -28,11 +29,11 @@ public class GridTests : GameTestBase
 		Room room = StartingRoom();
 		Player hero = PlayerManager.Instance.CurrentPlayer;
 
-		Assert.Equal(SaveManager.Instance.SelectedPlayer.id, hero.id);
+		Assert.Equal("knight", hero.id);
 		Assert.Equal(new IntVector2(5, 5), room.dimensions);
 		Assert.Equal("Dungeon", room.environmentTheme.id);
 		Assert.True(room.roomActive);
-		Assert.Equal(new[] { hero }, room.gridObjects.ToArray<GridObject>());
+		Assert.Equal(new[] { "door", "pressure_pad", "knight" }, room.gridObjects.Select(x => x.id));
 		Assert.Equal(room.entrance, hero.gridPos);
 	}
 

@@ -240,6 +240,8 @@ public class SaveAndQuestTests : GameTestBase
 	public void PoolReusesReturnedObjectsAndTrimsExtrasDownToTheCap()
 	{
 		Boot();
+		// The room after the starting one is made a frame after the start screen shows.
+		EngineLoop.RunFrames(2);
 		var prefab = new GameObject("Crate").AddComponent<PoolableObject>();
 		prefab.id = "test_crate";
 		var pool = ResourcesManager.Instance;
