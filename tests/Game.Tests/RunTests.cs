@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A run from the start screen: the hero's moves through the rooms, the monsters, the doors and
+/// the end of the run.
+/// </summary>
+public class RunTests : GameTestBase
+{
+	/// <summary>
+	/// StartClick; up the starting room over its pressure pad and through its door; in the first
+	/// room up, attack the slime, left onto the coin, back and up through the door.
+	/// </summary>
+	static readonly string[] ToSecondRoom = { "0 StartOfRun Screen StartClick", "1 key UpArrow", "1.5 key UpArrow", "2 key UpArrow",
+		"2.5 key UpArrow", "3 key UpArrow", "4 key UpArrow", "4.5 key UpArrow", "5.5 key LeftArrow", "6 key RightArrow",
+		"6.5 key UpArrow", "7 key UpArrow", "7.5 key UpArrow" };
+
+	Player Hero { get { return PlayerManager.Instance.CurrentPlayer; } }
+
+	RoomDoor Door(Room room)
+	{
+		return room.gridObjects.Select(x => x.GetComponent<RoomDoor>()).Single(x => x != null);
+	}
+
+	GridObject Add(string id, IntVector2 cell)
+	{
+		var go = ResourcesManager.InstantiatePoolable(ResourcesManager.GetAllGridObjects().Single(x => x.id == id));
+		Hero.room.AddGridObject(go, cell, false);
+		return go;
+	}
+
+	[Fact]
+	public void TheHeroStepsOnThePadDefeatsAMonsterPicksUpACoinAndWalksIntoTheNextRoom()
+	{
+		Boot();
+		bool padEntered = false;
+		Hero.room.gridObjects.Select(x => x.GetComponent<PlayerPressurePad>()).Single(x => x != null).OnPlayerEnter += p => padEntered = true;
+
+		Taps.Run(ToSecondRoom, 8);
+
+		Assert.True(padEntered);
+		Assert.Equal(2, Hero.room.roomNumber);
+		Assert.Equal(1, PlayerManager.Instance.RoomsCompleted);
+		Assert.Equal("slime", PlayerManager.Instance.MonstersDefeated.Single().id);
+		Assert.Equal(1, PlayerManager.Instance.GetTotalScore(ExperienceRewardType.Coin));
+	}
+
+	[Fact]
+	public void TheHerosDeathEndsTheRunOnTheScoreResults()
+	{
+		Boot();
+
+		// Up next to the second room's slime, and wait.
+		Taps.Run(ToSecondRoom.Concat(new[] { "8 key UpArrow" }), 20);
+
+		Assert.True(Hero.health.dead);
+		Assert.Equal(InterfaceScreenType.ScoreResults, Singleton<InterfaceManager>.Instance.CurrentScreen.type);
+		Assert.Equal(InterfaceState.AfterDeath, Singleton<InterfaceManager>.Instance.currentState);
+		Assert.Equal(ExperienceRewardType.EasyMonster, PlayerManager.Instance.MonstersDefeated.Single().ExperienceType);
+		Assert.Equal(1, PlayerManager.Instance.GetTotalScore(ExperienceRewardType.Coin));
+	}
+
+	[Fact]
+	public void ASleepingMonsterDoesNotMoveUntilItWakes()
+	{
+		Boot();
+		Taps.Run(new[] { "0 StartOfRun Screen StartClick" }, 1);
+		GridObject skeleton = Add("skeleton", new IntVector2(2, 3));
+		SleepSpell.Cast(skeleton.GetComponent<GridObjectHunter>(), Hero, new SleepSpellSettings { sleepTime = 3 });
+
+		Taps.Run(new[] { "0 key UpArrow" }, 2.5f);
+		Assert.Equal(new IntVector2(2, 3), skeleton.gridPos);
+
+		Taps.Run(new string[0], 2f);
+		Assert.Equal(new IntVector2(2, 2), skeleton.gridPos);
+	}
+
+	[Fact]
+	public void TheDoorStaysLockedWhileTheNextRoomIsNotReadyOrAMonsterIsLeft()
+	{
+		Boot();
+		Singleton<LevelDirector>.Instance.Reset(false);
+		RoomDoor door = Door(Hero.room);
+		Assert.True(door.locked);
+
+		GridObject slime = Add("slime", new IntVector2(0, 3));
+		EngineLoop.RunFrames(2);
+		Assert.True(Hero.room.nextRoomReady);
+		Assert.True(door.locked);
+
+		slime.health.DamageHealth(null, slime.health.MaxHearts, false, false);
+		Assert.False(door.locked);
+	}
+
+	[Fact]
+	public void EveryXthRoomIsABossRoom()
+	{
+		Boot();
+		var director = Singleton<LevelDirector>.Instance;
+		director.bossRoomsEveryXRooms = 3;
+		var made = new List<Room>();
+		director.OnCreateRoom += made.Add;
+
+		director.Reset(false);
+		for (int i = 0; i < 7; i++)
+		{
+			EngineLoop.RunFrames(2);
+			made.Last().roomActive = true;
+		}
+
+		Assert.Equal(new[] { 3, 6 }, made.Where(r => r.gridObjects.Any(x => x.type == GridObjectType.Boss)).Select(r => r.roomNumber));
+	}
+}
