@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DalritoCoconut;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -842,29 +841,29 @@ public class CharacterSelectInterfaceScreen : InterfaceScreen
                         yield break;
                     }
 
-                    if (display.characterAction == DalritoCoconut.CharacterSelectAction.Attack)
+                    if (display.characterAction == CharacterSelectAction.Attack)
                     {
                         this.SelectedPlayer.attack.TryAttack(false);
                     }
-                    else if (display.characterAction == DalritoCoconut.CharacterSelectAction.Power)
+                    else if (display.characterAction == CharacterSelectAction.Power)
                     {
                         this.SelectedPlayer.ReadyPowers();
                         yield return new WaitForSeconds(0.25f);
                         this.SelectedPlayer.ExecutePowers();
                     }
-                    else if (display.characterAction == DalritoCoconut.CharacterSelectAction.HoldPower)
+                    else if (display.characterAction == CharacterSelectAction.HoldPower)
                     {
                         this.SelectedPlayer.ReadyPowers();
                         yield return new WaitForSeconds(1.15f);
                         this.SelectedPlayer.InterruptPowers();
                     }
-                    else if (display.characterAction == DalritoCoconut.CharacterSelectAction.ChargeAndRelease)
+                    else if (display.characterAction == CharacterSelectAction.ChargeAndRelease)
                     {
                         this.SelectedPlayer.ReadyPowers();
                         yield return new WaitForSeconds(0.65f);
                         this.SelectedPlayer.ExecutePowers();
                     }
-                    else if (display.characterAction == DalritoCoconut.CharacterSelectAction.MoveForwardThenBack)
+                    else if (display.characterAction == CharacterSelectAction.MoveForwardThenBack)
                     {
                         this.SelectedPlayer.movement.MoveTo(this.SelectedPlayer.gridPos + currentDirection, true, currentDirection);
                         yield return new WaitForSeconds(0.5f);

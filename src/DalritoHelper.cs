@@ -19,14 +19,17 @@ public static class DalritoHelper
 		IgnoreLayoutOnInvisible,
 	}
 
-	/// <summary>Calls the action on each item, in order; dictionaries give their key-value pairs.</summary>
+	/// <summary>
+	/// Calls the action on each item, in order; dictionaries give their key-value pairs. The items are
+	/// taken first, so the action may change the source (a room's objects leave it as they are pooled).
+	/// </summary>
 	public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
 	{
 		if (source == null)
 		{
 			return;
 		}
-		foreach (var item in source)
+		foreach (var item in source.ToList())
 		{
 			action(item);
 		}
@@ -170,6 +173,12 @@ public static class DalritoHelper
 	{
 		var engineObject = value as UnityEngine.Object;
 		return value == null || (!ReferenceEquals(engineObject, null) && engineObject == null);
+	}
+
+	/// <summary>The colour with its alpha replaced.</summary>
+	public static Color WithAlpha(this Color color, float alpha)
+	{
+		return new Color(color.r, color.g, color.b, alpha);
 	}
 
 	public static float Area(this Rect rect)

@@ -183,18 +183,18 @@ public class DungeonCutout : Room
 
                 if (enemyDisp.enemy == CharacterSelectEnemy.StaticDummy || enemyDisp.enemy == CharacterSelectEnemy.MovingDummy)
                 {
-                    go = ResourcesManager.InstantiatePoolable(this.dummyPrefab, this.gridObjectsContainer, updateComponentsEnabled: true, setRotation: true, setScale: true, targetParentName: "Character Select");
+                    go = ResourcesManager.InstantiatePoolable(this.dummyPrefab, this.gridObjectsContainer, true, true, true, "Character Select");
                     // Only moving dummies are registered for ActivateEnemies; static ones never
                     // move.
                     if (enemyDisp.enemy == CharacterSelectEnemy.MovingDummy) { this.activeEnemies[dir].Add(go); }
                 }
                 else if (enemyDisp.enemy == CharacterSelectEnemy.SlimeTile)
                 {
-                    go = ResourcesManager.InstantiatePoolable(this.slimeTilePrefab, this.gridObjectsContainer, updateComponentsEnabled: true, setRotation: true, setScale: true, targetParentName: "Character Select");
+                    go = ResourcesManager.InstantiatePoolable(this.slimeTilePrefab, this.gridObjectsContainer, true, true, true, "Character Select");
                 }
                 else if(enemyDisp.enemy == CharacterSelectEnemy.ArrowTrap)
                 {
-                    go = ResourcesManager.InstantiatePoolable(this.arrowTrapPrefab, this.gridObjectsContainer, updateComponentsEnabled: true, setRotation: true, setScale: true, targetParentName: "Character Select");
+                    go = ResourcesManager.InstantiatePoolable(this.arrowTrapPrefab, this.gridObjectsContainer, true, true, true, "Character Select");
                     // The timer is disabled so the trap fires only when ActivateEnemies calls
                     // DoAttack.
                     go.GetComponent<AttackTimer>().enabled = false;
@@ -202,7 +202,7 @@ public class DungeonCutout : Room
                 }
                 else if (enemyDisp.enemy == CharacterSelectEnemy.RockBlocker)
                 {
-                    go = ResourcesManager.InstantiatePoolable(this.rockBlockerPrefab, this.gridObjectsContainer, updateComponentsEnabled: true, setRotation: true, setScale: true, targetParentName: "Character Select");
+                    go = ResourcesManager.InstantiatePoolable(this.rockBlockerPrefab, this.gridObjectsContainer, true, true, true, "Character Select");
                 }
 
                 // go is still null for any enemy kind not handled above, so every value must be

@@ -35,6 +35,7 @@ public struct IntVector2 : IEquatable<IntVector2>
 	}
 
 	public static IntVector2 operator +(IntVector2 a, IntVector2 b) { return new IntVector2(a.x + b.x, a.y + b.y); }
+	public static IntVector2 operator -(IntVector2 a, IntVector2 b) { return new IntVector2(a.x - b.x, a.y - b.y); }
 	public static IntVector2 operator -(IntVector2 a) { return new IntVector2(-a.x, -a.y); }
 	public static bool operator ==(IntVector2 a, IntVector2 b) { return a.x == b.x && a.y == b.y; }
 	public static bool operator !=(IntVector2 a, IntVector2 b) { return !(a == b); }

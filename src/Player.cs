@@ -67,6 +67,7 @@ public class Player : GridObject
 	public float turnWaitTimeOverride = -1f;
 
 	private Animator _animator;
+	private CustomHeroUnlock _customHeroUnlock;
 	private bool powersReady;
 
 	public Animator animator
@@ -75,6 +76,18 @@ public class Player : GridObject
 		{
 			if (_animator == null) _animator = GetComponent<Animator>();
 			return _animator;
+		}
+	}
+
+	/// <summary>
+	/// The hero's own unlock quest; null for heroes unlocked otherwise.
+	/// </summary>
+	public CustomHeroUnlock CustomHeroUnlock
+	{
+		get
+		{
+			if (_customHeroUnlock == null) _customHeroUnlock = GetComponent<CustomHeroUnlock>();
+			return _customHeroUnlock;
 		}
 	}
 
@@ -205,4 +218,18 @@ public class CharacterSelectDisplay
 	public CharacterSelectAction characterAction;
 	public float characterActionDelay;
 	public float enemyDelay;
+	/// <summary>
+	/// What stands toward that direction on the preview.
+	/// </summary>
+	public List<CharacterSelectEnemyDisplay> enemies = new List<CharacterSelectEnemyDisplay>();
+}
+
+/// <summary>
+/// One enemy (dummy, trap, tile or blocker) of a direction on the preview, range cells from the hero.
+/// </summary>
+[System.Serializable]
+public class CharacterSelectEnemyDisplay
+{
+	public CharacterSelectEnemy enemy;
+	public int range = 1;
 }

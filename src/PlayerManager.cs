@@ -30,6 +30,10 @@ public class PlayerManager : Singleton<PlayerManager>
 	/// </summary>
 	public Player PreviousPlayerPrefab { get; private set; }
 	public int RoomsCompleted { get; private set; }
+	/// <summary>
+	/// The hero being looked at on character select (not yet chosen); null elsewhere.
+	/// </summary>
+	public Player TemporarySelectedPlayer { get; set; }
 
 	/// <summary>
 	/// The secret heroes still locked, which the dungeon may hide behind a blocker.

@@ -57,6 +57,7 @@ using UnityEngine;
   MoveForwardThenBack,
   HoldPower,
   ChargeAndRelease,
+  Wait,
  }
  [System.Serializable]
  public enum CharacterSelectEnemy {

@@ -764,6 +764,9 @@ namespace UnityEngine
 		}
 
 		public static bool GetButton(string buttonName) { return false; }
+		/// <summary>No mouse and no touch here: never held, at the screen's corner.</summary>
+		public static bool GetMouseButton(int button) { return false; }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 	}

@@ -331,7 +331,7 @@ namespace UnityEngine
 	[Serializable]
 	public struct LayerMask
 	{
-		static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "PooledAndInvisible", "Inactive Room", "EditorShit" };
+		static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "PooledAndInvisible", "Inactive Room", "EditorShit", "Character Select" };
 
 		public int value;
 
