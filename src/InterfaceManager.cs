@@ -248,10 +248,10 @@ public class InterfaceManager : Singleton<InterfaceManager>
 		TransitionToScreen(levelUpScreen);
 	}
 
-	/// <summary>Opens character select on the hero: it starts on the hero the save has selected.</summary>
+	/// <summary>Opens character select on the hero, leaving the save's selected hero as it is.</summary>
 	public void TransitionToCharacterSelectWithNewCharacter(Player hero)
 	{
-		SaveManager.Instance.SetSelectedPlayer(hero.id);
+		((CharacterSelectInterfaceScreen)GetScreen(InterfaceScreenType.CharacterSelect)).TemporaryStartCharacterID = hero.id;
 		TransitionToScreenType(InterfaceScreenType.CharacterSelect);
 	}
 

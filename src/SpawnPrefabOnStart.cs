@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows a copy of a prefab as its child (the package an offer shows); a new spawn replaces the last.
+/// Shows a copy of a prefab as its child (what an offer shows, if it has one); a new spawn replaces
+/// the last.
 /// </summary>
 public class SpawnPrefabOnStart : MonoBehaviour
 {

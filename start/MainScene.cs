@@ -48,7 +48,23 @@ public static class MainScene
 		cameraPosition.SetParent(shareRoom.transform, false);
 		cameraPosition.localPosition = new Vector3(0, 2, -4);
 		SceneSettings.Set(shareRoom, "cameraPositions", new[] { cameraPosition });
-		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }), shareRoom);
+		// Character select's preview: the heroes' line at the world's origin, the 5 by 7 room rising around
+		// the hero shown (its cell (2, 3) at the origin), and the camera's view of them.
+		var cutout = make("Dungeon Cutout", new[] { typeof(DungeonCutout) }).GetComponent<DungeonCutout>();
+		cutout.transform.SetParent(new GameObject("Character Select Preview").transform, false);
+		cutout.transform.parent.position = new Vector3(-2, 0, -3);
+		cutout.playerContainer = new GameObject("Character Select Heroes").transform;
+		cutout.environmentTheme = theme;
+		foreach (var id in new[] { ("dummyID", "preview_dummy"), ("slimeID", "preview_slime"), ("arrowTrapID", "preview_arrow_trap"), ("rockBlockerID", "preview_rock") }) SceneSettings.Set(cutout, id.Item1, id.Item2);
+		var view = new GameObject("Character Select View").transform;
+		view.position = new Vector3(0, 3, -8);
+		view.rotation = Quaternion.Euler(15, 0, 0);
+		var camera = make("Main Camera", new[] { typeof(Camera), typeof(CameraManager) });
+		camera.transform.position = new Vector3(2, 8, -4);
+		camera.transform.rotation = Quaternion.Euler(55, 0, 0);
+		SceneSettings.Set(camera.GetComponent<CameraManager>(), "characterSelectView", view);
+		make("TouchParser", new[] { typeof(TouchParser) });
+		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }), shareRoom, cutout);
 		foreach (var go in objects) foreach (var t in go.GetComponentsInChildren<Transform>(true)) FillReferences(t.gameObject, 0);
 		// The share picture is 512 x 512.
 		((Camera)Get(shareRoom, "Camera")).targetTexture = new RenderTexture(512, 512, 16);
@@ -70,11 +86,12 @@ public static class MainScene
 		{ InterfaceScreenType.PrizeMachine, typeof(PrizeMachineInterfaceScreen) },
 		{ InterfaceScreenType.CharacterUnlocked, typeof(CharacterUnlockedInterfaceScreen) },
 		{ InterfaceScreenType.LevelUp, typeof(LevelUpInterfaceScreen) },
+		{ InterfaceScreenType.CharacterSelect, typeof(CharacterSelectInterfaceScreen) },
 	};
 
 	/// <summary>The interface: a screen per screen type (a plain InterfaceScreen where the type has no
 	/// class of its own) and the pieces the interface manager shows for every screen.</summary>
-	static void BuildInterface(GameObject root, HeroShareRoom shareRoom)
+	static void BuildInterface(GameObject root, HeroShareRoom shareRoom, DungeonCutout cutout)
 	{
 		var manager = root.GetComponent<InterfaceManager>();
 		Func<string, Type[], Component> child = (name, types) =>
@@ -120,6 +137,15 @@ public static class MainScene
 		poser.transform.SetParent(prize.transform, false);
 		new GameObject("Machine Stand", typeof(RectTransform)).transform.SetParent(poser.transform, false);
 		SceneSettings.Set(prize, "machinePoserPrefab", poser.GetComponent<RectTransform>());
+		// Character select: its preview room, the random and offerwall entries, six heart and sword icons,
+		// and the special offer's fade (an image on its group).
+		var select = root.GetComponentInChildren<CharacterSelectInterfaceScreen>(true);
+		SceneSettings.Set(select, "dungeonCutout", cutout);
+		SceneSettings.Set(select, "randomCharacterPrefab", Resources.Load<Player>("GridObjects/Preview/Random Hero"));
+		SceneSettings.Set(select, "offerwallCharacterPrefab", Resources.Load<Player>("GridObjects/Preview/Offerwall Hero"));
+		Func<string, GameObject> image = name => { var go = new GameObject(name, typeof(RectTransform), typeof(UnityEngine.UI.Image)); go.transform.SetParent(select.transform, false); return go; };
+		foreach (var icons in new[] { "hearts", "swords" }) SceneSettings.Set(select, icons, Enumerable.Range(0, 6).Select(i => image(icons).GetComponent<UnityEngine.UI.Image>()).ToArray());
+		SceneSettings.Set(select, "specialGroup", image("specialGroup").AddComponent<CanvasGroup>());
 	}
 
 	static object Get(object target, string field)

@@ -1,0 +1,107 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Character select as the scene holds it: browsing the heroes with the preview room, choosing one
+/// for the next run, the special hero's offer with the unpaid store, and the costume list.
+/// </summary>
+public class CharacterSelectTests : GameTestBase
+{
+	SaveManager Save { get { return SaveManager.Instance; } }
+	CharacterSelectInterfaceScreen Screen { get { return (CharacterSelectInterfaceScreen)InterfaceManager.Instance.CurrentScreen; } }
+
+	static readonly string[] Open = { "0 Interface TransitionToScreen CharacterSelect Screen" };
+
+	/// <summary>Past the tutorial, with the knight chosen.</summary>
+	void BootWithKnight()
+	{
+		Boot();
+		Save.SetTutorialCompleted(TutorialStage.Completed);
+		TutorialManager.LoadTutorialCompleted(TutorialStage.Completed);
+		Save.SetSelectedPlayer("knight");
+	}
+
+	T Find<T>(string name) where T : Component { return Screen.transform.Find(name).GetComponent<T>(); }
+
+	[Fact]
+	public void TheArrowKeysBrowseTheHeroesInThePreviewRoomAndEscapeKeepsTheChosenOne()
+	{
+		BootWithKnight();
+		var camera = GameObject.Find("Main Camera").transform;
+		Vector3 gameplayView = camera.position;
+
+		Taps.Run(Open, 3);
+		Assert.Equal("knight", Screen.SelectedPlayer.id);
+		Assert.Equal(GameObject.Find("Character Select View").transform.position, camera.position);
+		// The knight faces a dummy that steps up to him below.
+		var cutout = Object.FindObjectOfType<DungeonCutout>();
+		Assert.Contains(cutout.gridObjects, x => x.id == "preview_dummy" && x.facingDirection == IntVector2.up);
+		Assert.Contains(Screen.SelectedPlayer, cutout.gridObjects);
+
+		// Past the knight comes the random hero, then the first locked one.
+		Taps.Run(new[] { "0 key RightArrow", "2 key RightArrow", "4 key LeftArrow" }, 6);
+		Assert.Equal("random", Screen.SelectedPlayer.id);
+		Assert.Equal("Random hero", Find<RentenorText>("characterName").TextMesh.text);
+		Assert.Same(Screen.SelectedPlayer, PlayerManager.Instance.TemporarySelectedPlayer);
+
+		Taps.Run(new[] { "0 key Escape" }, 2);
+		Assert.Equal(InterfaceScreenType.StartOfRun, InterfaceManager.Instance.CurrentScreen.type);
+		Assert.Equal("knight", Save.CurrentCharacterID);
+		Assert.Equal(gameplayView, camera.position);
+		Assert.Null(PlayerManager.Instance.TemporarySelectedPlayer);
+	}
+
+	[Fact]
+	public void SelectSavesTheHeroAndTheNextRunStartsWithIt()
+	{
+		BootWithKnight();
+
+		Taps.Run(Open.Concat(new[] { "3 key LeftArrow", "5 CharacterSelect Screen Select" }), 7);
+
+		Assert.Equal("archer", Save.CurrentCharacterID);
+		Assert.Equal(InterfaceScreenType.StartOfRun, InterfaceManager.Instance.CurrentScreen.type);
+		Assert.Equal("archer", PlayerManager.Instance.CurrentPlayer.id);
+		Restart();
+		Assert.Equal("archer", PlayerManager.Instance.CurrentPlayer.id);
+	}
+
+	[Fact]
+	public void TheSpecialHeroStaysLockedWhenTheStoreAnswersUnpaid()
+	{
+		BootWithKnight();
+		var pirate = ResourcesManager.GetAllPlayers().Single(p => p.id == "pirate");
+
+		// Opened on the pirate, as a new hero is shown, without changing the chosen hero. The store has
+		// no products, so no buy button is offered.
+		InterfaceManager.Instance.TransitionToCharacterSelectWithNewCharacter(pirate);
+		Taps.Run(new[] { "3 CharacterSelect Screen Select" }, 4);
+		Assert.Equal("pirate", Screen.SelectedPlayer.id);
+		Assert.Equal(0f, Find<CanvasGroup>("buttonGroup").alpha);
+		Assert.Equal(1f, Find<CanvasGroup>("specialGroup").alpha);
+		Assert.Equal("Pirate + bonus coins", Find<RentenorText>("specialTitle").TextMesh.text);
+
+		Taps.Run(new[] { "0 CharacterSelect Screen BuySpecialHero" }, 2);
+
+		Assert.False(Save.IsHeroUnlocked("pirate"));
+		Assert.Contains(Debug.Lines, l => l.Contains("Buying player failed: pirate_pack"));
+		Assert.Equal("Comes with the pirate pack.", Find<RentenorText>("characterDescription").TextMesh.text);
+		Assert.Equal("knight", Save.CurrentCharacterID);
+	}
+
+	[Fact]
+	public void CostumesOpenARowPerLevelAndClose()
+	{
+		BootWithKnight();
+		Taps.Run(Open, 3);
+		var rows = Screen.transform.Find("costumesRowContainer");
+
+		Taps.Run(new[] { "0 CharacterSelect Screen OpenCostumes" }, 1);
+		Assert.Equal(PlayerManager.Instance.GetMaxLevel(Screen.SelectedPlayer), rows.childCount);
+		Assert.True(Find<CanvasGroup>("costumeOverlayGroup").interactable);
+
+		Taps.Run(new[] { "0 CharacterSelect Screen CloseCostumeOverlay" }, 1);
+		Assert.Equal(0, rows.childCount);
+		Assert.Equal(0f, Find<CanvasGroup>("costumeOverlayGroup").alpha);
+	}
+}
