@@ -69,6 +69,7 @@ public class Player : GridObject
 	private static readonly KeyCode[] moveKeys = { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow };
 
 	private Animator _animator;
+	private CustomHeroUnlock _customHeroUnlock;
 	private bool powersReady;
 
 	public Animator animator
@@ -132,6 +133,18 @@ public class Player : GridObject
 		else if (movement.TryMoveTo(cell))
 		{
 			room.GetPickups(true).Where(x => x.gridObject.gridPos == cell).ToList().ForEach(x => x.PickedUpBy(this));
+		}
+	}
+
+	/// <summary>
+	/// The hero's own unlock quest; null for heroes unlocked otherwise.
+	/// </summary>
+	public CustomHeroUnlock CustomHeroUnlock
+	{
+		get
+		{
+			if (_customHeroUnlock == null) _customHeroUnlock = GetComponent<CustomHeroUnlock>();
+			return _customHeroUnlock;
 		}
 	}
 
@@ -263,4 +276,18 @@ public class CharacterSelectDisplay
 	public CharacterSelectAction characterAction;
 	public float characterActionDelay;
 	public float enemyDelay;
+	/// <summary>
+	/// What stands toward that direction on the preview.
+	/// </summary>
+	public List<CharacterSelectEnemyDisplay> enemies = new List<CharacterSelectEnemyDisplay>();
+}
+
+/// <summary>
+/// One enemy (dummy, trap, tile or blocker) of a direction on the preview, range cells from the hero.
+/// </summary>
+[System.Serializable]
+public class CharacterSelectEnemyDisplay
+{
+	public CharacterSelectEnemy enemy;
+	public int range = 1;
 }

@@ -45,6 +45,11 @@ public class PlayerManager : Singleton<PlayerManager>
 	private Dictionary<ExperienceRewardType, int> scores = new Dictionary<ExperienceRewardType, int>();
 
 	/// <summary>
+	/// The hero being looked at on character select (not yet chosen); null elsewhere.
+	/// </summary>
+	public Player TemporarySelectedPlayer { get; set; }
+
+	/// <summary>
 	/// The secret heroes still locked, which the dungeon may hide behind a blocker.
 	/// </summary>
 	public List<Player> SecretHeroes { get; private set; } = new List<Player>();
