@@ -85,7 +85,7 @@ namespace Yodo1U3d
 		}
 	}
 
-	/// <summary>Billing with no store behind it: purchases fail, restores and product queries find nothing.</summary>
+	/// <summary>Billing with no payment behind it: the store lists its products, purchases fail and restores find nothing.</summary>
 	public static class Yodo1U3dPayment
 	{
 		/// <summary>For tests only: when true, purchases succeed and restores return what was bought. Default false.</summary>
@@ -93,6 +93,9 @@ namespace Yodo1U3d
 
 		/// <summary>Products bought while TestAnswersPaid was on.</summary>
 		public static readonly List<string> PaidProducts = new List<string>();
+		/// <summary>The store's products, as the publisher's back end lists them; the start fills it with the game's packages.</summary>
+		public static readonly List<Yodo1U3dProductData> Products = new List<Yodo1U3dProductData>();
+
 		/// <summary>Order ids the game confirmed as delivered.</summary>
 		public static readonly List<string> SentGoods = new List<string>();
 
@@ -130,13 +133,13 @@ namespace Yodo1U3d
 			}
 		}
 
-		/// <summary>Answers with no products, so the store reads as not ready.</summary>
+		/// <summary>Answers with the store's products; with none, the store reads as not ready.</summary>
 		public static void requestProductsData()
 		{
-			Debug.Log("Yodo1U3dPayment.requestProductsData: no store");
+			Debug.Log("Yodo1U3dPayment.requestProductsData: " + Products.Count + " products");
 			if (Yodo1U3dSDK.requestProductsInfo != null)
 			{
-				Yodo1U3dSDK.requestProductsInfo(0, new List<Yodo1U3dProductData>());
+				Yodo1U3dSDK.requestProductsInfo(Products.Count > 0 ? 1 : 0, new List<Yodo1U3dProductData>(Products));
 			}
 		}
 

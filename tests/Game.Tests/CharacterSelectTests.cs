@@ -72,18 +72,19 @@ public class CharacterSelectTests : GameTestBase
 		BootWithKnight();
 		var pirate = ResourcesManager.GetAllPlayers().Single(p => p.id == "pirate");
 
-		// Opened on the pirate, as a new hero is shown, without changing the chosen hero. The store has
-		// no products, so no buy button is offered.
+		// Opened on the pirate, as a new hero is shown, without changing the chosen hero, once the
+		// store has listed its products.
+		EngineLoop.Run(5);
 		InterfaceManager.Instance.TransitionToCharacterSelectWithNewCharacter(pirate);
 		Taps.Run(new[] { "3 CharacterSelect Screen Select" }, 4);
 		Assert.Equal("pirate", Screen.SelectedPlayer.id);
-		Assert.Equal(0f, Find<CanvasGroup>("buttonGroup").alpha);
 		Assert.Equal(1f, Find<CanvasGroup>("specialGroup").alpha);
 		Assert.Equal("Pirate + bonus coins", Find<RentenorText>("specialTitle").TextMesh.text);
 
 		Taps.Run(new[] { "0 CharacterSelect Screen BuySpecialHero" }, 2);
 
 		Assert.False(Save.IsHeroUnlocked("pirate"));
+		Assert.Contains("[Log] Yodo1U3dPayment.purchase: iap_player_pirate (paid: False)", Debug.Lines);
 		Assert.Contains(Debug.Lines, l => l.Contains("Buying player failed: pirate_pack"));
 		Assert.Equal("Comes with the pirate pack.", Find<RentenorText>("characterDescription").TextMesh.text);
 		Assert.Equal("knight", Save.CurrentCharacterID);
