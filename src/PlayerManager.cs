@@ -47,7 +47,19 @@ public class PlayerManager : Singleton<PlayerManager>
 	/// <summary>
 	/// The hero being looked at on character select (not yet chosen); null elsewhere.
 	/// </summary>
-	public Player TemporarySelectedPlayer { get; set; }
+	public Player TemporarySelectedPlayer
+	{
+		get { return temporarySelectedPlayer; }
+		set
+		{
+			temporarySelectedPlayer = value;
+			if (value != null)
+			{
+				Debug.Log("Character select shows " + value.id);
+			}
+		}
+	}
+	private Player temporarySelectedPlayer;
 
 	/// <summary>
 	/// The secret heroes still locked, which the dungeon may hide behind a blocker.
