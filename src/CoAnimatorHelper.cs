@@ -68,6 +68,12 @@ public static class CoAnimatorHelper
 		return CoAnimator.Lerp(() => transform.localScale, value => transform.localScale = value, scale, duration, delay, easeType, selfDestruct, transform);
 	}
 
+	/// <summary>The height the layout gives the element.</summary>
+	public static string LerpPreferredHeightTo(this LayoutElement element, float height, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear, bool selfDestruct = false)
+	{
+		return CoAnimator.Lerp(() => element.preferredHeight, value => element.preferredHeight = value, height, duration, delay, easeType, selfDestruct, element);
+	}
+
 	/// <summary>The rotation in the world.</summary>
 	public static string LerpRotationTo(this Transform transform, Quaternion rotation, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear, bool selfDestruct = false)
 	{

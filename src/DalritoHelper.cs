@@ -64,6 +64,12 @@ public static class DalritoHelper
 		}
 	}
 
+	/// <summary>The transform's direct children, in order.</summary>
+	public static IEnumerable<Transform> GetChildren(this Transform parent)
+	{
+		return parent.Cast<Transform>();
+	}
+
 	/// <summary>Destroys every child object of the component's transform at once.</summary>
 	public static void DestroyChildrenImmediately(this Component parent)
 	{

@@ -41,6 +41,9 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	/// <summary>The room where a newly unlocked hero is posed for the picture its share sends.</summary>
 	[SerializeField]
 	private HeroShareRoom heroShareRoom;
+	/// <summary>Holds the picture of the hero's death that sharing the run sends.</summary>
+	[SerializeField]
+	private HeroDeathCapturer heroDeathCapturer;
 	/// <summary>Shown on screens with displayBackButton; its click calls BackButtonClicked.</summary>
 	[SerializeField]
 	private CanvasGroup backButton;
@@ -529,6 +532,12 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	public void OpenShareNewHeroOverlay()
 	{
 		heroShareRoom.Share();
+	}
+
+	/// <summary>The share dialog with the picture of the hero's death and the run's score.</summary>
+	public void OpenShareDeathOverlay()
+	{
+		heroDeathCapturer.Share();
 	}
 
 	/// <summary>A new stand that shows a 3D object in the interface; the caller attaches it where it shows.</summary>

@@ -59,7 +59,7 @@ public static class MainScene
 		captureCamera.targetTexture = new RenderTexture(512, 512, 24);
 		SceneSettings.Set(capturer, "Camera", captureCamera);
 		SceneSettings.Set(make("LevelDirector", new[] { typeof(LevelDirector) }).GetComponent<LevelDirector>(), "heroDeathCapturer", capturer);
-		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }), shareRoom);
+		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }), shareRoom, capturer);
 		foreach (var go in objects) foreach (var t in go.GetComponentsInChildren<Transform>(true)) FillReferences(t.gameObject, 0);
 		// The share picture is 512 x 512.
 		((Camera)Get(shareRoom, "Camera")).targetTexture = new RenderTexture(512, 512, 16);
@@ -81,11 +81,13 @@ public static class MainScene
 		{ InterfaceScreenType.PrizeMachine, typeof(PrizeMachineInterfaceScreen) },
 		{ InterfaceScreenType.CharacterUnlocked, typeof(CharacterUnlockedInterfaceScreen) },
 		{ InterfaceScreenType.LevelUp, typeof(LevelUpInterfaceScreen) },
+		{ InterfaceScreenType.ScoreResults, typeof(ScoreResultsInterfaceScreen) },
+		{ InterfaceScreenType.Highscore, typeof(HighscoreInterfaceScreen) },
 	};
 
 	/// <summary>The interface: a screen per screen type (a plain InterfaceScreen where the type has no
 	/// class of its own) and the pieces the interface manager shows for every screen.</summary>
-	static void BuildInterface(GameObject root, HeroShareRoom shareRoom)
+	static void BuildInterface(GameObject root, HeroShareRoom shareRoom, HeroDeathCapturer capturer)
 	{
 		var manager = root.GetComponent<InterfaceManager>();
 		Func<string, Type[], Component> child = (name, types) =>
@@ -102,6 +104,7 @@ public static class MainScene
 			screen.type = type;
 			screen.displayGameplayInterface = type == InterfaceScreenType.Gameplay;
 			screen.displayCoins = screen.displayLevel = screen.displayLogo = screen.requiresLogoTransition = type == InterfaceScreenType.StartOfRun;
+			if (type == InterfaceScreenType.GameOverActions) { screen.displayBackButton = true; screen.backButtonDestinationOverride = InterfaceScreenType.StartOfRun; }
 		}
 		var questPanel = new GameObject("Quest Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(QuestPanel));
 		questPanel.transform.SetParent(root.GetComponentInChildren<QuestsInterfaceScreen>(true).transform, false);
@@ -123,6 +126,7 @@ public static class MainScene
 		SceneSettings.Set(manager, "dialogOverlay", dialog);
 		SceneSettings.Set(manager, "inGamePushOverlay", child("In Game Push", new[] { typeof(CanvasGroup), typeof(InGamePushOverlay) }));
 		SceneSettings.Set(manager, "heroShareRoom", shareRoom);
+		SceneSettings.Set(manager, "heroDeathCapturer", capturer);
 		manager.rewardInfos = Enum.GetValues(typeof(LevelUpRewardType)).Cast<LevelUpRewardType>()
 			.Select(t => new LevelUpRewardInfo { RewardType = t, Icon = Resources.Load<Sprite>("Interface/Reward " + t) }).ToArray();
 		// The prize machine stands in its poser's first child.
@@ -131,6 +135,11 @@ public static class MainScene
 		poser.transform.SetParent(prize.transform, false);
 		new GameObject("Machine Stand", typeof(RectTransform)).transform.SetParent(poser.transform, false);
 		SceneSettings.Set(prize, "machinePoserPrefab", poser.GetComponent<RectTransform>());
+		// The results' scores fold away through the layout height of their container.
+		var results = root.GetComponentInChildren<ScoreResultsInterfaceScreen>(true);
+		var scores = new GameObject("Collapsible Score Container", typeof(RectTransform), typeof(UnityEngine.UI.LayoutElement));
+		scores.transform.SetParent(results.transform, false);
+		SceneSettings.Set(results, "_collapsibleScoreContainer", scores.GetComponent<RectTransform>());
 	}
 
 	static object Get(object target, string field)

@@ -678,10 +678,3 @@ using UnityEngine;
   ArcherDied,
   Completed
  }
- enum WaitStep {
-  None,
-  WaitAnimation,
-  WaitScore,
-  WaitExperience,
-  Fixed,
- }
