@@ -221,6 +221,14 @@ public class InterfaceManager : Singleton<InterfaceManager>
 
 	public void TransitionToScreenType(InterfaceScreenType type)
 	{
+		// The heroes earned in the run are unlocked and shown one after another before the game over actions.
+		if (type == InterfaceScreenType.GameOverActions && PlayersToUnlockAtEndOfRun.Count > 0)
+		{
+			string id = PlayersToUnlockAtEndOfRun[0];
+			PlayersToUnlockAtEndOfRun.RemoveAll(x => x == id);
+			TransitionToCharacterUnlock(id, SaveManager.Instance.UnlockSpecificCharacter(id).type == PlayerUnlockResultType.NewCharacterUnlocked);
+			return;
+		}
 		InterfaceScreen screen = GetScreen(type);
 		if (screen == null)
 		{

@@ -70,6 +70,7 @@ public class LevelDirector : Singleton<LevelDirector>
 		if (room.roomNumber > 0)
 		{
 			PlayerManager.Instance.AddScore(door.gridObject);
+			QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.CompleteRoom));
 		}
 		room.RemoveGridObject(hero);
 		next.AddGridObject(hero, next.entrance, false);
@@ -177,11 +178,13 @@ public class LevelDirector : Singleton<LevelDirector>
 		{
 			Debug.Log("The hero died in room " + room.roomNumber);
 			heroDeathCapturer.TakeSnapshot(PlayerManager.Instance.CurrentPlayer);
+			QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType._PlayerDied, gridObject));
 			InterfaceManager.Instance.TransitionToScreenType(InterfaceScreenType.ScoreResults);
 			return;
 		}
 		Debug.Log("Defeated " + gridObject.id);
 		PlayerManager.Instance.AddScore(gridObject);
+		QuestsManager.HandleQuestEvent(new QuestEvent(gridObject.type == GridObjectType.Boss ? QuestEventType.DefeatBoss : QuestEventType.DefeatMonster, gridObject));
 		gridObject.Invoke("BecomePoolableAndDisableComponents", 1f);
 	}
 

@@ -131,6 +131,10 @@ public class Player : GridObject
 		}
 		else if (movement.TryMoveTo(cell))
 		{
+			if (direction == IntVector2.up)
+			{
+				QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.MoveForward, this), this);
+			}
 			room.GetPickups(true).Where(x => x.gridObject.gridPos == cell).ToList().ForEach(x => x.PickedUpBy(this));
 		}
 	}

@@ -198,8 +198,8 @@ public class QuestsManager : Singleton<QuestsManager>
 	}
 
 	/// <summary>
-	/// Hands an event to the save's stats and to each quest of the set, with the hero of the run
-	/// unless another is given.
+	/// Hands an event to the save's stats, to the heroes' custom unlocks and to each quest of the
+	/// set, with the hero of the run unless another is given.
 	/// </summary>
 	public static void HandleQuestEvent(QuestEvent questEvent, Player player = null)
 	{
@@ -212,6 +212,11 @@ public class QuestsManager : Singleton<QuestsManager>
 		if (player == null)
 		{
 			player = PlayerManager.Instance.CurrentPlayer;
+		}
+
+		foreach (var unlock in ResourcesManager.GetAllPlayers().SelectNotNull(x => x.GetComponent<CustomHeroUnlock>()))
+		{
+			unlock.HandleQuestEvent(questEvent);
 		}
 
 		// A copy, because a completed quest raises _CompleteQuest back through here.
