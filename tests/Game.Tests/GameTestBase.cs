@@ -31,6 +31,14 @@ public abstract class GameTestBase : IDisposable
 		EngineLoop.RunFrames(30);
 	}
 
+	/// <summary>Boots on a save whose tutorial is done: some code skips things while it is in progress.</summary>
+	protected void BootAfterTutorial()
+	{
+		Boot();
+		SaveManager.Instance.SetTutorialCompleted(TutorialStage.Completed);
+		TutorialManager.LoadTutorialCompleted(TutorialStage.Completed);
+	}
+
 	/// <summary>Ends the program and starts it again on the same save folder.</summary>
 	protected void Restart()
 	{

@@ -19,9 +19,7 @@ public class HeroScreensTests : GameTestBase
 
 	void BootAfterTutorial(int coins)
 	{
-		Boot();
-		Save.SetTutorialCompleted(TutorialStage.Completed);
-		TutorialManager.LoadTutorialCompleted(TutorialStage.Completed);
+		BootAfterTutorial();
 		if (coins > 0) Save.AddCoins(coins, CoinSourceReason.Quest, "test");
 	}
 

@@ -13,7 +13,7 @@ public class RunTests : GameTestBase
 	/// StartClick; up the starting room over its pressure pad and through its door; in the first
 	/// room up, attack the slime, left onto the coin, back and up through the door.
 	/// </summary>
-	static readonly string[] ToSecondRoom = { "0 StartOfRun Screen StartClick", "1 key UpArrow", "1.5 key UpArrow", "2 key UpArrow",
+	internal static readonly string[] ToSecondRoom = { "0 StartOfRun Screen StartClick", "1 key UpArrow", "1.5 key UpArrow", "2 key UpArrow",
 		"2.5 key UpArrow", "3 key UpArrow", "4 key UpArrow", "4.5 key UpArrow", "5.5 key LeftArrow", "6 key RightArrow",
 		"6.5 key UpArrow", "7 key UpArrow", "7.5 key UpArrow" };
 
