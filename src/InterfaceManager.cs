@@ -41,6 +41,9 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	/// <summary>The room where a newly unlocked hero is posed for the picture its share sends.</summary>
 	[SerializeField]
 	private HeroShareRoom heroShareRoom;
+	/// <summary>Holds the picture of the hero's death that sharing the run sends.</summary>
+	[SerializeField]
+	private HeroDeathCapturer heroDeathCapturer;
 	/// <summary>Shown on screens with displayBackButton; its click calls BackButtonClicked.</summary>
 	[SerializeField]
 	private CanvasGroup backButton;
@@ -218,6 +221,14 @@ public class InterfaceManager : Singleton<InterfaceManager>
 
 	public void TransitionToScreenType(InterfaceScreenType type)
 	{
+		// The heroes earned in the run are unlocked and shown one after another before the game over actions.
+		if (type == InterfaceScreenType.GameOverActions && PlayersToUnlockAtEndOfRun.Count > 0)
+		{
+			string id = PlayersToUnlockAtEndOfRun[0];
+			PlayersToUnlockAtEndOfRun.RemoveAll(x => x == id);
+			TransitionToCharacterUnlock(id, SaveManager.Instance.UnlockSpecificCharacter(id).type == PlayerUnlockResultType.NewCharacterUnlocked);
+			return;
+		}
 		InterfaceScreen screen = GetScreen(type);
 		if (screen == null)
 		{
@@ -529,6 +540,12 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	public void OpenShareNewHeroOverlay()
 	{
 		heroShareRoom.Share();
+	}
+
+	/// <summary>The share dialog with the picture of the hero's death and the run's score.</summary>
+	public void OpenShareDeathOverlay()
+	{
+		heroDeathCapturer.Share();
 	}
 
 	/// <summary>A new stand that shows a 3D object in the interface; the caller attaches it where it shows.</summary>

@@ -74,7 +74,7 @@ public static class MainScene
 		camera.transform.rotation = Quaternion.Euler(55, 0, 0);
 		SceneSettings.Set(camera.GetComponent<CameraManager>(), "characterSelectView", view);
 		make("TouchParser", new[] { typeof(TouchParser) });
-		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }), shareRoom, cutout);
+		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }), shareRoom, cutout, capturer);
 		foreach (var go in objects) foreach (var t in go.GetComponentsInChildren<Transform>(true)) FillReferences(t.gameObject, 0);
 		// The share picture is 512 x 512.
 		((Camera)Get(shareRoom, "Camera")).targetTexture = new RenderTexture(512, 512, 16);
@@ -97,11 +97,13 @@ public static class MainScene
 		{ InterfaceScreenType.CharacterUnlocked, typeof(CharacterUnlockedInterfaceScreen) },
 		{ InterfaceScreenType.LevelUp, typeof(LevelUpInterfaceScreen) },
 		{ InterfaceScreenType.CharacterSelect, typeof(CharacterSelectInterfaceScreen) },
+		{ InterfaceScreenType.ScoreResults, typeof(ScoreResultsInterfaceScreen) },
+		{ InterfaceScreenType.Highscore, typeof(HighscoreInterfaceScreen) },
 	};
 
 	/// <summary>The interface: a screen per screen type (a plain InterfaceScreen where the type has no
 	/// class of its own) and the pieces the interface manager shows for every screen.</summary>
-	static void BuildInterface(GameObject root, HeroShareRoom shareRoom, DungeonCutout cutout)
+	static void BuildInterface(GameObject root, HeroShareRoom shareRoom, DungeonCutout cutout, HeroDeathCapturer capturer)
 	{
 		var manager = root.GetComponent<InterfaceManager>();
 		Func<string, Type[], Component> child = (name, types) =>
@@ -118,6 +120,7 @@ public static class MainScene
 			screen.type = type;
 			screen.displayGameplayInterface = type == InterfaceScreenType.Gameplay;
 			screen.displayCoins = screen.displayLevel = screen.displayLogo = screen.requiresLogoTransition = type == InterfaceScreenType.StartOfRun;
+			if (type == InterfaceScreenType.GameOverActions) { screen.displayBackButton = true; screen.backButtonDestinationOverride = InterfaceScreenType.StartOfRun; }
 		}
 		var questPanel = new GameObject("Quest Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(QuestPanel));
 		questPanel.transform.SetParent(root.GetComponentInChildren<QuestsInterfaceScreen>(true).transform, false);
@@ -139,6 +142,7 @@ public static class MainScene
 		SceneSettings.Set(manager, "dialogOverlay", dialog);
 		SceneSettings.Set(manager, "inGamePushOverlay", child("In Game Push", new[] { typeof(CanvasGroup), typeof(InGamePushOverlay) }));
 		SceneSettings.Set(manager, "heroShareRoom", shareRoom);
+		SceneSettings.Set(manager, "heroDeathCapturer", capturer);
 		manager.rewardInfos = Enum.GetValues(typeof(LevelUpRewardType)).Cast<LevelUpRewardType>()
 			.Select(t => new LevelUpRewardInfo { RewardType = t, Icon = Resources.Load<Sprite>("Interface/Reward " + t) }).ToArray();
 		// The prize machine stands in its poser's first child.
@@ -156,6 +160,11 @@ public static class MainScene
 		Func<string, GameObject> image = name => { var go = new GameObject(name, typeof(RectTransform), typeof(UnityEngine.UI.Image)); go.transform.SetParent(select.transform, false); return go; };
 		foreach (var icons in new[] { "hearts", "swords" }) SceneSettings.Set(select, icons, Enumerable.Range(0, 6).Select(i => image(icons).GetComponent<UnityEngine.UI.Image>()).ToArray());
 		SceneSettings.Set(select, "specialGroup", image("specialGroup").AddComponent<CanvasGroup>());
+		// The results' scores fold away through the layout height of their container.
+		var results = root.GetComponentInChildren<ScoreResultsInterfaceScreen>(true);
+		var scores = new GameObject("Collapsible Score Container", typeof(RectTransform), typeof(UnityEngine.UI.LayoutElement));
+		scores.transform.SetParent(results.transform, false);
+		SceneSettings.Set(results, "_collapsibleScoreContainer", scores.GetComponent<RectTransform>());
 	}
 
 	static object Get(object target, string field)

@@ -679,10 +679,3 @@ using UnityEngine;
   ArcherDied,
   Completed
  }
- enum WaitStep {
-  None,
-  WaitAnimation,
-  WaitScore,
-  WaitExperience,
-  Fixed,
- }
