@@ -106,7 +106,7 @@ public class PlayerManager : Singleton<PlayerManager>
 	}
 
 	/// <summary>
-	/// Counts what the object is worth to the run's score under its experience type. A defeated
+	/// Counts what the object is worth to the run's score under its experience type (and to the RunScore quests). A defeated
 	/// monster or boss also joins MonstersDefeated; the door of a cleared room (RoomCleared) counts
 	/// a completed room.
 	/// </summary>
@@ -114,6 +114,7 @@ public class PlayerManager : Singleton<PlayerManager>
 	{
 		ExperienceRewardType type = source.ExperienceType;
 		scores[type] = GetTotalScore(type) + source.experience.Value;
+		QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType.RunScore, source, source.experience.Value));
 		if (source.type == GridObjectType.Monster || source.type == GridObjectType.Boss)
 		{
 			MonstersDefeated.Add(source);
