@@ -130,7 +130,7 @@ public class DailyChest : MonoBehaviour, IPoolableComponent
             Singleton<SaveManager>.Instance.UnlockSpecificCharacter(Singleton<TutorialManager>.Instance.KnightId) : Singleton<SaveManager>.Instance.UnlockNewRandomCharacter(false);
         // Even a failed unlock still waits and resets, so the chest does not stay closed with no
         // countdown.
-        if (result.type == PlayerUnlockResultType.None)
+        if (result.type == PlayerUnlockResultType.CannotAfford)
         {
             Debug.LogError("Unlock error!");
         }
@@ -248,7 +248,7 @@ public class DailyChest : MonoBehaviour, IPoolableComponent
                         CoAnimator.Callback(CheckNotification, 1);
                     });
                 }
-                Yodo1Manager.Instance.AnalyticsEvent(success ? AnalyticsType.EventAdSucess1 : AnalyticsType.EventAdFail, "chest");
+                Yodo1Manager.Instance.AnalyticsEvent(success ? AnalyticsType.EventAdFinish : AnalyticsType.EventAdFailed, "chest");
             });
         }, null, null, null, delegate
         {

@@ -460,10 +460,10 @@ public class InterfaceManager : Singleton<InterfaceManager>
 
 	#region Overlays
 
-	/// <summary>A question with yes and no; without a callback a button just closes the dialog, with one the callback must (HideDialog).</summary>
-	public void ShowConfirmDialog(string message, Action yesAction, Action noAction = null, string yesText = null, string noText = null)
+	/// <summary>A question (and its content below it, if any) with yes and no; without a callback a button just closes the dialog, with one the callback must (HideDialog).</summary>
+	public void ShowConfirmDialog(string message, Action yesAction, string content = null, string yesText = null, string noText = null, Action noAction = null)
 	{
-		dialogOverlay.SetupConfirmDialog(message, yesAction, null, yesText, noText, noAction);
+		dialogOverlay.SetupConfirmDialog(message, yesAction, content, yesText, noText, noAction);
 		dialogOverlay.Enter();
 	}
 

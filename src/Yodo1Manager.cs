@@ -101,6 +101,12 @@ public class Yodo1Manager : Singleton<Yodo1Manager>
 		Yodo1Bridge.ShowOfferwall();
 	}
 
+	/// <summary>A setting the publisher can change remotely; defaultValue where none is set.</summary>
+	public T GetOnlineParam<T>(string name, T defaultValue)
+	{
+		return Yodo1Bridge.GetOnlineParam(name, defaultValue);
+	}
+
 	// analytics
 
 	public void AnalyticsEvent(AnalyticsType eventName, string eventData = null)

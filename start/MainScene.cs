@@ -123,6 +123,9 @@ public static class MainScene
 		SceneSettings.Set(manager, "dialogOverlay", dialog);
 		SceneSettings.Set(manager, "inGamePushOverlay", child("In Game Push", new[] { typeof(CanvasGroup), typeof(InGamePushOverlay) }));
 		SceneSettings.Set(manager, "heroShareRoom", shareRoom);
+		// The touch hint's hand, shown while its animator plays a hint.
+		var hinter = (TouchHinter)child("Touch Hinter", new[] { typeof(Animator), typeof(TouchHinter) });
+		SceneSettings.Set(hinter, "animator", hinter.GetComponent<Animator>());
 		manager.rewardInfos = Enum.GetValues(typeof(LevelUpRewardType)).Cast<LevelUpRewardType>()
 			.Select(t => new LevelUpRewardInfo { RewardType = t, Icon = Resources.Load<Sprite>("Interface/Reward " + t) }).ToArray();
 		// The prize machine stands in its poser's first child.

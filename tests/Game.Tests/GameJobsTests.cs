@@ -120,7 +120,7 @@ public class GameJobsTests : GameTestBase
 	{
 		Boot();
 		int yes = 0, no = 0;
-		Interface.ShowConfirmDialog("quit_confirm", () => yes++, () => no++);
+		Interface.ShowConfirmDialog("quit_confirm", () => yes++, noAction: () => no++);
 		EngineLoop.RunFrames(30);
 		var dialog = Interface.GetComponentInChildren<DialogOverlay>();
 		Assert.True(dialog.IsActive);
@@ -129,7 +129,7 @@ public class GameJobsTests : GameTestBase
 		EngineLoop.RunFrames(30);
 		Assert.Equal((1, 0), (yes, no));
 
-		Interface.ShowConfirmDialog("quit_confirm", () => yes++, () => no++);
+		Interface.ShowConfirmDialog("quit_confirm", () => yes++, noAction: () => no++);
 		EngineLoop.RunFrames(30);
 		dialog.Cannel();
 		Assert.Equal((1, 1), (yes, no));

@@ -33,7 +33,7 @@ public class GridTests : GameTestBase
 		Assert.Equal(new IntVector2(5, 5), room.dimensions);
 		Assert.Equal("Dungeon", room.environmentTheme.id);
 		Assert.True(room.roomActive);
-		Assert.Equal(new[] { "door", "pressure_pad", "knight" }, room.gridObjects.Select(x => x.id));
+		Assert.Equal(new[] { "door", "pressure_pad", "daily_chest", "mailbox", "knight" }, room.gridObjects.Select(x => x.id));
 		Assert.Equal(room.entrance, hero.gridPos);
 	}
 

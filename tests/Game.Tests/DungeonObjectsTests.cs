@@ -1,0 +1,56 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The dungeon's objects in a run: the daily chest and the mailbox of the starting room and the
+/// pressure pad's touch hint.
+/// </summary>
+public class DungeonObjectsTests : GameTestBase
+{
+	Player Hero { get { return PlayerManager.Instance.CurrentPlayer; } }
+
+	[Fact]
+	public void TheDailyChestOpensOnceAndAgainOnlyWhenItsCountdownHasRunOut()
+	{
+		Boot();
+		SaveManager save = SaveManager.Instance;
+
+		// Up beside the chest and into it; back from the unlocked hero, into it again.
+		Taps.Run(new[] { "0 StartOfRun Screen StartClick", "1 key UpArrow", "2 key LeftArrow", "9 Interface TransitionToScreenType Gameplay", "10 key LeftArrow" }, 11);
+		Assert.Equal(1, save.Stats.GetStatAmount(QuestEventType._OpenDailyChest));
+		Assert.True(save.DailyChestTimer > UnbiasedTime.Instance.Now().AddMinutes(2));
+
+		// The wait is over: the chest of a new starting room counts down to the save's time.
+		save.DailyChestTimer = UnbiasedTime.Instance.Now();
+		int coins = save.Coins;
+		Singleton<LevelDirector>.Instance.Reset(false);
+		Taps.Run(new[] { "1 key UpArrow", "2 key LeftArrow" }, 5);
+		Assert.Equal(2, save.Stats.GetStatAmount(QuestEventType._OpenDailyChest));
+		Assert.True(save.Coins >= coins + 500);
+	}
+
+	[Fact]
+	public void TheMailboxStaysHiddenAndOutOfTheWayWhileItsRemoteSwitchIsOff()
+	{
+		Boot();
+		Assert.False(Hero.room.gridObjects.Single(x => x.id == "mailbox").gameObject.activeSelf);
+
+		Taps.Run(new[] { "0 StartOfRun Screen StartClick", "1 key UpArrow", "2 key RightArrow" }, 3);
+
+		Assert.Equal(new IntVector2(3, 0), Hero.gridPos);
+		Assert.Equal(0, SaveManager.Instance.Stats.GetStatAmount(QuestEventType._OpenMailBox));
+	}
+
+	[Fact]
+	public void ThePressurePadHintsTheTouchControlsAfterItsDelay()
+	{
+		Boot();
+		Animator hand = Singleton<TouchHinter>.Instance.GetComponent<Animator>();
+
+		Taps.Run(new[] { "0 StartOfRun Screen StartClick", "1 key UpArrow", "1.5 key UpArrow" }, 4);
+		Assert.False(hand.IsTriggerSet("TAP"));
+		Taps.Run(new string[0], 1);
+		Assert.True(hand.IsTriggerSet("TAP"));
+	}
+}
