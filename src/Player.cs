@@ -66,10 +66,18 @@ public class Player : GridObject
 	/// </summary>
 	public float turnWaitTimeOverride = -1f;
 
+	[Header("Companions")]
+	/// <summary>
+	/// The companions that come with the hero into each room it enters.
+	/// </summary>
+	[SerializeField]
+	private CompanionBase[] companions = new CompanionBase[0];
+
 	private static readonly KeyCode[] moveKeys = { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow };
 
 	private Animator _animator;
 	private bool powersReady;
+	private CompanionBase[] companionCopies = new CompanionBase[0];
 
 	public Animator animator
 	{
@@ -246,10 +254,42 @@ public class Player : GridObject
 		}
 	}
 
+	/// <summary>
+	/// The hero's companions start at it in the room it entered: a copy from the pool for each,
+	/// kept from room to room until it goes back to the pool (its work in a room done).
+	/// </summary>
+	public void SpawnCompanions()
+	{
+		if (companionCopies.Length != companions.Length)
+		{
+			companionCopies = new CompanionBase[companions.Length];
+		}
+		for (int i = 0; i < companions.Length; i++)
+		{
+			if (companionCopies[i] == null || companionCopies[i].poolable)
+			{
+				companionCopies[i] = ResourcesManager.InstantiatePoolable(companions[i]);
+			}
+			companionCopies[i].SpawnAtOwner(this);
+		}
+	}
+
 	public override void BecomeActiveFromPool()
 	{
 		isDummy = false;
 		base.BecomeActiveFromPool();
+	}
+
+	/// <summary>
+	/// The hero's companions go back to the pool with it.
+	/// </summary>
+	public override void BecomePoolableAndDisableComponents()
+	{
+		foreach (CompanionBase companion in companionCopies.Where(x => x != null && !x.poolable))
+		{
+			companion.BecomePoolableAndDisableComponents();
+		}
+		base.BecomePoolableAndDisableComponents();
 	}
 }
 

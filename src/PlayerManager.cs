@@ -50,6 +50,32 @@ public class PlayerManager : Singleton<PlayerManager>
 	public List<Player> SecretHeroes { get; private set; } = new List<Player>();
 
 	/// <summary>
+	/// The chance that a tile that can hide a secret hero's blocker does, while one may appear.
+	/// </summary>
+	public float secretBlockerSpawnChance = 0.1f;
+
+	/// <summary>
+	/// Set once a secret hero's blocker is in the run; a run holds one at most.
+	/// </summary>
+	public bool SecretHeroBlockerSpawnedThisRun { get; set; }
+
+	/// <summary>
+	/// The secret heroes still locked that have a blocker (their SecretHeroBlocker), with it.
+	/// </summary>
+	public Dictionary<Player, SecretHeroBlocker> SecretHeroBlockers
+	{
+		get { return SecretHeroes.Where(x => x.GetComponent<SecretHeroBlocker>() != null).ToDictionary(x => x, x => x.GetComponent<SecretHeroBlocker>()); }
+	}
+
+	/// <summary>
+	/// A secret hero's blocker may appear: none has this run and a locked secret hero has one.
+	/// </summary>
+	public bool CanSpawnSecretHeroBlocker
+	{
+		get { return !SecretHeroBlockerSpawnedThisRun && SecretHeroBlockers.Count > 0; }
+	}
+
+	/// <summary>
 	/// Starts a run with the hero chosen in the save: a copy from the pool becomes the current
 	/// hero and the run's figures start again.
 	/// </summary>
@@ -70,6 +96,7 @@ public class PlayerManager : Singleton<PlayerManager>
 		PreviousPlayerPrefab = prefab;
 		RoomsCompleted = 0;
 		MonstersDefeated = new List<GridObject>();
+		SecretHeroBlockerSpawnedThisRun = false;
 		scores.Clear();
 
 		CurrentPlayer = ResourcesManager.InstantiatePoolable(prefab, container, true, true, true);
@@ -80,9 +107,17 @@ public class PlayerManager : Singleton<PlayerManager>
 		return CurrentPlayer;
 	}
 
+	/// <summary>
+	/// The hero entered a room: its companions join it there.
+	/// </summary>
 	private void OnPlayerPlaced(GridObject hero)
 	{
-		if (hero == CurrentPlayer && onPlayerSpawned != null)
+		if (hero != CurrentPlayer)
+		{
+			return;
+		}
+		CurrentPlayer.SpawnCompanions();
+		if (onPlayerSpawned != null)
 		{
 			onPlayerSpawned(CurrentPlayer);
 		}

@@ -40,7 +40,7 @@ public class SecretCharacterBlockerSwapout : MonoBehaviour, IPoolableComponent {
 
             var heroBlocker = DalritoHelper.Random( Singleton<PlayerManager>.Instance.SecretHeroBlockers );
             // The secret blocker goes at this tile's position before this tile is pooled.
-            gridObject.room.AddGridObject( heroBlocker.Value.blocker, gridObject.gridPos, true );
+            gridObject.room.AddGridObject( ResourcesManager.InstantiatePoolable( heroBlocker.Value.blocker ), gridObject.gridPos, true );
             
             gridObject.BecomePoolableAndDisableComponents();
 

@@ -1,13 +1,16 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The dungeon's objects in a run: the daily chest and the mailbox of the starting room and the
-/// pressure pad's touch hint.
+/// The dungeon's objects in a run: the daily chest and the mailbox of the starting room, the
+/// pressure pad's touch hint, the duck companion and a secret hero's blocker.
 /// </summary>
 public class DungeonObjectsTests : GameTestBase
 {
+	static readonly string[] UpToTheCorridor = { "0 StartOfRun Screen StartClick", "1 key UpArrow", "1.5 key UpArrow", "2 key UpArrow", "2.5 key UpArrow", "3 key UpArrow", "4 key UpArrow" };
+
 	Player Hero { get { return PlayerManager.Instance.CurrentPlayer; } }
 
 	[Fact]
@@ -52,5 +55,40 @@ public class DungeonObjectsTests : GameTestBase
 		Assert.False(hand.IsTriggerSet("TAP"));
 		Taps.Run(new string[0], 1);
 		Assert.True(hand.IsTriggerSet("TAP"));
+	}
+
+	[Fact]
+	public void TheMonksDuckDefeatsTheCorridorsMonsterAndLeavesTheCrateAlone()
+	{
+		Boot();
+		SaveManager.Instance.UnlockSpecificCharacter("monk");
+		SaveManager.Instance.SetSelectedPlayer("monk");
+		Singleton<LevelDirector>.Instance.Reset(false);
+
+		// The hero waits below the slime; it never attacks.
+		Taps.Run(UpToTheCorridor, 8);
+
+		Assert.Equal(1, Hero.room.roomNumber);
+		Assert.Equal("slime", PlayerManager.Instance.MonstersDefeated.Single().id);
+		Health crate = Hero.room.gridObjects.Single(x => x.id == "crate").health;
+		Assert.Equal(crate.MaxHearts, crate.hearts);
+	}
+
+	[Fact]
+	public void ASecretHerosBlockerTakesACratesPlaceOncePerRun()
+	{
+		Boot();
+		var director = Singleton<LevelDirector>.Instance;
+		var made = new List<Room>();
+		director.OnCreateRoom += made.Add;
+		PlayerManager.Instance.secretBlockerSpawnChance = 1;
+
+		director.Reset(false);
+		EngineLoop.RunFrames(2);
+		made.Last().roomActive = true;
+		EngineLoop.RunFrames(2);
+
+		Assert.Equal(new[] { "secret_rogue_blocker", "crate" }, made.Skip(1).Select(r => r.gridObjects.Single(x => x.gridPos == new IntVector2(3, 0)).id));
+		Assert.True(PlayerManager.Instance.SecretHeroBlockerSpawnedThisRun);
 	}
 }
