@@ -48,7 +48,8 @@ public static class MainScene
 		cameraPosition.SetParent(shareRoom.transform, false);
 		cameraPosition.localPosition = new Vector3(0, 2, -4);
 		SceneSettings.Set(shareRoom, "cameraPositions", new[] { cameraPosition });
-		make("Main Camera", new[] { typeof(Camera), typeof(CameraManager) });
+		// The camera looks down on the rooms at the angle that FaceCamera objects take (CameraAngle).
+		SceneSettings.Set(make("Main Camera", new[] { typeof(Camera), typeof(CameraManager), typeof(RotateOnStart), typeof(CameraAngle) }).GetComponent<RotateOnStart>(), "rotation", new Vector3(55, 0, 0));
 		var capturer = make("Hero Death Capturer", new[] { typeof(HeroDeathCapturer) }).GetComponent<HeroDeathCapturer>();
 		var angle = new GameObject("Camera Angle").transform;
 		angle.SetParent(capturer.transform, false);
@@ -123,9 +124,17 @@ public static class MainScene
 		SceneSettings.Set(manager, "dialogOverlay", dialog);
 		SceneSettings.Set(manager, "inGamePushOverlay", child("In Game Push", new[] { typeof(CanvasGroup), typeof(InGamePushOverlay) }));
 		SceneSettings.Set(manager, "heroShareRoom", shareRoom);
-		// The touch hint's hand, shown while its animator plays a hint.
-		var hinter = (TouchHinter)child("Touch Hinter", new[] { typeof(Animator), typeof(TouchHinter) });
+		// The select button's notice badge is a pulsing "!".
+		var startScreen = root.GetComponentInChildren<StartOfRunInterfaceScreen>(true);
+		FillReferences(startScreen.gameObject, 0);
+		var notice = (GameObject)Get(Get(startScreen, "selectButton"), "notice");
+		notice.AddComponent<TMPro.TextMeshProUGUI>().text = "!";
+		notice.AddComponent<PulseText>();
+		// The touch hint's hand, shown (and pulsing) while its animator plays a hint.
+		var hinter = (TouchHinter)child("Touch Hinter", new[] { typeof(Animator), typeof(UnityEngine.UI.Image), typeof(PulseImage), typeof(TouchHinter) });
 		SceneSettings.Set(hinter, "animator", hinter.GetComponent<Animator>());
+		hinter.GetComponent<PulseImage>().image = hinter.GetComponent<UnityEngine.UI.Image>();
+		hinter.GetComponent<PulseImage>().image.enabled = false;
 		manager.rewardInfos = Enum.GetValues(typeof(LevelUpRewardType)).Cast<LevelUpRewardType>()
 			.Select(t => new LevelUpRewardInfo { RewardType = t, Icon = Resources.Load<Sprite>("Interface/Reward " + t) }).ToArray();
 		// The prize machine stands in its poser's first child.
