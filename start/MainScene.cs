@@ -69,9 +69,10 @@ public static class MainScene
 		var view = new GameObject("Character Select View").transform;
 		view.position = new Vector3(0, 3, -8);
 		view.rotation = Quaternion.Euler(15, 0, 0);
-		var camera = make("Main Camera", new[] { typeof(Camera), typeof(CameraManager) });
+		// The camera looks down on the rooms at the angle that FaceCamera objects take (CameraAngle).
+		var camera = make("Main Camera", new[] { typeof(Camera), typeof(CameraManager), typeof(RotateOnStart), typeof(CameraAngle) });
 		camera.transform.position = new Vector3(2, 8, -4);
-		camera.transform.rotation = Quaternion.Euler(55, 0, 0);
+		SceneSettings.Set(camera.GetComponent<RotateOnStart>(), "rotation", new Vector3(55, 0, 0));
 		SceneSettings.Set(camera.GetComponent<CameraManager>(), "characterSelectView", view);
 		make("TouchParser", new[] { typeof(TouchParser) });
 		BuildInterface(make("Interface", new[] { typeof(InterfaceManager) }), shareRoom, cutout, capturer);
@@ -143,6 +144,17 @@ public static class MainScene
 		SceneSettings.Set(manager, "inGamePushOverlay", child("In Game Push", new[] { typeof(CanvasGroup), typeof(InGamePushOverlay) }));
 		SceneSettings.Set(manager, "heroShareRoom", shareRoom);
 		SceneSettings.Set(manager, "heroDeathCapturer", capturer);
+		// The select button's notice badge is a pulsing "!".
+		var startScreen = root.GetComponentInChildren<StartOfRunInterfaceScreen>(true);
+		FillReferences(startScreen.gameObject, 0);
+		var notice = (GameObject)Get(Get(startScreen, "selectButton"), "notice");
+		notice.AddComponent<TMPro.TextMeshProUGUI>().text = "!";
+		notice.AddComponent<PulseText>();
+		// The touch hint's hand, shown (and pulsing) while its animator plays a hint.
+		var hinter = (TouchHinter)child("Touch Hinter", new[] { typeof(Animator), typeof(UnityEngine.UI.Image), typeof(PulseImage), typeof(TouchHinter) });
+		SceneSettings.Set(hinter, "animator", hinter.GetComponent<Animator>());
+		hinter.GetComponent<PulseImage>().image = hinter.GetComponent<UnityEngine.UI.Image>();
+		hinter.GetComponent<PulseImage>().image.enabled = false;
 		manager.rewardInfos = Enum.GetValues(typeof(LevelUpRewardType)).Cast<LevelUpRewardType>()
 			.Select(t => new LevelUpRewardInfo { RewardType = t, Icon = Resources.Load<Sprite>("Interface/Reward " + t) }).ToArray();
 		// The prize machine stands in its poser's first child.
