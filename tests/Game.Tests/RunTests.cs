@@ -63,14 +63,17 @@ public class RunTests : GameTestBase
 	}
 
 	[Fact]
-	public void ASleepingMonsterDoesNotMoveUntilItWakes()
+	public void TheClericsSleepSpellKeepsAMonsterStillUntilItWakes()
 	{
 		Boot();
+		SaveManager.Instance.UnlockSpecificCharacter("cleric");
+		SaveManager.Instance.SetSelectedPlayer("cleric");
+		Singleton<LevelDirector>.Instance.Reset(false);
 		Taps.Run(new[] { "0 StartOfRun Screen StartClick" }, 1);
 		GridObject skeleton = Add("skeleton", new IntVector2(2, 3));
-		SleepSpell.Cast(skeleton.GetComponent<GridObjectHunter>(), Hero, new SleepSpellSettings { sleepTime = 3 });
 
-		Taps.Run(new[] { "0 key UpArrow" }, 2.5f);
+		// Stepping into the room casts the spell on the nearest monster, for 5 seconds.
+		Taps.Run(new[] { "0 key UpArrow" }, 4.5f);
 		Assert.Equal(new IntVector2(2, 3), skeleton.gridPos);
 
 		Taps.Run(new string[0], 2f);
