@@ -713,7 +713,7 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	/// <summary>Each language of the table with its own name for itself (its text of language_name).</summary>
 	public Dictionary<SystemLanguage, string> LanguageNames
 	{
-		get { return Table.ToDictionary(x => x.Key, x => x.Value.ContainsKey("language_name") ? x.Value["language_name"] : x.Key.ToString()); }
+		get { return Table.ToDictionary(x => x.Key, x => x.Value.TryGetValue("language_name", out string name) ? name : x.Key.ToString()); }
 	}
 
 	/// <summary>The language texts are shown in; setting it saves it as the player's choice and refreshes every text.</summary>

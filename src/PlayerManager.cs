@@ -141,9 +141,9 @@ public class PlayerManager : Singleton<PlayerManager>
 	}
 
 	/// <summary>
-	/// Counts what the object is worth to the run's score under its experience type (and to the RunScore quests). A defeated
-	/// monster or boss also joins MonstersDefeated; the door of a cleared room (RoomCleared) counts
-	/// a completed room.
+	/// Counts what the object is worth to the run's score under its experience type (and to the
+	/// RunScore quests). A defeated monster or boss also joins MonstersDefeated; the door of a
+	/// cleared room (RoomCleared) counts a completed room.
 	/// </summary>
 	public void AddScore(GridObject source)
 	{

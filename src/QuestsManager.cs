@@ -214,7 +214,7 @@ public class QuestsManager : Singleton<QuestsManager>
 			player = PlayerManager.Instance.CurrentPlayer;
 		}
 
-		foreach (var unlock in ResourcesManager.GetAllPlayers().SelectNotNull(x => x.GetComponent<CustomHeroUnlock>()))
+		foreach (var unlock in ResourcesManager.GetAllPlayers().SelectNotNull(x => x.CustomHeroUnlock))
 		{
 			unlock.HandleQuestEvent(questEvent);
 		}

@@ -123,10 +123,11 @@ public static class MainScene
 			screen.displayCoins = screen.displayLevel = screen.displayLogo = screen.requiresLogoTransition = type == InterfaceScreenType.StartOfRun;
 			if (type == InterfaceScreenType.GameOverActions) { screen.displayBackButton = true; screen.backButtonDestinationOverride = InterfaceScreenType.StartOfRun; }
 		}
+		var quests = root.GetComponentInChildren<QuestsInterfaceScreen>(true);
 		var questPanel = new GameObject("Quest Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(QuestPanel));
-		questPanel.transform.SetParent(root.GetComponentInChildren<QuestsInterfaceScreen>(true).transform, false);
+		questPanel.transform.SetParent(quests.transform, false);
 		questPanel.SetActive(false);
-		SceneSettings.Set(root.GetComponentInChildren<QuestsInterfaceScreen>(true), "questPanelPrefab", questPanel.GetComponent<QuestPanel>());
+		SceneSettings.Set(quests, "questPanelPrefab", questPanel.GetComponent<QuestPanel>());
 		var underlay = (InterfaceUnderlay)child("Underlay", new[] { typeof(UnityEngine.UI.Image), typeof(InterfaceUnderlay) });
 		SceneSettings.Set(underlay, "lightUnderlayColor", new Color(0, 0, 0, 0.3f));
 		SceneSettings.Set(underlay, "darkUnderlayColor", new Color(0, 0, 0, 0.6f));
