@@ -125,6 +125,18 @@ public class GameplayInterface : MonoBehaviour {
         }
     }
 	
+	/// <summary>
+	/// Shows the run: its score, the hero's best score, the rooms completed and the hero's hearts.
+	/// </summary>
+	public void ShowRun()
+	{
+		PlayerManager run = Singleton<PlayerManager>.Instance;
+		Score = run.GetTotalScoreForAllTypes();
+		BestScore = SaveManager.Instance.GetHighscore(run.PreviousPlayerPrefab);
+		doors = run.RoomsCompleted;
+		SetHearts(run.CurrentPlayer.health.hearts, run.CurrentPlayer.health.MaxHearts);
+	}
+
 	public void SetOnlyGroupVisible()
 	{
 		group.SetVisibleAndInteractable(true);

@@ -25,6 +25,11 @@ public class Health : MonoBehaviour, IPoolableComponent, ITieredComponent
 	private bool prefabShowInvincibleFrames;
 	private GridObject _gridObject;
 
+	/// <summary>
+	/// Raised when a hit or a heal changes the hearts.
+	/// </summary>
+	public System.Action onHeartsChanged;
+
 	public int MaxHearts { get { return maxHearts; } }
 	public int hearts { get; private set; }
 	public bool dead { get; private set; }
@@ -57,6 +62,7 @@ public class Health : MonoBehaviour, IPoolableComponent, ITieredComponent
 			return;
 		}
 		hearts = Mathf.Max(hearts - amount, 0);
+		if (onHeartsChanged != null) { onHeartsChanged(); }
 		if (hearts == 0 && canDie)
 		{
 			dead = true;
@@ -110,6 +116,7 @@ public class Health : MonoBehaviour, IPoolableComponent, ITieredComponent
 			return;
 		}
 		hearts = Mathf.Min(hearts + amount, maxHearts);
+		if (onHeartsChanged != null) { onHeartsChanged(); }
 	}
 
 	public void SetStats(TieredStats stats)

@@ -176,6 +176,7 @@ public class InterfaceManager : Singleton<InterfaceManager>
 			gameplayInterface.SetVisible(false);
 			SaveManager.Instance.onCoinsChanged += coins => gameplayInterface.coins = coins;
 			SaveManager.Instance.onLevelChanged += level => gameplayInterface.Level = level;
+			PlayerManager.Instance.onRunChanged += gameplayInterface.ShowRun;
 		}
 
 		// The save is loaded when the pool is ready, so by the time it is populated everything the
@@ -198,12 +199,17 @@ public class InterfaceManager : Singleton<InterfaceManager>
 
 	void Update()
 	{
-		// The device's back key goes to the dialog first, else to the screen once it has entered.
+		// The device's back key goes to the dialog first, else to the screen once it has entered;
+		// in gameplay (no screen class of its own) it pauses the run.
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			if (dialogOverlay != null && dialogOverlay.IsActive)
 			{
 				dialogOverlay.Cannel();
+			}
+			else if (CurrentScreen != null && CurrentScreen.Active && CurrentScreen.type == InterfaceScreenType.Gameplay)
+			{
+				TransitionToScreenType(InterfaceScreenType.PauseGameplay);
 			}
 			else if (CurrentScreen != null && CurrentScreen.Active)
 			{

@@ -164,8 +164,10 @@ public class LevelDirector : Singleton<LevelDirector>
 	}
 
 	/// <summary>
-	/// A grid object that died: the hero's death ends the run (a snapshot of it, then the score
-	/// results); anything else counts to the run's score and goes back to the pool a second later.
+	/// A grid object that died: the hero's death ends the run (a snapshot of it, the run's score
+	/// saved as the hero's highscore, then the score results); anything else counts to the run's
+	/// score and to the quests (a broken crate as a destroyed box) and goes back to the pool a
+	/// second later.
 	/// </summary>
 	private void OnRemoveGridObject(Room room, GridObject gridObject)
 	{
@@ -178,13 +180,15 @@ public class LevelDirector : Singleton<LevelDirector>
 		{
 			Debug.Log("The hero died in room " + room.roomNumber);
 			heroDeathCapturer.TakeSnapshot(PlayerManager.Instance.CurrentPlayer);
+			SaveManager.Instance.SaveHighscore(PlayerManager.Instance.PreviousPlayerPrefab, PlayerManager.Instance.GetTotalScoreForAllTypes());
 			QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType._PlayerDied, gridObject));
 			InterfaceManager.Instance.TransitionToScreenType(InterfaceScreenType.ScoreResults);
 			return;
 		}
 		Debug.Log("Defeated " + gridObject.id);
 		PlayerManager.Instance.AddScore(gridObject);
-		QuestsManager.HandleQuestEvent(new QuestEvent(gridObject.type == GridObjectType.Boss ? QuestEventType.DefeatBoss : QuestEventType.DefeatMonster, gridObject));
+		QuestEventType deed = gridObject.health is BlockerHealth ? QuestEventType.DestroyBox : gridObject.type == GridObjectType.Boss ? QuestEventType.DefeatBoss : QuestEventType.DefeatMonster;
+		QuestsManager.HandleQuestEvent(new QuestEvent(deed, gridObject));
 		gridObject.Invoke("BecomePoolableAndDisableComponents", 1f);
 	}
 

@@ -109,8 +109,9 @@ public class Player : GridObject
 
 	/// <summary>
 	/// One step in the direction: the hero turns that way, then an open door there leads into the
-	/// next room (a locked one shows why), a blocker there is interacted with, something with
-	/// hearts there is attacked, and otherwise the hero moves there and picks up what lies there.
+	/// next room (a locked one shows why), something with hearts there (a crate too) is attacked,
+	/// a blocker there is interacted with, and otherwise the hero moves there and picks up what
+	/// lies there.
 	/// </summary>
 	private void Step(IntVector2 direction)
 	{
@@ -130,13 +131,13 @@ public class Player : GridObject
 				LevelDirector.Instance.EnterNextRoom(door);
 			}
 		}
-		else if (blocker != null)
-		{
-			blocker.Interact();
-		}
 		else if (there.Any(x => x.health != null))
 		{
 			attack.TryAttack(false);
+		}
+		else if (blocker != null)
+		{
+			blocker.Interact();
 		}
 		else if (movement.TryMoveTo(cell))
 		{

@@ -42,6 +42,11 @@ public class PlayerManager : Singleton<PlayerManager>
 	/// </summary>
 	public event Action<Player> onPlayerSpawned;
 
+	/// <summary>
+	/// Raised when a run starts and when its score, its rooms completed or its hero's hearts change.
+	/// </summary>
+	public Action onRunChanged;
+
 	private Dictionary<ExperienceRewardType, int> scores = new Dictionary<ExperienceRewardType, int>();
 
 	/// <summary>
@@ -121,7 +126,18 @@ public class PlayerManager : Singleton<PlayerManager>
 		CurrentPlayer.OnInitialized += OnPlayerPlaced;
 		CurrentPlayer.GetTier();
 		CurrentPlayer.RefreshMeshAnimators();
+		CurrentPlayer.health.onHeartsChanged -= RunChanged;
+		CurrentPlayer.health.onHeartsChanged += RunChanged;
+		RunChanged();
 		return CurrentPlayer;
+	}
+
+	private void RunChanged()
+	{
+		if (onRunChanged != null)
+		{
+			onRunChanged();
+		}
 	}
 
 	/// <summary>
@@ -158,6 +174,7 @@ public class PlayerManager : Singleton<PlayerManager>
 		{
 			RoomsCompleted++;
 		}
+		RunChanged();
 	}
 
 	/// <summary>

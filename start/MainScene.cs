@@ -38,6 +38,7 @@ public static class MainScene
 		make("PlayerManager", new[] { typeof(PlayerManager) });
 		make("StartupManager", new[] { typeof(StartupManager) });
 		make("PlayMovieManager", new[] { typeof(PlayMovieManager) });
+		make("ProjectileHolder", new[] { typeof(ProjectileHolder) });
 		var ambience = make("AmbientEffectsManager", new[] { typeof(AmbientEffectsManager) }).GetComponent<AmbientEffectsManager>();
 		var theme = Resources.Load<EnvironmentTheme>("Lists/Environment/Standard/Dungeon/Dungeon Theme");
 		ambience.DefaultEnvironmentTheme = theme;
@@ -120,6 +121,7 @@ public static class MainScene
 			var screen = (InterfaceScreen)child(type + " Screen", new[] { ScreenClasses.TryGetValue(type, out var screenClass) ? screenClass : typeof(InterfaceScreen) });
 			screen.type = type;
 			screen.displayGameplayInterface = type == InterfaceScreenType.Gameplay;
+			if (type == InterfaceScreenType.Gameplay) screen.underlayType = InterfaceUnderlayType.NoUnderlay;
 			screen.displayCoins = screen.displayLevel = screen.displayLogo = screen.requiresLogoTransition = type == InterfaceScreenType.StartOfRun;
 			if (type == InterfaceScreenType.GameOverActions) { screen.displayBackButton = true; screen.backButtonDestinationOverride = InterfaceScreenType.StartOfRun; }
 		}
@@ -136,6 +138,10 @@ public static class MainScene
 		var gameplay = (GameplayInterface)child("Gameplay Interface", new[] { typeof(CanvasGroup), typeof(GameplayInterface) });
 		SceneSettings.Set(gameplay, "group", gameplay.GetComponent<CanvasGroup>());
 		SceneSettings.Set(manager, "gameplayInterface", gameplay);
+		// Six hearts in the gameplay interface, each an image in a group of its own.
+		var hearts = Enumerable.Range(0, 6).Select(i => { var go = new GameObject("Heart", typeof(RectTransform), typeof(CanvasGroup), typeof(UnityEngine.UI.Image)); go.transform.SetParent(gameplay.transform, false); return go; }).ToArray();
+		SceneSettings.Set(gameplay, "heartGroups", hearts.Select(x => x.GetComponent<CanvasGroup>()).ToArray());
+		SceneSettings.Set(gameplay, "heartImages", hearts.Select(x => x.GetComponent<UnityEngine.UI.Image>()).ToArray());
 		SceneSettings.Set(manager, "restartOverlay", child("Restart Overlay", new[] { typeof(RestartOverlay) }));
 		var dialog = (DialogOverlay)child("Dialog", new[] { typeof(CanvasGroup), typeof(DialogOverlay) });
 		FillReferences(dialog.gameObject, 1);

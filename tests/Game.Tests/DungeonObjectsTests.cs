@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The dungeon's objects in a run: the daily chest and the mailbox of the starting room, the
-/// pressure pad's touch hint, the duck companion and a secret hero's blocker.
+/// pressure pad's touch hint, the duck companion, the crate and a secret hero's blocker.
 /// </summary>
 public class DungeonObjectsTests : GameTestBase
 {
@@ -72,6 +72,17 @@ public class DungeonObjectsTests : GameTestBase
 		Assert.Equal("slime", PlayerManager.Instance.MonstersDefeated.Single().id);
 		Health crate = Hero.room.gridObjects.Single(x => x.id == "crate").health;
 		Assert.Equal(crate.MaxHearts, crate.hearts);
+	}
+
+	[Fact]
+	public void TheHeroBreaksTheCorridorsCrateAsADestroyedBox()
+	{
+		BootAfterTutorial();
+
+		Taps.Run(UpToTheCorridor.Append("5 key RightArrow"), 6);
+
+		Assert.DoesNotContain(Hero.room.gridObjects, x => x.id == "crate");
+		Assert.Equal(new[] { 1, 0 }, new[] { QuestEventType.DestroyBox, QuestEventType.DefeatMonster }.Select(t => SaveManager.Instance.Stats.GetStatAmount(t)));
 	}
 
 	[Fact]

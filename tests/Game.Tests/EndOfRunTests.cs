@@ -91,6 +91,19 @@ public class EndOfRunTests : GameTestBase
 	}
 
 	[Fact]
+	public void TheRunsScoreIsKeptAsTheHerosHighscoreAndShownOnTheNextStart()
+	{
+		BootAfterTutorial();
+		DieInTheSecondRoom();
+		int score = PlayerManager.Instance.GetTotalScoreForAllTypes();
+		Assert.True(score > 0);
+		Assert.Equal(score, Save.GetHighscore(PlayerManager.Instance.PreviousPlayerPrefab));
+
+		Restart();
+		Assert.Equal("" + score, Text("rentenorScoreText"));
+	}
+
+	[Fact]
 	public void TheHighscoreScreenSavesTheRunsScoreSharesTheDeathAndMovesOn()
 	{
 		BootAfterTutorial();

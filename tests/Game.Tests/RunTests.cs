@@ -19,6 +19,8 @@ public class RunTests : GameTestBase
 
 	Player Hero { get { return PlayerManager.Instance.CurrentPlayer; } }
 
+	Transform Hud { get { return Singleton<InterfaceManager>.Instance.transform.Find("Gameplay Interface"); } }
+
 	RoomDoor Door(Room room)
 	{
 		return room.gridObjects.Select(x => x.GetComponent<RoomDoor>()).Single(x => x != null);
@@ -45,6 +47,16 @@ public class RunTests : GameTestBase
 		Assert.Equal(1, PlayerManager.Instance.RoomsCompleted);
 		Assert.Equal("slime", PlayerManager.Instance.MonstersDefeated.Single().id);
 		Assert.Equal(1, PlayerManager.Instance.GetTotalScore(ExperienceRewardType.Coin));
+		// The HUD shows the run's score and its room completed; no underlay dampens the sound.
+		Assert.Equal("" + PlayerManager.Instance.GetTotalScoreForAllTypes(), Hud.Find("scoreText").GetComponent<RentenorText>().TextMesh.text);
+		Assert.Equal("1", Hud.Find("doorsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+		float volume;
+		Singleton<AudioManager>.Instance.Mixer.GetFloat("MasterVolume", out volume);
+		Assert.Equal(0, volume);
+
+		// The back key pauses the run.
+		Taps.Run(new[] { "0 key Escape" }, 0.5f);
+		Assert.Equal(InterfaceScreenType.PauseGameplay, Singleton<InterfaceManager>.Instance.CurrentScreen.type);
 	}
 
 	[Fact]
@@ -52,8 +64,11 @@ public class RunTests : GameTestBase
 	{
 		Boot();
 
-		// Up next to the second room's slime, and wait.
-		Taps.Run(ToSecondRoom.Concat(new[] { "8 key UpArrow" }), 20);
+		// Up next to the second room's slime, and wait: its first hit shows in the HUD's hearts.
+		Taps.Run(ToSecondRoom.Concat(new[] { "8 key UpArrow" }), 9);
+		Assert.True(EngineLoop.RunUntil(() => Hero.health.hearts == 1, 5));
+		Assert.Equal(new[] { "fullHeart", "emptyHeart" }, Hud.GetComponentsInChildren<CanvasGroup>().Where(x => x.name == "Heart" && x.alpha == 1).Select(x => x.GetComponent<UnityEngine.UI.Image>().sprite.name));
+		Taps.Run(new string[0], 10);
 
 		Assert.True(Hero.health.dead);
 		Assert.Equal(InterfaceScreenType.ScoreResults, Singleton<InterfaceManager>.Instance.CurrentScreen.type);
