@@ -410,8 +410,9 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	}
 
 	/// <summary>
-	/// A run starts when gameplay is entered outside a run; gameplay entered from Continue means
-	/// the player was revived. The first screen that is not part of the run ends it.
+	/// A run starts when gameplay is entered outside a run, and so does every current quest's
+	/// (Quest.StartOfRun); gameplay entered from Continue means the player was revived. The first
+	/// screen that is not part of the run ends it.
 	/// </summary>
 	void UpdateRun(InterfaceScreen previous, InterfaceScreen next)
 	{
@@ -421,6 +422,7 @@ public class InterfaceManager : Singleton<InterfaceManager>
 			{
 				currentState = InterfaceState.Running;
 				ContinueUsed = false;
+				QuestsManager.CurrentQuests.ForEach(x => x.StartOfRun());
 			}
 			else if (previous != null && previous.type == InterfaceScreenType.Continue)
 			{

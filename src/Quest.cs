@@ -110,8 +110,10 @@ public class Quest
     
     public void StartOfRun()
     {
-        // Snapshot used to measure how much progress this run added.
+        // Snapshot used to measure how much progress this run added, and one more run with this
+        // quest (the skip shows from the third).
         progressAtStartOfRun = currentProgress;
+        runCount++;
     }
 
     public void HandleQuestEvent(QuestEvent questEvent, Player player)

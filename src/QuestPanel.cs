@@ -78,12 +78,17 @@ public class QuestPanel : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The panel's animations stop with it, so a key not yet paid stays due for the next visit.
+    /// </summary>
     private void OnDestroy()
     {
         if(quest != null)
         {
             quest.onProgress -= QuestProgress;
         }
+        CoAnimator.CancelAnimation(this.AnimID);
+        CoAnimator.CancelAnimation(this.AnimID + " after");
     }
 
     public void Refresh(bool beforeAnimation, int tempKeyNum = -1)

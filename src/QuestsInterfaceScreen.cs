@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The quests screen: a QuestPanel for each quest of the current set, made from the panel prefab
-/// when the screen is entered and removed once it has left.
+/// when the screen is entered and removed once it has left. Each panel animates from the
+/// start-of-run progress to the current one and pays the keys due, one after another.
 /// </summary>
 public class QuestsInterfaceScreen : InterfaceScreen
 {
@@ -15,11 +16,26 @@ public class QuestsInterfaceScreen : InterfaceScreen
 	{
 		base.Enter();
 		panelContainer.DestroyChildren();
+		float offset = 0f;
 		foreach (Quest quest in QuestsManager.CurrentQuests)
 		{
 			QuestPanel panel = questPanelPrefab.Instantiate(panelContainer);
 			panel.gameObject.SetActive(true);
 			panel.SetQuest(quest, true);
+			AnimateAndReward(panel, offset);
+			offset += 0.5f;
+		}
+	}
+
+	/// <summary>
+	/// The panel pays one key at the end of its animation; while more are due, it animates again
+	/// and pays the next, as long as it is shown.
+	/// </summary>
+	void AnimateAndReward(QuestPanel panel, float offset)
+	{
+		if (panel != null && panel.AnimateAndReward(offset, rewardPlayer: true) && panel.quest.keyReward > 1)
+		{
+			CoAnimator.Callback(() => AnimateAndReward(panel, 0f), offset + 1.5f);
 		}
 	}
 

@@ -127,6 +127,9 @@ public static class MainScene
 		var questPanel = new GameObject("Quest Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(QuestPanel));
 		questPanel.transform.SetParent(quests.transform, false);
 		questPanel.SetActive(false);
+		// The prefab's progress text reads "<progress> / <goal>".
+		FillReferences(questPanel, 0);
+		SceneSettings.Set(Get(questPanel.GetComponent<QuestPanel>(), "progressTitle"), "localizationID", "slash");
 		SceneSettings.Set(quests, "questPanelPrefab", questPanel.GetComponent<QuestPanel>());
 		var underlay = (InterfaceUnderlay)child("Underlay", new[] { typeof(UnityEngine.UI.Image), typeof(InterfaceUnderlay) });
 		SceneSettings.Set(underlay, "lightUnderlayColor", new Color(0, 0, 0, 0.3f));

@@ -17,7 +17,7 @@ public class EndOfRunTests : GameTestBase
 	string Text(string name) { return Interface.CurrentScreen.transform.Find(name).GetComponent<RentenorText>().TextMesh.text; }
 
 	/// <summary>Into the second room (a slime defeated, a coin picked up), up to its slime, which kills the hero.</summary>
-	void DieInTheSecondRoom()
+	internal static void DieInTheSecondRoom()
 	{
 		Taps.Run(RunTests.ToSecondRoom.Append("8 key UpArrow"), 9);
 		Assert.True(EngineLoop.RunUntil(() => PlayerManager.Instance.CurrentPlayer.health.dead, 20));

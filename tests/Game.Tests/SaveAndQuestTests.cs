@@ -213,6 +213,70 @@ public class SaveAndQuestTests : GameTestBase
 		Assert.Equal(1, Save.LevelKeys);
 	}
 
+	/// <summary>A run from the start screen that completes a room and defeats a slime, back to the start.</summary>
+	static void PlayARun()
+	{
+		EndOfRunTests.DieInTheSecondRoom();
+		Taps.Run(new[] { "0 key Escape", "1 key Escape", "2 Interface BackButtonClicked" }, 4);
+		Assert.Equal(InterfaceScreenType.StartOfRun, InterfaceManager.Instance.CurrentScreen.type);
+	}
+
+	const string EnterQuests = "Interface TransitionToScreen Quests Screen";
+
+	/// <summary>The progress texts of the quests screen's panels.</summary>
+	static string[] ProgressTexts()
+	{
+		return InterfaceManager.Instance.CurrentScreen.GetComponentsInChildren<QuestPanel>()
+			.Select(x => x.transform.Find("progressTitle").GetComponent<RentenorText>().TextMesh.text).ToArray();
+	}
+
+	[Fact]
+	public void RunsCompleteAQuestWhoseKeysTheQuestsScreenShowsAndPaysOnce()
+	{
+		BootAfterTutorial();
+		var monsters = MakeQuest("m", 1, 10);         // DefeatMonster
+		var rooms = MakeQuest("r", 2, 2, keys: 3);    // CompleteRoom; level 1 needs 3 keys
+		QuestsManager.LoadQuests(new QuestSaveDataV2("1.0", new List<Quest> { monsters, rooms }, 0, 0));
+		PlayARun();
+		PlayARun();
+		Assert.True(rooms.completed);
+
+		// From the second run's start to now, then the keys paid one after another.
+		Taps.Tap(EnterQuests);
+		Assert.Equal(new[] { "1 / 10", "1 / 2" }, ProgressTexts());
+		EngineLoop.RunFrames(150);
+		Assert.Equal(new[] { "2 / 10", "2 / 2" }, ProgressTexts());
+		Assert.True(rooms.rewarded);
+		Assert.Equal(2, Save.Level);
+
+		Taps.Run(new[] { "0 key Escape", "1 " + EnterQuests }, 6);
+		Assert.Equal(2, Save.Level);
+		Assert.Equal(0, Save.LevelKeys);
+	}
+
+	[Fact]
+	public void TheSkipShowsFromTheThirdRunAndARewardedAdReplacesTheQuest()
+	{
+		BootAfterTutorial();
+		// The runs after the first are the knight's rather than a random hero's.
+		Save.SetSelectedPlayer("knight");
+		var monsters = MakeQuest("m", 1, 10);         // DefeatMonster
+		QuestsManager.LoadQuests(new QuestSaveDataV2("1.0", new List<Quest> { monsters }, 0, 0));
+		PlayARun();
+		PlayARun();
+		PlayARun();
+		Taps.Run(new[] { "0 " + EnterQuests }, 2);
+		var panel = InterfaceManager.Instance.CurrentScreen.GetComponentInChildren<QuestPanel>();
+		var skip = panel.transform.Find("skip").GetComponent<RentenorButton>();
+		Assert.False(skip.disabledAndHidden);
+
+		panel.SkipButtonClicked();
+		Taps.Run(new[] { "1 Dialog Confirm" }, 3);
+		Assert.DoesNotContain(monsters, QuestsManager.CurrentQuests);
+		Assert.Same(panel.quest, QuestsManager.CurrentQuests.Single());
+		Assert.True(skip.disabledAndHidden);
+	}
+
 	[Fact]
 	public void StatsAddUpPerTypeAndGridObjectAndSumWithoutId()
 	{
