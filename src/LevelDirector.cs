@@ -164,8 +164,9 @@ public class LevelDirector : Singleton<LevelDirector>
 	}
 
 	/// <summary>
-	/// A grid object that died: the hero's death ends the run (a snapshot of it, then the score
-	/// results); anything else counts to the run's score and goes back to the pool a second later.
+	/// A grid object that died: the hero's death ends the run (a snapshot of it, the tutorial's
+	/// next stage, then the score results); anything else counts to the run's score and goes back
+	/// to the pool a second later.
 	/// </summary>
 	private void OnRemoveGridObject(Room room, GridObject gridObject)
 	{
@@ -178,6 +179,7 @@ public class LevelDirector : Singleton<LevelDirector>
 		{
 			Debug.Log("The hero died in room " + room.roomNumber);
 			heroDeathCapturer.TakeSnapshot(PlayerManager.Instance.CurrentPlayer);
+			TutorialManager.HeroDied();
 			QuestsManager.HandleQuestEvent(new QuestEvent(QuestEventType._PlayerDied, gridObject));
 			InterfaceManager.Instance.TransitionToScreenType(InterfaceScreenType.ScoreResults);
 			return;

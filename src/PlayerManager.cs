@@ -93,12 +93,12 @@ public class PlayerManager : Singleton<PlayerManager>
 	}
 
 	/// <summary>
-	/// Starts a run with the hero chosen in the save: a copy from the pool becomes the current
-	/// hero and the run's figures start again.
+	/// Starts a run with the tutorial's hero, else the hero chosen in the save: a copy from the
+	/// pool becomes the current hero and the run's figures start again.
 	/// </summary>
 	public Player SpawnPlayer(Transform container)
 	{
-		Player prefab = SaveManager.Instance.SelectedPlayer;
+		Player prefab = TutorialManager.Hero ?? SaveManager.Instance.SelectedPlayer;
 		if (prefab == null)
 		{
 			Debug.LogError("No hero to spawn!");

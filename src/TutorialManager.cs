@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -41,17 +42,55 @@ public class TutorialManager : Singleton<TutorialManager>
 	}
 
 	/// <summary>
+	/// The hero the tutorial's run plays: the knight until the archer is picked, then the archer;
+	/// null once the tutorial is over, when the save's chosen hero plays.
+	/// </summary>
+	public static Player Hero
+	{
+		get
+		{
+			if (!IsTutorialInProgress)
+			{
+				return null;
+			}
+			string id = CurrentStage < TutorialStage.ArcherTutorial ? Instance.KnightId : Instance.ArcherId;
+			return ResourcesManager.GetAllPlayers().FirstOrDefault(x => x.id == id);
+		}
+	}
+
+	/// <summary>
 	/// Picking the archer after the knight's death starts the archer's part, and the save keeps
 	/// it.
 	/// </summary>
 	public static void ArcherSelected()
 	{
-		if (CurrentStage != TutorialStage.KnightDied)
+		if (CurrentStage == TutorialStage.KnightDied)
 		{
-			return;
+			SetStage(TutorialStage.ArcherTutorial);
 		}
+	}
 
-		CurrentStage = TutorialStage.ArcherTutorial;
-		SaveManager.Instance.SetTutorialCompleted(CurrentStage);
+	/// <summary>
+	/// The hero's death ends the knight's part (KnightDied), or the archer's (ArcherDied) and with
+	/// it the tutorial (Completed); the save keeps each stage.
+	/// </summary>
+	public static void HeroDied()
+	{
+		if (CurrentStage == TutorialStage.KnightTutorial)
+		{
+			SetStage(TutorialStage.KnightDied);
+		}
+		else if (CurrentStage == TutorialStage.ArcherTutorial)
+		{
+			SetStage(TutorialStage.ArcherDied);
+			SetStage(TutorialStage.Completed);
+		}
+	}
+
+	private static void SetStage(TutorialStage stage)
+	{
+		CurrentStage = stage;
+		SaveManager.Instance.SetTutorialCompleted(stage);
+		Debug.Log("Tutorial stage: " + stage);
 	}
 }

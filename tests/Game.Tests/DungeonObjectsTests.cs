@@ -60,7 +60,7 @@ public class DungeonObjectsTests : GameTestBase
 	[Fact]
 	public void TheMonksDuckDefeatsTheCorridorsMonsterAndLeavesTheCrateAlone()
 	{
-		Boot();
+		BootAfterTutorial();
 		SaveManager.Instance.UnlockSpecificCharacter("monk");
 		SaveManager.Instance.SetSelectedPlayer("monk");
 		Singleton<LevelDirector>.Instance.Reset(false);
@@ -75,7 +75,7 @@ public class DungeonObjectsTests : GameTestBase
 	}
 
 	[Fact]
-	public void ASecretHerosBlockerTakesACratesPlaceOncePerRun()
+	public void ASecretHerosBlockerTakesACratesPlaceOncePerRunAndTheRoomStillGetsReady()
 	{
 		Boot();
 		var director = Singleton<LevelDirector>.Instance;
@@ -90,5 +90,7 @@ public class DungeonObjectsTests : GameTestBase
 
 		Assert.Equal(new[] { "secret_rogue_blocker", "crate" }, made.Skip(1).Select(r => r.gridObjects.Single(x => x.gridPos == new IntVector2(3, 0)).id));
 		Assert.True(PlayerManager.Instance.SecretHeroBlockerSpawnedThisRun);
+		// The swapped-out crate's setup does not cut off the making of its room.
+		Assert.True(made[0].nextRoomReady);
 	}
 }

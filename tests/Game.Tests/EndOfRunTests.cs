@@ -59,12 +59,12 @@ public class EndOfRunTests : GameTestBase
 	public void AScoreThatFillsTheBarLeadsToTheLevelUp()
 	{
 		Boot();
-		Save.AddExperienceToHero(Save.SelectedPlayer, 99);
+		Save.AddExperienceToHero(Hero("knight"), 99);
 		DieInTheSecondRoom();
 
 		Taps.Run(new[] { "0 key Escape", "1 key Escape" }, 3);
 
-		Assert.Equal(2, Save.GetHeroLevel(Save.SelectedPlayer));
+		Assert.Equal(2, Save.GetHeroLevel(Hero("knight")));
 		Assert.Equal(InterfaceScreenType.LevelUp, Screen);
 	}
 

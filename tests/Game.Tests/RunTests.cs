@@ -65,7 +65,7 @@ public class RunTests : GameTestBase
 	[Fact]
 	public void TheClericsSleepSpellKeepsAMonsterStillUntilItWakes()
 	{
-		Boot();
+		BootAfterTutorial();
 		SaveManager.Instance.UnlockSpecificCharacter("cleric");
 		SaveManager.Instance.SetSelectedPlayer("cleric");
 		Singleton<LevelDirector>.Instance.Reset(false);
