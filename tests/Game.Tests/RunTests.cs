@@ -64,10 +64,10 @@ public class RunTests : GameTestBase
 	{
 		Boot();
 
-		// Up next to the second room's slime, and wait: its first hit shows in the HUD's hearts.
+		// Up next to the second room's slime, and wait: the tutorial's knight's hits show in the HUD's hearts.
 		Taps.Run(ToSecondRoom.Concat(new[] { "8 key UpArrow" }), 9);
 		Assert.True(EngineLoop.RunUntil(() => Hero.health.hearts == 1, 5));
-		Assert.Equal(new[] { "fullHeart", "emptyHeart" }, Hud.GetComponentsInChildren<CanvasGroup>().Where(x => x.name == "Heart" && x.alpha == 1).Select(x => x.GetComponent<UnityEngine.UI.Image>().sprite.name));
+		Assert.Equal(new[] { "fullHeart", "emptyHeart", "emptyHeart" }, Hud.GetComponentsInChildren<CanvasGroup>().Where(x => x.name == "Heart" && x.alpha == 1).Select(x => x.GetComponent<UnityEngine.UI.Image>().sprite.name));
 		Taps.Run(new string[0], 10);
 
 		Assert.True(Hero.health.dead);
@@ -80,7 +80,7 @@ public class RunTests : GameTestBase
 	[Fact]
 	public void TheClericsSleepSpellKeepsAMonsterStillUntilItWakes()
 	{
-		Boot();
+		BootAfterTutorial();
 		SaveManager.Instance.UnlockSpecificCharacter("cleric");
 		SaveManager.Instance.SetSelectedPlayer("cleric");
 		Singleton<LevelDirector>.Instance.Reset(false);
