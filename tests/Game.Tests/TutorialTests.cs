@@ -37,7 +37,10 @@ public class TutorialTests : GameTestBase
 		Assert.Equal(TutorialStage.Completed, TutorialManager.CurrentStage);
 		Assert.Equal((int)TutorialStage.Completed, SaveManager.Instance.TutorialCompleted);
 
+		// The start screen shows the prize machine and the archer's run as the best score.
+		int score = PlayerManager.Instance.GetTotalScoreForAllTypes();
 		Taps.Run(new[] { "0 Interface BackButtonClicked" }, 3);
 		Assert.Equal(1, Interface.CurrentScreen.transform.Find("prizeMachineContainer").GetComponent<CanvasGroup>().alpha);
+		Assert.Equal("" + score, Interface.CurrentScreen.transform.Find("rentenorScoreText").GetComponent<RentenorText>().TextMesh.text);
 	}
 }
