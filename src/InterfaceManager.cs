@@ -108,6 +108,8 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	private readonly HashSet<InterfaceScreen> exitingScreens = new HashSet<InterfaceScreen>();
 	private InterfaceScreen enterAfterExit;
 	private InterfaceScreen enterAfterExitPrevious;
+	/// <summary>The screens the player came through to the current one, each once: going back returns along it.</summary>
+	private readonly List<InterfaceScreen> backPath = new List<InterfaceScreen>();
 
 	private Dictionary<SystemLanguage, Dictionary<string, string>> table;
 	private SystemLanguage? currentLanguage;
@@ -274,14 +276,15 @@ public class InterfaceManager : Singleton<InterfaceManager>
 		TransitionToScreen(tipScreen);
 	}
 
+	/// <summary>Goes back to the screen the player came to the current one from.</summary>
 	public void TransitionBackToPreviousScreen()
 	{
-		if (PreviousScreen == null)
+		if (backPath.Count == 0)
 		{
 			Debug.LogWarning("No previous screen to go back to.");
 			return;
 		}
-		TransitionToScreen(PreviousScreen);
+		TransitionToScreen(backPath[backPath.Count - 1]);
 	}
 
 	/// <summary>
@@ -303,6 +306,16 @@ public class InterfaceManager : Singleton<InterfaceManager>
 		}
 		InterfaceScreen previous = CurrentScreen;
 		PreviousScreen = previous;
+		// A screen already on the way back cuts the way there; any other screen adds the one left.
+		int onPath = backPath.IndexOf(next);
+		if (onPath >= 0)
+		{
+			backPath.RemoveRange(onPath, backPath.Count - onPath);
+		}
+		else if (previous != null)
+		{
+			backPath.Add(previous);
+		}
 		CurrentScreen = next;
 		Debug.Log("Interface: " + (previous != null ? previous.type.ToString() : "(none)") + " -> " + next.type);
 
@@ -719,14 +732,7 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	/// <summary>The language texts are shown in; setting it saves it as the player's choice and refreshes every text.</summary>
 	public SystemLanguage CurrentLanguage
 	{
-		get
-		{
-			if (!currentLanguage.HasValue)
-			{
-				currentLanguage = GetDeviceLanguage();
-			}
-			return currentLanguage.Value;
-		}
+		get { return currentLanguage ?? GetDeviceLanguage(); }
 		set
 		{
 			if (!Table.ContainsKey(value))
@@ -754,7 +760,8 @@ public class InterfaceManager : Singleton<InterfaceManager>
 
 	void ChangeLanguage(SystemLanguage language)
 	{
-		bool changed = CurrentLanguage != language;
+		// Until the first load only the device's language is read, so that load counts as a change.
+		bool changed = currentLanguage != language;
 		currentLanguage = language;
 		if (changed && onLanguageChange != null)
 		{

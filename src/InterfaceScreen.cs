@@ -222,7 +222,13 @@ public class InterfaceScreen : MonoBehaviour
 
     public virtual void HandleEscape()
     {
-        // The default only warns. Screens that react to the back key override this.
+        // A screen that shows the back button goes where the button does. Otherwise the default
+        // only warns; screens that react to the back key override this.
+        if (displayBackButton)
+        {
+            InterfaceManager.Instance.BackButtonClicked();
+            return;
+        }
         Debug.LogWarning("HandleEscape is not override for " + this);
     }
 }

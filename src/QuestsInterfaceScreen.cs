@@ -18,7 +18,6 @@ public class QuestsInterfaceScreen : InterfaceScreen
 		foreach (Quest quest in QuestsManager.CurrentQuests)
 		{
 			QuestPanel panel = questPanelPrefab.Instantiate(panelContainer);
-			panel.gameObject.SetActive(true);
 			panel.SetQuest(quest, true);
 		}
 	}

@@ -129,6 +129,13 @@ public class RentenorButton : Button
 		get { return (RectTransform)transform; }
 	}
 
+	protected override void Awake()
+	{
+		base.Awake();
+		// Every press plays the interface's button sound.
+		onClick.AddListener(() => InterfaceSoundsList.Instance.buttonPressed.Play());
+	}
+
 	void RefreshLabelColor()
 	{
 		RentenorText.TextMesh.color = transparent && darkColorForTransparent ? Color.black : Color.white;

@@ -282,6 +282,7 @@ public class Yodo1Bridge : MonoBehaviour
 			Log("RestorePurchasesDelegate : resultCode " + resultCode + ", products " + (products != null ? products.Count : 0));
 			if (products == null || products.Count == 0) {
 				ShowToast(Singleton<InterfaceManager>.Instance.GetLocalizedString("options_restore_failure"));
+				Singleton<InterfaceManager>.Instance.ShowWaiting(false);
 			} else {
 				foreach (Yodo1U3dProductData product in products) {
 					string productId = product.ProductId.Replace ("iap_", string.Empty);

@@ -8,7 +8,8 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// The main scene as the engine would load it: the managers, the interface with its screens, and
 /// the scene settings. Serialized references are filled the way a loaded scene holds them: a
-/// reference to a component gets a child object holding that component, art a blank placeholder.
+/// reference to a component gets a child object holding that component (a prefab, an asset of its
+/// own), art and sounds a blank placeholder.
 /// </summary>
 public static class MainScene
 {
@@ -122,11 +123,13 @@ public static class MainScene
 			screen.displayGameplayInterface = type == InterfaceScreenType.Gameplay;
 			screen.displayCoins = screen.displayLevel = screen.displayLogo = screen.requiresLogoTransition = type == InterfaceScreenType.StartOfRun;
 			if (type == InterfaceScreenType.GameOverActions) { screen.displayBackButton = true; screen.backButtonDestinationOverride = InterfaceScreenType.StartOfRun; }
+			if (type == InterfaceScreenType.Credits) screen.displayBackButton = true;
 		}
 		var quests = root.GetComponentInChildren<QuestsInterfaceScreen>(true);
 		var questPanel = new GameObject("Quest Panel", typeof(RectTransform), typeof(CanvasGroup), typeof(QuestPanel));
 		questPanel.transform.SetParent(quests.transform, false);
-		questPanel.SetActive(false);
+		FillReferences(questPanel, 0);
+		EngineLoop.MakeAsset(questPanel);
 		SceneSettings.Set(quests, "questPanelPrefab", questPanel.GetComponent<QuestPanel>());
 		var underlay = (InterfaceUnderlay)child("Underlay", new[] { typeof(UnityEngine.UI.Image), typeof(InterfaceUnderlay) });
 		SceneSettings.Set(underlay, "lightUnderlayColor", new Color(0, 0, 0, 0.3f));
@@ -196,6 +199,8 @@ public static class MainScene
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized) continue;
+					// An interface sound gets a blank clip, as missing art does.
+					if (f.GetValue(c) is InterfaceSound sound && sound.possibleSounds.Length == 0) sound.possibleSounds = new[] { (AudioClip)Placeholder(go, f.Name, typeof(AudioClip), depth) };
 					if (!typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract) continue;
 					if ((UnityEngine.Object)f.GetValue(c) != null) continue;
 					f.SetValue(c, Placeholder(go, f.Name, f.FieldType, depth));
@@ -210,13 +215,14 @@ public static class MainScene
 		{
 			var child = new GameObject(name);
 			child.transform.SetParent(owner.transform, false);
-			if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) child.SetActive(false);
 			if (type == typeof(GameObject)) return child;
 			// Interface pieces sit on a RectTransform; a progress bar sizes its bar, its first child.
 			if (typeof(UIBehaviour).IsAssignableFrom(type)) child.AddComponent<RectTransform>();
 			if (type == typeof(ProgressBar)) new GameObject("Bar", typeof(RectTransform)).transform.SetParent(child.transform, false);
 			var component = type == typeof(Transform) ? child.transform : child.AddComponent(type);
 			FillReferences(child, depth + 1);
+			// A prefab is an asset, as the Resources prefabs are: its copies come out active.
+			if (name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase)) EngineLoop.MakeAsset(child);
 			return component;
 		}
 		var blank = (UnityEngine.Object)Activator.CreateInstance(type, true);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the frame loop, on a simulated clock. This is the stand-in's own
-// small API for a start program and tests: Step, RunFrames, Run, RunUntil and Reset.
+// small API for a start program and tests: Step, RunFrames, Run, RunUntil, Reset and MakeAsset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,6 +35,16 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static void Unregister(GameObject go) { objects.Remove(go); }
+
+		/// <summary>
+		/// Takes the object, with its children, out of the scene as a prefab asset, as Resources loads
+		/// one: it never wakes or runs, and its copies come out as it stands.
+		/// </summary>
+		public static void MakeAsset(GameObject go)
+		{
+			foreach (var t in go.GetComponentsInChildren<Transform>(true)) { t.gameObject.isAsset = true; Unregister(t.gameObject); }
+			go.transform.SetParentInternal(null);
+		}
 
 		/// <summary>The scene's objects, active or not, in the order they were made.</summary>
 		public static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.destroyed && !g.isAsset).ToList(); }

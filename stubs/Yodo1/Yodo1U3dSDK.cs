@@ -35,7 +35,7 @@ namespace Yodo1U3d
 
 	/// <summary>
 	/// Holds the delegates the game registers; the other Yodo1 classes answer through them,
-	/// synchronously, before their call returns.
+	/// synchronously, before their call returns, except a restore, answered on a later frame.
 	/// </summary>
 	public class Yodo1U3dSDK : MonoBehaviour
 	{

@@ -1,5 +1,6 @@
 // Plain stand-in for the Yodo1 U3d SDK (account, billing, ads, analytics, cloud save and the rest), used so the game's code can run on .NET.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -127,6 +128,13 @@ namespace Yodo1U3d
 				}
 			}
 			Debug.Log("Yodo1U3dPayment.restorePurchases: " + found.Count + " found");
+			Yodo1U3dSDK.SharedInstance.StartCoroutine(AnswerRestore(found));
+		}
+
+		/// <summary>The store's answer to a restore comes on a later frame, as a store's does.</summary>
+		static IEnumerator AnswerRestore(List<Yodo1U3dProductData> found)
+		{
+			yield return null;
 			if (Yodo1U3dSDK.restorePurchases != null)
 			{
 				Yodo1U3dSDK.restorePurchases(found.Count > 0 ? 1 : 0, found);

@@ -105,4 +105,21 @@ public class CharacterSelectTests : GameTestBase
 		Assert.Equal(0, rows.childCount);
 		Assert.Equal(0f, Find<CanvasGroup>("costumeOverlayGroup").alpha);
 	}
+
+	[Fact]
+	public void AChosenCostumeRowIsSavedAndKeptOnTheNextStart()
+	{
+		BootAfterTutorial();
+		Save.SetSelectedPlayer("archer");
+		var archer = ResourcesManager.GetAllPlayers().Single(p => p.id == "archer");
+		// Level 4 gives the archer his second costume, which he wears.
+		foreach (int experience in new[] { 100, 200, 350 }) Save.AddExperienceToHero(archer, experience);
+		Save.SetHeroCostumeIndex(archer, 1);
+
+		Taps.Run(Open.Concat(new[] { "3 CharacterSelect Screen OpenCostumes", "4 costumeSelectRowPrefab(Clone) SelectButtonClicked" }), 6);
+
+		Assert.Equal(0, Save.GetHeroCostumeIndex(archer));
+		Restart();
+		Assert.Equal(0, Save.GetHeroCostumeIndex(archer));
+	}
 }

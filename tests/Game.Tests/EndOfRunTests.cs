@@ -59,12 +59,14 @@ public class EndOfRunTests : GameTestBase
 	public void AScoreThatFillsTheBarLeadsToTheLevelUp()
 	{
 		Boot();
-		Save.AddExperienceToHero(Save.SelectedPlayer, 99);
+		// The hero ready for the run (the save's choice is the random hero, drawn anew on each read).
+		var hero = PlayerManager.Instance.CurrentPlayer;
+		Save.AddExperienceToHero(hero, 99);
 		DieInTheSecondRoom();
 
 		Taps.Run(new[] { "0 key Escape", "1 key Escape" }, 3);
 
-		Assert.Equal(2, Save.GetHeroLevel(Save.SelectedPlayer));
+		Assert.Equal(2, Save.GetHeroLevel(hero));
 		Assert.Equal(InterfaceScreenType.LevelUp, Screen);
 	}
 

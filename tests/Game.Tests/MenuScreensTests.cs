@@ -115,6 +115,24 @@ public class MenuScreensTests : GameTestBase
 	}
 
 	[Fact]
+	public void BackReturnsAlongTheWayThePlayerCameAndLeavesCreditsByTheBackButton()
+	{
+		Boot();
+		var start = Interface.CurrentScreen;
+		Open<OptionsInterfaceScreen>(InterfaceScreenType.Options);
+		Open<LanguageSelectInterfaceScreen>(InterfaceScreenType.LanguageSelect);
+
+		Taps.Run(new[] { "0 key Escape", "2 key Escape" }, 4);
+		Assert.Same(start, Interface.CurrentScreen);
+
+		Open<OptionsInterfaceScreen>(InterfaceScreenType.Options);
+		Open<InterfaceScreen>(InterfaceScreenType.Credits);
+		Assert.Equal(1, Interface.transform.Find("backButton").GetComponent<CanvasGroup>().alpha);
+		Taps.Run(new[] { "0 key Escape" }, 2);
+		Assert.Equal(InterfaceScreenType.Options, Interface.CurrentScreen.type);
+	}
+
+	[Fact]
 	public void ThePauseCountdownReturnsToGameplayAndRestoresTime()
 	{
 		Boot();
