@@ -20,7 +20,6 @@ public class QuestsInterfaceScreen : InterfaceScreen
 		foreach (Quest quest in QuestsManager.CurrentQuests)
 		{
 			QuestPanel panel = questPanelPrefab.Instantiate(panelContainer);
-			panel.gameObject.SetActive(true);
 			panel.SetQuest(quest, true);
 			AnimateAndReward(panel, offset);
 			offset += 0.5f;
