@@ -3,9 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -20,9 +17,6 @@ namespace UnityEngine
 	{
 		RuntimeAnimatorController _controller;
 		readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
-
-		public AnimatorOverrideController() { }
-		public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
 
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
@@ -40,86 +34,34 @@ namespace UnityEngine
 			}
 			set { overrides[name] = value; }
 		}
-
-		public AnimationClip this[AnimationClip clip]
-		{
-			get { return clip == null ? null : this[clip.name]; }
-			set { if (clip != null) this[clip.name] = value; }
-		}
-
-		public int overridesCount { get { return overrides.Count; } }
 	}
 
 	public class AnimationClip : Object
 	{
 		public float length;
-		public float frameRate = 60f;
-		public bool isLooping;
 	}
 
-	public struct AnimatorStateInfo
-	{
-		public int fullPathHash, shortNameHash;
-		public float normalizedTime, length, speed;
-		public bool loop;
-		internal string stateName;
-		public bool IsName(string name) { return stateName == name; }
-		public bool IsTag(string tag) { return false; }
-	}
+	public struct AnimatorStateInfo { }
 
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
-		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-
-	/// <summary>Plays nothing: keeps its parameters and the name of the last state asked to play.</summary>
+	/// <summary>Plays nothing: keeps its parameters.</summary>
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 		readonly HashSet<string> triggers = new HashSet<string>();
 
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public float speed = 1f;
-		public bool applyRootMotion;
-		public AnimatorCullingMode cullingMode;
-		public string currentStateName;
 
 		public bool isInitialized { get { return true; } }
-		public bool hasBoundPlayables { get { return runtimeAnimatorController != null; } }
-		public int layerCount { get { return 1; } }
 
 		public void SetTrigger(string name) { triggers.Add(name); }
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public bool IsTriggerSet(string name) { return triggers.Contains(name); }
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0f; }
-		public void SetInteger(string name, int value) { ints[name] = value; }
-		public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
-
-		public void SetTrigger(int id) { SetTrigger(id.ToString()); }
-		public void SetBool(int id, bool value) { SetBool(id.ToString(), value); }
-		public void SetFloat(int id, float value) { SetFloat(id.ToString(), value); }
-		public void SetInteger(int id, int value) { SetInteger(id.ToString(), value); }
-		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
-
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { currentStateName = stateName; }
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { currentStateName = stateName; }
-		public void Rebind() { bools.Clear(); floats.Clear(); ints.Clear(); triggers.Clear(); }
-		public void Update(float deltaTime) { }
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			return new AnimatorStateInfo { stateName = currentStateName, speed = speed, shortNameHash = StringToHash(currentStateName) };
-		}
 	}
 
 	// ---- Audio ----
@@ -129,20 +71,12 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length;
-		public int samples, channels = 1, frequency = 44100;
-		public bool preloadAudioData = true;
 		AudioDataLoadState _loadState;
 
 		public AudioDataLoadState loadState { get { return _loadState; } }
 
 		/// <summary>There is no audio data to load: it marks the clip loaded.</summary>
 		public bool LoadAudioData() { _loadState = AudioDataLoadState.Loaded; return true; }
-		public bool UnloadAudioData() { _loadState = AudioDataLoadState.Unloaded; return true; }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
-		}
 	}
 
 	/// <summary>Makes no sound: keeps its settings and whether it is playing (until Stop, or the clip's length has passed unless it loops).</summary>
@@ -183,12 +117,6 @@ namespace UnityEngine
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-		public static bool pause;
-	}
-
 	// ---- Camera, light, rendering ----
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -197,10 +125,6 @@ namespace UnityEngine
 	{
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture;
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth, aspect = 9f / 16f;
-		public bool orthographic;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main
@@ -210,11 +134,6 @@ namespace UnityEngine
 
 		/// <summary>Draws nothing: the target texture is left holding only the background colour.</summary>
 		public void Render() { if (targetTexture != null) targetTexture.contents = backgroundColor; }
-
-		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-		public Vector3 WorldToViewportPoint(Vector3 p) { return p; }
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return p; }
 	}
 
 	public enum LightType { Spot, Directional, Point, Area }
@@ -246,14 +165,6 @@ namespace UnityEngine
 
 		public Color color = Color.white;
 
-		public void SetColor(string name, Color value) { if (name == "_Color") color = value; else colors[name] = value; }
-		public Color GetColor(string name) { return name == "_Color" ? color : colors.TryGetValue(name, out var c) ? c : Color.white; }
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out var f) ? f : 0f; }
-		public void SetTexture(string name, Texture value) { textures[name] = value; if (name == "_MainTex") mainTexture = value; }
-		public Texture GetTexture(string name) { return name == "_MainTex" ? mainTexture : textures.TryGetValue(name, out var t) ? t : null; }
-		public bool HasProperty(string name) { return name == "_Color" || colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name); }
-
 		/// <summary>Copies every property (colours, floats, textures and the shader).</summary>
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
@@ -275,10 +186,7 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public int[] triangles = new int[0];
 		public Vector2[] uv = new Vector2[0];
-		public int vertexCount { get { return vertices.Length; } }
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
-		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
 	}
 
 	public class MeshFilter : Component
@@ -306,9 +214,6 @@ namespace UnityEngine
 	public class Renderer : Behaviour
 	{
 		public Material[] sharedMaterials = new Material[0];
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public bool receiveShadows = true;
 		[NonSerialized] bool instanced;
 
 		public Material sharedMaterial
@@ -357,47 +262,14 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh;
-		public Transform[] bones = new Transform[0];
-		public Transform rootBone;
-	}
-
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite;
-		public Color color = Color.white;
-		public bool flipX, flipY;
-	}
-
-	public class Sprite : Object
-	{
-		public Texture2D texture;
-		public Rect rect;
-		public Vector2 pivot;
-		public float pixelsPerUnit = 100f;
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
-		}
-	}
+	public class Sprite : Object { }
 
 	// ---- Textures ----
-
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode;
-		public int anisoLevel = 1;
 	}
 
 	/// <summary>A real buffer of pixels; row 0 is the bottom row, as in the engine.</summary>
@@ -405,12 +277,10 @@ namespace UnityEngine
 	{
 		Color[] pixels;
 		int w, h;
-		public TextureFormat format;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+		public Texture2D(int width, int height)
 		{
-			w = Math.Max(1, width); h = Math.Max(1, height); format = textureFormat;
+			w = Math.Max(1, width); h = Math.Max(1, height);
 			pixels = new Color[w * h]; // starts clear
 		}
 		Texture2D() : this(1, 1) { }
@@ -418,17 +288,7 @@ namespace UnityEngine
 		public override int width { get { return w; } set { } }
 		public override int height { get { return h; } set { } }
 
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void SetPixels(Color[] colors) { if (colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height"); Array.Copy(colors, pixels, pixels.Length); }
-
-		public bool Resize(int width, int height)
-		{
-			w = Math.Max(1, width); h = Math.Max(1, height);
-			pixels = new Color[w * h];
-			return true;
-		}
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
@@ -479,19 +339,12 @@ namespace UnityEngine
 	{
 		public static RenderTexture active;
 		public int depth;
-		public RenderTextureFormat format;
 		/// <summary>What the texture holds: nothing is drawn, so only the colour a camera last cleared it to.</summary>
 		internal Color contents = Color.clear;
 
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 		RenderTexture() : this(256, 256, 24) { }
 
-		public bool Create() { return true; }
-		public void Release() { }
-		public bool IsCreated() { return true; }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	// ---- Particles ----
@@ -525,76 +378,43 @@ namespace UnityEngine
 		{
 			internal ParticleSystem ps;
 			public bool enabled { get { return ps.emissionEnabled; } set { ps.emissionEnabled = value; } }
-			public MinMaxCurve rateOverTime { get { return ps.rateOverTime; } set { ps.rateOverTime = value; } }
-			public float rateOverTimeMultiplier { get { return ps.rateOverTime.constant; } set { ps.rateOverTime = value; } }
 			[Obsolete("use rateOverTime")]
 			public MinMaxCurve rate { get { return ps.rateOverTime; } set { ps.rateOverTime = value; } }
-		}
-
-		public struct MainModule
-		{
-			internal ParticleSystem ps;
-			public MinMaxGradient startColor { get { return ps.mainStartColor; } set { ps.mainStartColor = value; } }
-			public MinMaxCurve startSize { get { return ps.mainStartSize; } set { ps.mainStartSize = value; } }
-			public MinMaxCurve startLifetime { get { return ps.mainStartLifetime; } set { ps.mainStartLifetime = value; } }
-			public MinMaxCurve startSpeed { get { return ps.mainStartSpeed; } set { ps.mainStartSpeed = value; } }
-			public float duration { get { return ps.mainDuration; } set { ps.mainDuration = value; } }
-			public bool loop { get { return ps.mainLoop; } set { ps.mainLoop = value; } }
-			public bool playOnAwake { get { return ps.mainPlayOnAwake; } set { ps.mainPlayOnAwake = value; } }
-			public float simulationSpeed { get { return ps.mainSimulationSpeed; } set { ps.mainSimulationSpeed = value; } }
 		}
 
 		internal bool emissionEnabled = true;
 		internal MinMaxCurve rateOverTime = 10f;
 		internal MinMaxGradient mainStartColor = Color.white;
-		internal MinMaxCurve mainStartSize = 1f, mainStartLifetime = 5f, mainStartSpeed = 5f;
-		internal float mainDuration = 5f, mainSimulationSpeed = 1f;
-		internal bool mainLoop = true, mainPlayOnAwake = true;
 
-		[NonSerialized] bool playing, paused;
+		[NonSerialized] bool playing;
 		[NonSerialized] int count;
 
 		public EmissionModule emission { get { return new EmissionModule { ps = this }; } }
-		public MainModule main { get { return new MainModule { ps = this }; } }
 
 		[Obsolete("use main.startColor")]
 		public Color startColor { get { return mainStartColor.color; } set { mainStartColor = value; } }
 
-		public bool isPlaying { get { return playing && !paused; } }
-		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !playing; } }
-		public bool isEmitting { get { return playing && !paused && emissionEnabled; } }
+		public bool isPlaying { get { return playing; } }
 		/// <summary>Particles emitted since the last Clear (they never die, as nothing is simulated).</summary>
 		public int particleCount { get { return count; } }
 
-		public void Play(bool withChildren = true) { playing = true; paused = false; ForChildren(withChildren, p => p.Play(false)); }
-		public void Pause(bool withChildren = true) { paused = true; ForChildren(withChildren, p => p.Pause(false)); }
+		public void Play(bool withChildren = true) { playing = true; ForChildren(withChildren, p => p.Play(false)); }
 
 		public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
 		{
-			playing = paused = false;
+			playing = false;
 			if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) count = 0;
 			ForChildren(withChildren, p => p.Stop(false, stopBehavior));
 		}
 
 		public void Clear(bool withChildren = true) { count = 0; ForChildren(withChildren, p => p.Clear(false)); }
 		public void Emit(int count) { this.count += Math.Max(0, count); }
-		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
-		public bool IsAlive(bool withChildren = true) { return playing || count > 0; }
 
 		void ForChildren(bool withChildren, Action<ParticleSystem> action)
 		{
 			if (!withChildren || gameObject == null) return;
 			foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) action(p);
 		}
-	}
-
-	public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh }
-
-	public class ParticleSystemRenderer : Renderer
-	{
-		public ParticleSystemRenderMode renderMode;
-		public Mesh mesh;
 	}
 
 	// ---- UI canvas parts kept in namespace UnityEngine ----
@@ -605,51 +425,16 @@ namespace UnityEngine
 		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
 	}
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
-	[RequireComponent(typeof(RectTransform))]
-	public class Canvas : Behaviour
-	{
-		public RenderMode renderMode;
-		public Camera worldCamera;
-		public float scaleFactor = 1f, planeDistance = 100f;
-		public int sortingOrder;
-		public bool overrideSorting, pixelPerfect;
-		public static void ForceUpdateCanvases() { }
-	}
-
-	public class CanvasRenderer : Component
-	{
-		public bool cull;
-		float alpha = 1f;
-		Color color = Color.white;
-		public float GetAlpha() { return alpha; }
-		public void SetAlpha(float a) { alpha = a; }
-		public Color GetColor() { return color; }
-		public void SetColor(Color c) { color = c; }
-	}
+	public class CanvasRenderer : Component { }
 
 	// ---- Physics (no simulation) ----
-
-	public struct Bounds
-	{
-		public Vector3 center, size;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
-	}
 
 	public class Collider : Behaviour
 	{
 		public bool isTrigger;
-		public Bounds bounds { get { return new Bounds(transform == null ? Vector3.zero : transform.position, Vector3.zero); } }
 	}
 
 	public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
-	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
-	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2f; }
-	public class MeshCollider : Collider { public Mesh sharedMesh; public bool convex; }
 
 	// ---- Screen, device and input ----
 
@@ -661,12 +446,6 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	public struct Resolution
-	{
-		public int width, height, refreshRate;
-		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
-	}
-
 	/// <summary>A portrait phone screen of 1080 x 1920; width and height swap when set to a landscape orientation.</summary>
 	public static class Screen
 	{
@@ -675,15 +454,7 @@ namespace UnityEngine
 
 		public static int width { get { return w; } }
 		public static int height { get { return h; } }
-		public static float dpi { get; set; } = 440f;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool fullScreen { get; set; } = true;
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
-		public static Rect safeArea { get { return new Rect(0, 0, w, h); } }
 
 		public static ScreenOrientation orientation
 		{
@@ -695,8 +466,6 @@ namespace UnityEngine
 				if (landscape != (w > h)) { var t = w; w = h; h = t; }
 			}
 		}
-
-		public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; fullScreen = fullscreen; }
 	}
 
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
@@ -704,37 +473,14 @@ namespace UnityEngine
 	/// <summary>The machine the program runs on, seen as a desktop.</summary>
 	public static class SystemInfo
 	{
-		public const string unsupportedIdentifier = "n/a";
 		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceModel { get { return RuntimeInformation.OSArchitecture + " " + Environment.MachineName; } }
-		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-		public static int graphicsMemorySize { get { return 0; } }
-		public static string graphicsDeviceName { get { return "Null Device"; } }
-		public static bool supportsVibration { get { return false; } }
-
-		/// <summary>A SHA-1 of the machine name, in hex, so it is the same on every run on this machine.</summary>
-		public static string deviceUniqueIdentifier
-		{
-			get
-			{
-				using (var sha = SHA1.Create())
-					return string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName)).Select(b => b.ToString("x2")));
-			}
-		}
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-		Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
+		None = 0, Escape = 27, S = 115, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
 	}
 
 	/// <summary>
@@ -794,10 +540,6 @@ namespace UnityEngine
 		public static string[] names { get { return new[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" }; } }
 		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = Mathf.Clamp(index, 0, names.Length - 1); }
-		public static int vSyncCount { get; set; } = 1;
-		public static int antiAliasing { get; set; }
-		public static int pixelLightCount { get; set; } = 4;
-		public static float shadowDistance { get; set; } = 150f;
 	}
 }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
 		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale
 		{
@@ -39,10 +38,6 @@ namespace UnityEngine
 			set { _localRotation = parentInternal == null ? value : Quaternion.Inverse(parentInternal.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
@@ -62,20 +57,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		public int GetSiblingIndex() { return parentInternal == null ? 0 : parentInternal.children.IndexOf(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (parentInternal == null) return;
-			parentInternal.children.Remove(this);
-			parentInternal.children.Insert(Mathf.Clamp(index, 0, parentInternal.children.Count), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentInternal) if (t == p) return true; return false; }
-
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -86,8 +67,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public void SetParent(Transform p) { SetParent(p, true); }
 
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -114,25 +93,12 @@ namespace UnityEngine
 			if (!ReferenceEquals(p, null)) p.children.Add(this);
 		}
 
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
-
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			var q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) _localRotation = _localRotation * q;
-			else rotation = q * rotation;
-		}
-
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
 		{
 			var q = Quaternion.AngleAxis(angle, axis);
 			if (relativeTo == Space.Self) _localRotation = _localRotation * q;
 			else rotation = q * rotation;
 		}
-
-		public void Translate(Vector3 v) { position += rotation * v; }
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 

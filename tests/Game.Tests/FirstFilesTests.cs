@@ -62,9 +62,10 @@ public class FirstFilesTests : GameTestBase
 		rotation.maximumAngle = 5;
 		EngineLoop.Step();
 
-		float angle = go.transform.eulerAngles.y;
-		Assert.True(angle <= 5.01f || angle >= 354.99f, "angle " + angle);
-		Assert.Equal(0f, Vector3.Angle(go.transform.up, Vector3.up), 2);
+		// A turn about the up axis (it stays up) of at most 5 degrees: w is the cosine of half the angle.
+		Quaternion turn = go.transform.rotation;
+		Assert.Equal(Vector3.up, turn * Vector3.up);
+		Assert.True(turn.w >= Mathf.Cos(2.5f * Mathf.Deg2Rad), "rotation " + turn);
 	}
 
 	[Fact]
