@@ -10,7 +10,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WP8Player = 20, tvOS = 31 }
 	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -18,13 +17,8 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
-		public static string version { get { return typeof(Application).Assembly.GetName().Version.ToString(); } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 
 		/// <summary>A folder the start or a test sets; by default one under the system's temp folder.</summary>
 		public static string persistentDataPath
@@ -43,8 +37,6 @@ namespace UnityEngine
 		}
 
 		public static void Quit() { EngineLoop.RequestQuit(); }
-
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 	}
 
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -69,13 +61,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(LogType.Error, message); }
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception e) { Write(LogType.Exception, e); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
-		public static void Assert(bool condition, object message = null) { if (!condition) Write(LogType.Assert, message ?? "Assertion failed"); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c = default(Color), float duration = 0f) { }
-		public static bool isDebugBuild { get { return false; } }
 	}
 
 	/// <summary>Key-value settings kept in a file, "PlayerPrefs.txt", under Application.persistentDataPath.</summary>
@@ -125,7 +110,6 @@ namespace UnityEngine
 		static void Set(string key, string value) { Values[key] = value; Save(); }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }

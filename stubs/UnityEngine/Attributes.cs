@@ -7,7 +7,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class SelectionBase : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 
 	public class PropertyAttribute : Attribute { }
 
@@ -31,8 +30,6 @@ namespace UnityEngine
 	public sealed class CreateAssetMenuAttribute : Attribute
 	{
 		public string menuName { get; set; }
-		public string fileName { get; set; }
-		public int order { get; set; }
 	}
 }
 

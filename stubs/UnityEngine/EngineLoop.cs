@@ -110,12 +110,6 @@ namespace UnityEngine
 			return objects.Where(g => !g.destroyed && !g.isAsset).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => !b.destroyed).ToList();
 		}
 
-		/// <summary>Sends a message, such as OnApplicationPause, to every live script.</summary>
-		public static void Broadcast(string message, object value = null)
-		{
-			foreach (var b in LiveBehaviours()) if (b.awoken) CallMessage(b, message, value);
-		}
-
 		internal static void Wake(Component c)
 		{
 			if (c.destroyed) return;
@@ -302,11 +296,6 @@ namespace UnityEngine
 			timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return timers.Any(t => t.owner == (object)owner && t.method == method);
-		}
-
 		static void RunTimers()
 		{
 			foreach (var t in timers.ToList())
@@ -325,11 +314,8 @@ namespace UnityEngine
 		public static float time { get { return EngineLoop.time; } }
 		public static float unscaledTime { get { return EngineLoop.unscaledTime; } }
 		public static float realtimeSinceStartup { get { return EngineLoop.unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return EngineLoop.time; } }
 		public static float deltaTime { get { return EngineLoop.deltaTime; } }
 		public static float unscaledDeltaTime { get { return EngineLoop.unscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return EngineLoop.deltaTime; } }
-		public static float fixedDeltaTime { get { return EngineLoop.FrameStep; } set { } }
 		public static int frameCount { get { return EngineLoop.frameCount; } }
 		public static float timeScale { get { return EngineLoop.timeScale; } set { EngineLoop.timeScale = value; } }
 	}

@@ -36,7 +36,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
 
 		public bool activeSelf { get { return activeSelfFlag; } }
 
@@ -97,19 +96,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-		}
-
 		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			return GetComponentsInChildren<Component>(includeInactive).FirstOrDefault(type.IsInstanceOfType);
-		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
@@ -138,11 +127,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			return EngineLoop.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-		}
-
-		public void SendMessage(string methodName, object value = null)
-		{
-			foreach (var c in GetComponents<MonoBehaviour>()) EngineLoop.CallMessage(c, methodName, value);
 		}
 
 		internal override void DestroyNow() { DestroyTree(true); }

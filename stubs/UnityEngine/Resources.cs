@@ -24,7 +24,6 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		public override string ToString() { return text; }
 	}
 
@@ -54,8 +53,6 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
 		public static Object Load(string path, Type type)
 		{
 			bool component = typeof(Component).IsAssignableFrom(type);
@@ -70,23 +67,12 @@ namespace UnityEngine
 			return type.IsInstanceOfType(asset) ? asset : null;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			var dir = Path.Combine(Root, path);
-			if (!Directory.Exists(dir)) return new T[0];
-			return Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
-				.Select(f => Path.ChangeExtension(Path.GetRelativePath(Root, f), null).Replace('\\', '/'))
-				.Distinct().Select(Load<T>).Where(x => x != null).ToArray();
-		}
-
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object
 		{
 			var fromScene = EngineLoop.SceneObjects().SelectMany(g => g.components.Cast<Object>().Prepend(g)).OfType<T>();
 			var fromAssets = cache.Values.SelectMany(a => a is GameObject g ? g.GetComponentsInChildren<Object>(true).Prepend(g) : new[] { a }).OfType<T>();
 			return fromScene.Concat(fromAssets).Where(x => x).Distinct().ToArray();
 		}
-
-		public static void UnloadUnusedAssets() { }
 
 		static string FindFile(string path)
 		{
