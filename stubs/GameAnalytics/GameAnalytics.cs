@@ -1,23 +1,18 @@
 // Plain stand-in for the GameAnalytics SDK, used so the game's code can run on .NET.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GameAnalyticsSDK
 {
 	/// <summary>
-	/// Logs each event and keeps it in Events. The status and flow-type enums (GAProgressionStatus,
+	/// Logs each event. The status and flow-type enums (GAProgressionStatus,
 	/// GAResourceFlowType) are declared by the game itself, so they are taken here as System.Enum.
 	/// </summary>
 	public static class GameAnalytics
 	{
-		/// <summary>Every event sent, as one line each, in order.</summary>
-		public static readonly List<string> Events = new List<string>();
-
 		static void Record(string line)
 		{
 			Debug.Log("GameAnalytics." + line);
-			Events.Add(line);
 		}
 
 		public static void NewDesignEvent(string eventName)

@@ -23,36 +23,27 @@ public class KTPlay : MonoBehaviour
 	public delegate void DidDispatchRewardsDelegate(KTRewards rewards);
 	public delegate void InterstitialNotificationDelegate(string interstitialId, KTInterstialNotificationEvent notificationEvent);
 
-	public static DeepLinkDelegate OnDeepLink { get; private set; }
 	public static ViewDidAppearDelegate OnViewDidAppear { get; private set; }
 	public static ViewDidDisappearDelegate OnViewDidDisappear { get; private set; }
-	public static ActivityStatusChangedDelegate OnActivityStatusChanged { get; private set; }
-	public static DidDispatchRewardsDelegate OnDidDispatchRewards { get; private set; }
 
-	public static bool NotificationEnabled { get; private set; }
-	public static string PreferredLanguage { get; private set; }
-	public static string AlternateLanguage { get; private set; }
-	public static int ShowCount { get; private set; }
 	/// <summary>Interstitial notification ids requested and not yet shown.</summary>
 	public static readonly HashSet<string> RequestedInterstitials = new HashSet<string>();
 
-	public static void SetDeepLinkDelegate(DeepLinkDelegate action) { OnDeepLink = action; }
+	/// <summary>No deep links, activity or rewards come here: these delegates are never called.</summary>
+	public static void SetDeepLinkDelegate(DeepLinkDelegate action) { }
 	public static void SetViewDidAppearDelegate(ViewDidAppearDelegate action) { OnViewDidAppear = action; }
 	public static void SetViewDidDisappearDelegate(ViewDidDisappearDelegate action) { OnViewDidDisappear = action; }
-	public static void SetActivityStatusChangedDelegate(ActivityStatusChangedDelegate action) { OnActivityStatusChanged = action; }
-	public static void SetDidDispatchRewardsDelegate(DidDispatchRewardsDelegate action) { OnDidDispatchRewards = action; }
+	public static void SetActivityStatusChangedDelegate(ActivityStatusChangedDelegate action) { }
+	public static void SetDidDispatchRewardsDelegate(DidDispatchRewardsDelegate action) { }
 
 	public static void SetNotificationEnabled(bool enabled)
 	{
 		Debug.Log("KTPlay.SetNotificationEnabled: " + enabled);
-		NotificationEnabled = enabled;
 	}
 
 	public static void SetLanguage(string preferredLanguage, string alternateLanguage)
 	{
 		Debug.Log("KTPlay.SetLanguage: " + preferredLanguage + ", " + alternateLanguage);
-		PreferredLanguage = preferredLanguage;
-		AlternateLanguage = alternateLanguage;
 	}
 
 	public static bool IsEnabled() { return true; }
@@ -61,7 +52,6 @@ public class KTPlay : MonoBehaviour
 	public static void Show()
 	{
 		Debug.Log("KTPlay.Show");
-		ShowCount++;
 		if (OnViewDidAppear != null) OnViewDidAppear();
 		if (OnViewDidDisappear != null) OnViewDidDisappear();
 	}
@@ -122,9 +112,6 @@ public class KTAccountManager : MonoBehaviour
 {
 	public delegate void LoginDelegate(KTUser user, KTError error);
 
-	/// <summary>The signed-in community user, or null.</summary>
-	public static KTUser CurrentUser { get; private set; }
-
 	/// <summary>Signs in the community user tied to the game's own user id.</summary>
 	public static void LoginWithGameUser(string gameUserId, LoginDelegate callback)
 	{
@@ -138,7 +125,6 @@ public class KTAccountManager : MonoBehaviour
 		{
 			user = new KTUser() { userId = gameUserId };
 		}
-		CurrentUser = user;
 		Debug.Log("KTAccountManager.LoginWithGameUser: " + gameUserId + (error == null ? "" : " failed: " + error.description));
 		if (callback != null) callback(user, error);
 	}

@@ -52,11 +52,8 @@ namespace Yodo1U3d
 		public delegate void ICloudGetValueDelegate(int resultCode, string saveName, string saveValue);
 
 		internal static RewardVideoDelegate rewardVideo;
-		internal static InterstitialAdDelegate interstitialAd;
-		internal static ShareDelegate share;
 		internal static LoginDelegate login;
 		internal static LogoutDelegate logout;
-		internal static GameCenterLoginStatusDelegate gameCenterLoginStatus;
 		internal static ProductsDelegate requestProductsInfo;
 		internal static PurchaseDelegate purchase;
 		internal static ProductsDelegate restorePurchases;
@@ -94,11 +91,12 @@ namespace Yodo1U3d
 		}
 
 		public static void setRewardVideoDelegate(RewardVideoDelegate action) { rewardVideo = action; }
-		public static void setInterstitialAdDelegate(InterstitialAdDelegate action) { interstitialAd = action; }
-		public static void setShareDelegate(ShareDelegate action) { share = action; }
+		/// <summary>No interstitial ads, shares or Game Center here: these delegates are never called.</summary>
+		public static void setInterstitialAdDelegate(InterstitialAdDelegate action) { }
+		public static void setShareDelegate(ShareDelegate action) { }
 		public static void setLoginDelegate(LoginDelegate action) { login = action; }
 		public static void setLogoutDelegate(LogoutDelegate action) { logout = action; }
-		public static void setGameCenterLoginStatusDelegate(GameCenterLoginStatusDelegate action) { gameCenterLoginStatus = action; }
+		public static void setGameCenterLoginStatusDelegate(GameCenterLoginStatusDelegate action) { }
 		public static void setRequestProductsInfoDelegate(ProductsDelegate action) { requestProductsInfo = action; }
 		public static void setPurchaseDelegate(PurchaseDelegate action) { purchase = action; }
 		public static void setRestorePurchasesDelegate(ProductsDelegate action) { restorePurchases = action; }

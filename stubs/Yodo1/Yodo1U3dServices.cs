@@ -29,14 +29,9 @@ namespace Yodo1U3d
 			return version == null ? string.Empty : version.ToString();
 		}
 
-		/// <summary>Review pages asked to open, in order.</summary>
-		public static readonly List<string> OpenedReviewPages = new List<string>();
-		public static int MoreGameShown;
-
 		public static void openReviewPage(string url)
 		{
 			Debug.Log("Yodo1U3dUtils.openReviewPage: " + url);
-			OpenedReviewPages.Add(url);
 		}
 
 		/// <summary>Whether a "more games" page can be shown; there is none here.</summary>
@@ -45,22 +40,17 @@ namespace Yodo1U3d
 		public static void ShowMoreGame()
 		{
 			Debug.Log("Yodo1U3dUtils.ShowMoreGame");
-			MoreGameShown++;
 		}
 	}
 
 	public static class Yodo1U3dAccount
 	{
-		/// <summary>The user the game last submitted.</summary>
-		public static Yodo1U3dUser SubmittedUser { get; private set; }
 		/// <summary>The signed-in user, or null when signed out.</summary>
 		public static Yodo1U3dUser CurrentUser { get; private set; }
-		public static bool IsLoggedIn { get { return CurrentUser != null; } }
 
 		public static void submitUser(Yodo1U3dUser user)
 		{
 			Debug.Log("Yodo1U3dAccount.submitUser: " + user);
-			SubmittedUser = user;
 		}
 
 		/// <summary>Signs in a local user named after the machine's user and reports it to the login delegate.</summary>
@@ -95,9 +85,6 @@ namespace Yodo1U3d
 		public static readonly List<string> PaidProducts = new List<string>();
 		/// <summary>The store's products, as the publisher's back end lists them; the start fills it with the game's packages.</summary>
 		public static readonly List<Yodo1U3dProductData> Products = new List<Yodo1U3dProductData>();
-
-		/// <summary>Order ids the game confirmed as delivered.</summary>
-		public static readonly List<string> SentGoods = new List<string>();
 
 		public static void purchase(string productId, Yodo1U3dConstants.PayType payType)
 		{
@@ -156,21 +143,17 @@ namespace Yodo1U3d
 		public static void sendGoods(string orderId)
 		{
 			Debug.Log("Yodo1U3dPayment.sendGoods: " + orderId);
-			SentGoods.Add(orderId);
 		}
 	}
 
 	/// <summary>Ads that show at once and finish.</summary>
 	public static class Yodo1U3dAdvert
 	{
-		public static int RewardVideosShown;
-
 		public static bool HasVideoAd() { return true; }
 
 		public static void showRewardVideo()
 		{
 			Debug.Log("Yodo1U3dAdvert.showRewardVideo");
-			RewardVideosShown++;
 			if (Yodo1U3dSDK.rewardVideo != null)
 			{
 				Yodo1U3dSDK.rewardVideo(Yodo1U3dConstants.AdEvent.AdEventFinish, 1);
@@ -181,19 +164,13 @@ namespace Yodo1U3d
 
 	public static class Yodo1U3dAnalytics
 	{
-		/// <summary>Every analytics call, as one line each, in order.</summary>
-		public static readonly List<string> Events = new List<string>();
-		public static long PlayerLevel;
-
 		static void Record(string line)
 		{
 			Debug.Log("Yodo1U3dAnalytics." + line);
-			Events.Add(line);
 		}
 
 		public static void setPlayerLevel(long level)
 		{
-			PlayerLevel = level;
 			Record("setPlayerLevel: " + level);
 		}
 
@@ -232,72 +209,40 @@ namespace Yodo1U3d
 
 	public static class Yodo1LocalPushNotification
 	{
-		public class Notification
-		{
-			public string Key;
-			public int Id;
-			public DateTime FireTime;
-			public string Title;
-			public string Content;
-		}
-
-		/// <summary>Scheduled notifications by id.</summary>
-		public static readonly Dictionary<int, Notification> Pending = new Dictionary<int, Notification>();
-
 		public static void PushNotification(string key, int id, long secondsFromNow, string title, string content)
 		{
 			Debug.Log("Yodo1LocalPushNotification.PushNotification " + id + " in " + secondsFromNow + "s: " + title + ": " + content);
-			Pending[id] = new Notification()
-			{
-				Key = key, Id = id, FireTime = DateTime.Now.AddSeconds(secondsFromNow), Title = title, Content = content,
-			};
 		}
 
 		public static void CancelNotification(string key, int id)
 		{
 			Debug.Log("Yodo1LocalPushNotification.CancelNotification " + id);
-			Pending.Remove(id);
 		}
 	}
 
 	public static class Yodo1U3dLeaderboard
 	{
-		/// <summary>Best score sent per leaderboard id.</summary>
-		public static readonly Dictionary<string, long> BestScores = new Dictionary<string, long>();
-		public static int OpenCount;
-
 		public static void updateScore(string leaderboardId, long score)
 		{
 			Debug.Log("Yodo1U3dLeaderboard.updateScore: " + leaderboardId + " " + score);
-			long best;
-			if (!BestScores.TryGetValue(leaderboardId, out best) || score > best)
-			{
-				BestScores[leaderboardId] = score;
-			}
 		}
 
 		public static void leaderboardsOpen()
 		{
 			Debug.Log("Yodo1U3dLeaderboard.leaderboardsOpen");
-			OpenCount++;
 		}
 	}
 
 	public static class Yodo1U3dAchievement
 	{
-		public static readonly HashSet<string> Unlocked = new HashSet<string>();
-		public static int OpenCount;
-
 		public static void achievementsUnlock(string achievementId)
 		{
 			Debug.Log("Yodo1U3dAchievement.achievementsUnlock: " + achievementId);
-			Unlocked.Add(achievementId);
 		}
 
 		public static void achievementsOpen()
 		{
 			Debug.Log("Yodo1U3dAchievement.achievementsOpen");
-			OpenCount++;
 		}
 	}
 
@@ -359,12 +304,9 @@ namespace Yodo1U3d
 
 	public static class Yodo1U3dRecordVideo
 	{
-		public static int RecordingsStarted;
-
 		public static void BeginRecordVideo()
 		{
 			Debug.Log("Yodo1U3dRecordVideo.BeginRecordVideo");
-			RecordingsStarted++;
 		}
 	}
 }
