@@ -46,15 +46,15 @@ public static class CoAnimatorHelper
 	}
 
 	/// <summary>The position of a UI element relative to its anchors, depth included (anchoredPosition3D).</summary>
-	public static string LerpAnchoredPositionTo(this RectTransform rect, Vector3 position, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear, bool selfDestruct = false)
+	public static string LerpAnchoredPositionTo(this RectTransform rect, Vector3 position, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear)
 	{
-		return CoAnimator.Lerp(() => rect.anchoredPosition3D, value => rect.anchoredPosition3D = value, position, duration, delay, easeType, selfDestruct, rect);
+		return CoAnimator.Lerp(() => rect.anchoredPosition3D, value => rect.anchoredPosition3D = value, position, duration, delay, easeType, false, rect);
 	}
 
 	/// <summary>The position in the world.</summary>
-	public static string LerpPositionTo(this Transform transform, Vector3 position, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear, bool selfDestruct = false)
+	public static string LerpPositionTo(this Transform transform, Vector3 position, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear)
 	{
-		return CoAnimator.Lerp(() => transform.position, value => transform.position = value, position, duration, delay, easeType, selfDestruct, transform);
+		return CoAnimator.Lerp(() => transform.position, value => transform.position = value, position, duration, delay, easeType, false, transform);
 	}
 
 	/// <summary>The position relative to the parent.</summary>
@@ -69,14 +69,14 @@ public static class CoAnimatorHelper
 	}
 
 	/// <summary>The height the layout gives the element.</summary>
-	public static string LerpPreferredHeightTo(this LayoutElement element, float height, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear, bool selfDestruct = false)
+	public static string LerpPreferredHeightTo(this LayoutElement element, float height, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear)
 	{
-		return CoAnimator.Lerp(() => element.preferredHeight, value => element.preferredHeight = value, height, duration, delay, easeType, selfDestruct, element);
+		return CoAnimator.Lerp(() => element.preferredHeight, value => element.preferredHeight = value, height, duration, delay, easeType, false, element);
 	}
 
 	/// <summary>The rotation in the world.</summary>
-	public static string LerpRotationTo(this Transform transform, Quaternion rotation, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear, bool selfDestruct = false)
+	public static string LerpRotationTo(this Transform transform, Quaternion rotation, float duration = DefaultDuration, float delay = 0f, Ease easeType = Ease.Linear)
 	{
-		return CoAnimator.Lerp(() => transform.rotation, value => transform.rotation = value, rotation, duration, delay, easeType, selfDestruct, transform);
+		return CoAnimator.Lerp(() => transform.rotation, value => transform.rotation = value, rotation, duration, delay, easeType, false, transform);
 	}
 }

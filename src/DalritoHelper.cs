@@ -73,15 +73,6 @@ public static class DalritoHelper
 		return parent.Cast<Transform>();
 	}
 
-	/// <summary>Destroys every child object of the component's transform at once.</summary>
-	public static void DestroyChildrenImmediately(this Component parent)
-	{
-		foreach (Transform child in parent.transform)
-		{
-			UnityEngine.Object.DestroyImmediate(child.gameObject);
-		}
-	}
-
 	/// <summary>Puts the component's object and every object under it, active or not, on the layer.</summary>
 	public static void SetLayerRecursively(this Component component, int layer)
 	{
@@ -127,20 +118,6 @@ public static class DalritoHelper
 		component.transform.SetParent(parent.transform, false);
 		component.ResetLocal(setPosition, setRotation, setScale);
 		return component;
-	}
-
-	/// <summary>The first T on the component's object or on one of its parents, active or not; null if none has one.</summary>
-	public static T GetComponentInParents<T>(this Component component) where T : Component
-	{
-		for (var t = component.transform; t != null; t = t.parent)
-		{
-			var found = t.GetComponent<T>();
-			if (found != null)
-			{
-				return found;
-			}
-		}
-		return null;
 	}
 
 	/// <summary>One item of the sequence, each as likely as the others; default(T) for a null or empty sequence.</summary>

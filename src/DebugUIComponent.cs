@@ -1,25 +1,15 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The debug menu of the object it sits on: a list of named calls that can be listed and invoked
-/// (see DebugUIElement.Invoke for when they run).
+/// The debug menu of the object it sits on: named calls (see DebugUIElement; nothing in this build
+/// shows the menu or makes its calls).
 /// </summary>
 public class DebugUIComponent : MonoBehaviour
 {
-	readonly List<DebugUIElement> elements = new List<DebugUIElement>();
-
-	public IList<DebugUIElement> Elements
-	{
-		get { return elements.AsReadOnly(); }
-	}
-
 	/// <summary>Adds a call under the caption; the returned element can change its caption later.</summary>
 	public DebugUIElement AddMethodCall(Action call, string caption)
 	{
-		var element = new DebugUIElement(call, caption);
-		elements.Add(element);
-		return element;
+		return new DebugUIElement(call, caption);
 	}
 }

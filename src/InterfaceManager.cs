@@ -267,10 +267,10 @@ public class InterfaceManager : Singleton<InterfaceManager>
 	}
 
 	/// <summary>Shows a tip (localization ids of its title and text) on the GameTip screen.</summary>
-	public void TransitionToTip(string title, string content, bool center = false, bool enforceEnglish = false)
+	public void TransitionToTip(string title, string content)
 	{
 		var tipScreen = (TipInterfaceScreen)GetScreen(InterfaceScreenType.GameTip);
-		tipScreen.SetTip(title, content, center, enforceEnglish);
+		tipScreen.SetTip(title, content);
 		TransitionToScreen(tipScreen);
 	}
 

@@ -9,12 +9,9 @@ using System.Collections.Generic;
 [Serializable]
 public class RoomFragmentData
 {
-	public string id;
 	public string name;
 	public RoomFragmentType type;
 	public string environmentId;
 	public int length = 1;
-	public bool isGeneric;
-	public bool unfinished;
 	public List<GridObjectSpawnerData> spawners = new List<GridObjectSpawnerData>();
 }
