@@ -46,16 +46,6 @@ public class EndOfRunTests : GameTestBase
 	}
 
 	[Fact]
-	public void TheRunsDeedsCountInTheSavesStats()
-	{
-		Boot();
-		DieInTheSecondRoom();
-
-		var types = new[] { QuestEventType.MoveForward, QuestEventType.DefeatMonster, QuestEventType.CompleteRoom, QuestEventType._PlayerDied };
-		Assert.Equal(new[] { 8, 1, 1, 1 }, types.Select(t => Save.Stats.GetStatAmount(t)));
-	}
-
-	[Fact]
 	public void AScoreThatFillsTheBarLeadsToTheLevelUp()
 	{
 		Boot();

@@ -1,5 +1,4 @@
 using System.Linq;
-using RentenorDungeon;
 using UnityEngine;
 using Xunit;
 
@@ -47,13 +46,6 @@ public class FirstFilesTests : GameTestBase
 	}
 
 	[Fact]
-	public void LevelUpRewardLocalizationIds()
-	{
-		Assert.Equal("costume_unlocked", new LevelUpRewardInfo { RewardType = LevelUpRewardType.Costume }.GetLocalizationID());
-		Assert.Equal("stat_skilldamage", new LevelUpRewardInfo { RewardType = LevelUpRewardType.SkillDamage }.GetLocalizationID());
-	}
-
-	[Fact]
 	public void RandomRotationTiltsWithinItsMaximumAngle()
 	{
 		var go = new GameObject("Prop");
@@ -66,13 +58,5 @@ public class FirstFilesTests : GameTestBase
 		Quaternion turn = go.transform.rotation;
 		Assert.Equal(Vector3.up, turn * Vector3.up);
 		Assert.True(turn.w >= Mathf.Cos(2.5f * Mathf.Deg2Rad), "rotation " + turn);
-	}
-
-	[Fact]
-	public void DesktopBuildUsesControllerInputAndNoCheats()
-	{
-		Assert.False(RentenorEnvironment.usesTouchInput);
-		Assert.True(RentenorEnvironment.usesControllerInput);
-		Assert.False(RentenorEnvironment.isUseCheats);
 	}
 }

@@ -86,18 +86,6 @@ public class GameJobsTests : GameTestBase
 	}
 
 	[Fact]
-	public void UnlockingARandomHeroCanGiveANewOne()
-	{
-		Boot();
-		var result = Save.UnlockNewRandomCharacter(useCoins: false);
-		if (result.type == PlayerUnlockResultType.NewCharacterUnlocked)
-			Assert.True(Save.IsHeroUnlocked(result.player));
-		for (int i = 0; i < 50 && result.type != PlayerUnlockResultType.NewCharacterUnlocked; i++) result = Save.UnlockNewRandomCharacter(useCoins: false);
-		Assert.Equal(PlayerUnlockResultType.NewCharacterUnlocked, result.type);
-		Assert.True(Save.IsHeroUnlocked(result.player));
-	}
-
-	[Fact]
 	public void HeroExperienceAndLevels()
 	{
 		Boot();

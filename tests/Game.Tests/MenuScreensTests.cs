@@ -67,6 +67,7 @@ public class MenuScreensTests : GameTestBase
 
 		Assert.Equal(QualityOptionSetting.Fast, SaveManager.Instance.optionSettings.quality);
 		Assert.Equal(RentenorDungeon.QualityLevel.Fast, QualityManager.QualityLevel);
+		Assert.Equal("Voxel Fast", AmbientEffectsManager.Instance.DefaultEnvironmentTheme.TileAndWallsMaterial.GetMaterial().shader.name);
 	}
 
 	[Fact]

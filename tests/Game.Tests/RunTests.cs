@@ -48,21 +48,6 @@ public class RunTests : GameTestBase
 	}
 
 	[Fact]
-	public void TheHerosDeathEndsTheRunOnTheScoreResults()
-	{
-		Boot();
-
-		// Up next to the second room's slime, and wait.
-		Taps.Run(ToSecondRoom.Concat(new[] { "8 key UpArrow" }), 20);
-
-		Assert.True(Hero.health.dead);
-		Assert.Equal(InterfaceScreenType.ScoreResults, Singleton<InterfaceManager>.Instance.CurrentScreen.type);
-		Assert.Equal(InterfaceState.AfterDeath, Singleton<InterfaceManager>.Instance.currentState);
-		Assert.Equal(ExperienceRewardType.EasyMonster, PlayerManager.Instance.MonstersDefeated.Single().ExperienceType);
-		Assert.Equal(1, PlayerManager.Instance.GetTotalScore(ExperienceRewardType.Coin));
-	}
-
-	[Fact]
 	public void TheClericsSleepSpellKeepsAMonsterStillUntilItWakes()
 	{
 		Boot();

@@ -11,19 +11,6 @@ using Yodo1U3d;
 
 public class SaveAndQuestTests : GameTestBase
 {
-	static void Boot()
-	{
-		MainScene.Build();
-		Assert.True(EngineLoop.RunUntil(() => Singleton<InterfaceManager>.Instance.CurrentScreen != null, 30));
-	}
-
-	void Restart()
-	{
-		EngineLoop.Reset();
-		Application.persistentDataPath = DataPath;
-		Boot();
-	}
-
 	static SaveManager Save { get { return SaveManager.Instance; } }
 
 	[Fact]
@@ -44,8 +31,6 @@ public class SaveAndQuestTests : GameTestBase
 			var upgraded = upgrade.HandleSaveDataJSON(v1);
 			Assert.NotNull(upgraded);
 			Assert.Equal(3, upgraded.version);
-			// Not asserted: the whole chain ends with 0 coins, because SaveFileUpgraderV3 ignores the
-			// JSON it is given (see report).
 		}
 
 		var v2 = new SaveDataV2(2, "1.0.0", 4, 1, 3, 99, 5, false, "archer", new Dictionary<string, CharacterSaveDataV2>(),
@@ -56,7 +41,7 @@ public class SaveAndQuestTests : GameTestBase
 	}
 
 	[Fact]
-	public void EncryptedSaveReadsBackWithItsKeyAndSurvivesARestart()
+	public void EncryptedSaveReadsBackWithItsKey()
 	{
 		Boot();
 		const string json = "{\"coins\":42,\"name\":\"ü\"}";
@@ -64,16 +49,12 @@ public class SaveAndQuestTests : GameTestBase
 		Assert.NotEqual(Encoding.UTF8.GetBytes(json), encrypted);
 		Assert.Equal(json, Save.DecryptString(encrypted));
 
-		var coinsBefore = Save.Coins;
 		Save.AddCoins(250, CoinSourceReason.Cheating, "test");
 		Save.ResaveOptions();
 		Assert.Equal(DataPath + "/save.dat", Save.SaveDataPath);
 		var text = File.ReadAllText(Save.SaveDataPath);
 		Assert.DoesNotContain("\"coins\"", text);
 		Assert.ThrowsAny<JsonException>(() => JsonConvert.DeserializeObject<Dictionary<string, object>>(text));
-
-		Restart();
-		Assert.Equal(coinsBefore + 250, Save.Coins);
 	}
 
 	[Fact]

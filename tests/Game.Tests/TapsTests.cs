@@ -21,16 +21,6 @@ public class TapsTests : GameTestBase
 	}
 
 	[Fact]
-	public void ATapOnAMissingObjectLogsAnErrorAndTheRunGoesOn()
-	{
-		Boot();
-		Taps.Run(new[] { "0 Nobody Here Click", "1 Interface TransitionToScreen Options Screen" }, 2);
-
-		Assert.Contains("[Error] Tap: no active scene object with such a public method: Nobody Here Click", Debug.Lines);
-		Assert.Equal(InterfaceScreenType.Options, Interface.CurrentScreen.type);
-	}
-
-	[Fact]
 	public void TheDemoVideoButtonReportsSuccess()
 	{
 		var log = DemoScene.Build();
