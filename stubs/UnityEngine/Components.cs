@@ -153,11 +153,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader;
-		public Texture mainTexture;
-		public int renderQueue = 2000;
-		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
 		public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); shader = source.shader; }
@@ -165,18 +160,11 @@ namespace UnityEngine
 
 		public Color color = Color.white;
 
-		/// <summary>Copies every property (colours, floats, textures and the shader).</summary>
+		/// <summary>Copies every property (the colour and the shader).</summary>
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
 			if (mat == null) throw new ArgumentNullException(nameof(mat));
-			if (ReferenceEquals(mat, this)) return;
-			colors.Clear(); floats.Clear(); textures.Clear();
 			color = mat.color;
-			foreach (var p in mat.colors) colors[p.Key] = p.Value;
-			foreach (var p in mat.floats) floats[p.Key] = p.Value;
-			foreach (var p in mat.textures) textures[p.Key] = p.Value;
-			mainTexture = mat.mainTexture;
-			renderQueue = mat.renderQueue;
 			shader = mat.shader;
 		}
 	}
