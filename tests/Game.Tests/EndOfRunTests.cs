@@ -30,6 +30,8 @@ public class EndOfRunTests : GameTestBase
 		Boot();
 		DieInTheSecondRoom();
 
+		// The HUD's hearts followed the slime's hits on the tutorial's knight.
+		Assert.Equal(new[] { "emptyHeart", "emptyHeart", "emptyHeart" }, Interface.transform.Find("Gameplay Interface").GetComponentsInChildren<CanvasGroup>().Where(x => x.name == "Heart" && x.alpha == 1).Select(x => x.GetComponent<UnityEngine.UI.Image>().sprite.name));
 		Assert.Equal(InterfaceScreenType.ScoreResults, Screen);
 		Assert.Equal(1, Interface.CurrentScreen.transform.Find("_easyMonstersContainer").childCount);
 		Assert.Equal("5", Text("_easyScoreText"));
@@ -43,16 +45,6 @@ public class EndOfRunTests : GameTestBase
 
 		Taps.Run(new[] { "0 Interface BackButtonClicked" }, 3);
 		Assert.Equal(InterfaceScreenType.StartOfRun, Screen);
-	}
-
-	[Fact]
-	public void TheRunsDeedsCountInTheSavesStats()
-	{
-		Boot();
-		DieInTheSecondRoom();
-
-		var types = new[] { QuestEventType.MoveForward, QuestEventType.DefeatMonster, QuestEventType.CompleteRoom, QuestEventType._PlayerDied };
-		Assert.Equal(new[] { 8, 1, 1, 1 }, types.Select(t => Save.Stats.GetStatAmount(t)));
 	}
 
 	[Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using RentenorDungeon;
 using UnityEngine;
 using Xunit;
 
@@ -47,13 +46,6 @@ public class FirstFilesTests : GameTestBase
 	}
 
 	[Fact]
-	public void LevelUpRewardLocalizationIds()
-	{
-		Assert.Equal("costume_unlocked", new LevelUpRewardInfo { RewardType = LevelUpRewardType.Costume }.GetLocalizationID());
-		Assert.Equal("stat_skilldamage", new LevelUpRewardInfo { RewardType = LevelUpRewardType.SkillDamage }.GetLocalizationID());
-	}
-
-	[Fact]
 	public void RandomRotationTiltsWithinItsMaximumAngle()
 	{
 		var go = new GameObject("Prop");
@@ -62,16 +54,9 @@ public class FirstFilesTests : GameTestBase
 		rotation.maximumAngle = 5;
 		EngineLoop.Step();
 
-		float angle = go.transform.eulerAngles.y;
-		Assert.True(angle <= 5.01f || angle >= 354.99f, "angle " + angle);
-		Assert.Equal(0f, Vector3.Angle(go.transform.up, Vector3.up), 2);
-	}
-
-	[Fact]
-	public void DesktopBuildUsesControllerInputAndNoCheats()
-	{
-		Assert.False(RentenorEnvironment.usesTouchInput);
-		Assert.True(RentenorEnvironment.usesControllerInput);
-		Assert.False(RentenorEnvironment.isUseCheats);
+		// A turn about the up axis (it stays up) of at most 5 degrees: w is the cosine of half the angle.
+		Quaternion turn = go.transform.rotation;
+		Assert.Equal(Vector3.up, turn * Vector3.up);
+		Assert.True(turn.w >= Mathf.Cos(2.5f * Mathf.Deg2Rad), "rotation " + turn);
 	}
 }

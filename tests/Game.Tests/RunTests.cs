@@ -60,24 +60,6 @@ public class RunTests : GameTestBase
 	}
 
 	[Fact]
-	public void TheHerosDeathEndsTheRunOnTheScoreResults()
-	{
-		Boot();
-
-		// Up next to the second room's slime, and wait: the tutorial's knight's hits show in the HUD's hearts.
-		Taps.Run(ToSecondRoom.Concat(new[] { "8 key UpArrow" }), 9);
-		Assert.True(EngineLoop.RunUntil(() => Hero.health.hearts == 1, 5));
-		Assert.Equal(new[] { "fullHeart", "emptyHeart", "emptyHeart" }, Hud.GetComponentsInChildren<CanvasGroup>().Where(x => x.name == "Heart" && x.alpha == 1).Select(x => x.GetComponent<UnityEngine.UI.Image>().sprite.name));
-		Taps.Run(new string[0], 10);
-
-		Assert.True(Hero.health.dead);
-		Assert.Equal(InterfaceScreenType.ScoreResults, Singleton<InterfaceManager>.Instance.CurrentScreen.type);
-		Assert.Equal(InterfaceState.AfterDeath, Singleton<InterfaceManager>.Instance.currentState);
-		Assert.Equal(ExperienceRewardType.EasyMonster, PlayerManager.Instance.MonstersDefeated.Single().ExperienceType);
-		Assert.Equal(1, PlayerManager.Instance.GetTotalScore(ExperienceRewardType.Coin));
-	}
-
-	[Fact]
 	public void TheClericsSleepSpellKeepsAMonsterStillUntilItWakes()
 	{
 		BootAfterTutorial();
