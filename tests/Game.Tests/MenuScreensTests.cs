@@ -167,24 +167,4 @@ public class MenuScreensTests : GameTestBase
 		Assert.False(paid);
 		Assert.False(SaveManager.Instance.IsHeroUnlocked("pirate"));
 	}
-
-	[Fact]
-	public void ASkippedQuestIsReplacedAfterTheAdAndSaved()
-	{
-		Boot();
-		Open<QuestsInterfaceScreen>(InterfaceScreenType.Quests);
-		var panel = GameObject.Find("Quest Panel(Clone)").GetComponent<QuestPanel>();
-		var skipped = panel.quest;
-
-		panel.SkipButtonClicked();
-		EngineLoop.RunFrames(30);
-		Interface.GetComponentInChildren<DialogOverlay>().Confirm();
-		EngineLoop.RunFrames(60);
-
-		Assert.DoesNotContain(skipped, QuestsManager.CurrentQuests);
-		Assert.Contains(panel.quest, QuestsManager.CurrentQuests);
-		string id = panel.quest.id;
-		Restart();
-		Assert.Contains(QuestsManager.CurrentQuests, q => q.id == id);
-	}
 }

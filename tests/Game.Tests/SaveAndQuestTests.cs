@@ -236,7 +236,7 @@ public class SaveAndQuestTests : GameTestBase
 	}
 
 	[Fact]
-	public void TheSkipShowsFromTheThirdRunAndARewardedAdReplacesTheQuest()
+	public void TheSkipShowsFromTheThirdRunAndARewardedAdReplacesTheQuestInTheSave()
 	{
 		BootAfterTutorial();
 		// The runs after the first are the knight's rather than a random hero's.
@@ -256,6 +256,9 @@ public class SaveAndQuestTests : GameTestBase
 		Assert.DoesNotContain(monsters, QuestsManager.CurrentQuests);
 		Assert.Same(panel.quest, QuestsManager.CurrentQuests.Single());
 		Assert.True(skip.disabledAndHidden);
+		string id = panel.quest.id;
+		Restart();
+		Assert.Equal(id, QuestsManager.CurrentQuests.Single().id);
 	}
 
 	[Fact]
