@@ -33,8 +33,8 @@ public class LevelDirector : Singleton<LevelDirector>
 	private List<Room> rooms = new List<Room>();
 
 	/// <summary>
-	/// Clears the dungeon and builds its starting room with the hero chosen in the save at the
-	/// entrance, facing in. animate raises the room into place.
+	/// Clears the dungeon and builds its starting room with the run's hero (PlayerManager.SpawnPlayer)
+	/// at the entrance, facing in. animate raises the room into place.
 	/// </summary>
 	public void Reset(bool animate)
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Sets the game up for a new run behind the start screen: the dungeon is built anew, its starting
-/// room with the hero chosen in the save at the entrance, and the run's coin count starts from
+/// room with the run's hero at the entrance, and the run's coin count starts from
 /// zero. The start screen does this each time before it enters, and the save does it again after a
 /// reset changed the heroes.
 /// </summary>
