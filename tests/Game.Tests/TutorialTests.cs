@@ -13,8 +13,7 @@ public class TutorialTests : GameTestBase
 	/// <summary>A run from the start screen up to the second room's slime, which kills the hero; the results move on to the game over actions.</summary>
 	string RunAndDie()
 	{
-		Taps.Run(RunTests.ToSecondRoom.Append("8 key UpArrow"), 9);
-		Assert.True(EngineLoop.RunUntil(() => PlayerManager.Instance.CurrentPlayer.health.dead, 20));
+		EndOfRunTests.DieInTheSecondRoom();
 		Taps.Run(new[] { "1 key Escape", "2 key Escape" }, 3);
 		Assert.Equal(InterfaceScreenType.GameOverActions, Interface.CurrentScreen.type);
 		return PlayerManager.Instance.PreviousPlayerPrefab.id;
