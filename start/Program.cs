@@ -39,7 +39,7 @@ public static class Program
 		else
 		{
 			var save = SaveManager.Instance;
-			Debug.Log("Coins: " + save.Coins + ", level: " + save.Level + ", level keys: " + save.LevelKeys + ", best score: " + save.GetRentenorScore() + ", heroes: " + string.Join(", ", save.GetAllUnlockedPlayers().Select(p => p.id)) + ", quality: " + save.optionSettings.quality + ", language: " + save.PreferredLanguage);
+			Debug.Log("Coins: " + save.Coins + ", level: " + save.Level + ", level keys: " + save.LevelKeys + ", best score: " + save.GetRentenorScore() + ", heroes: " + string.Join(", ", save.GetAllUnlockedPlayers().Select(p => p.id + (save.GetHeroCostumeIndex(p) > 0 ? " (costume " + (save.GetHeroCostumeIndex(p) + 1) + ")" : ""))) + ", quality: " + save.optionSettings.quality + ", language: " + save.PreferredLanguage);
 		}
 		if (!quit)
 		{

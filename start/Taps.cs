@@ -10,7 +10,8 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// Taps: the engine's event system, as a stand-in. A tap calls the handler a scene wires to a button:
 /// "&lt;object name&gt; &lt;method&gt; [argument]" calls the public method of a component on the active
-/// scene object of that name; "key &lt;KeyCode&gt;" holds the key down for the next frame.
+/// scene object of that name (a name ending in #N: the N-th such object, counted from 1 in scene order);
+/// "key &lt;KeyCode&gt;" holds the key down for the next frame.
 /// </summary>
 public static class Taps
 {
@@ -55,7 +56,7 @@ public static class Taps
 		// Object names hold spaces: the first split whose object has such a method is the one.
 		for (int k = 1; k < words.Length; k++)
 		{
-			var go = GameObject.Find(string.Join(" ", words.Take(k)));
+			var go = Find(string.Join(" ", words.Take(k)));
 			string argument = k + 1 < words.Length ? string.Join(" ", words.Skip(k + 1)) : null;
 			// A pointer handler (OnPointerClick of a button made from code) gets the event system's data.
 			var target = go == null ? null : go.GetComponents<Component>().Select(c => new { c, m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -77,6 +78,14 @@ public static class Taps
 			return;
 		}
 		Debug.LogError("Tap: no active scene object with such a public method: " + tap);
+	}
+
+	/// <summary>The active scene object of that name; "name#N" is the N-th of them.</summary>
+	static GameObject Find(string name)
+	{
+		int hash = name.LastIndexOf('#');
+		if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int n) || n < 1) return GameObject.Find(name);
+		return EngineLoop.SceneObjects().Where(g => g.name == name.Substring(0, hash) && g.activeInHierarchy).ElementAtOrDefault(n - 1);
 	}
 
 	static bool IsEventData(MethodInfo m)

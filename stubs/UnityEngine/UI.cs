@@ -231,7 +231,7 @@ namespace UnityEngine.UI
 		public List<OptionData> options { get { return m_Options.options; } }
 
 		/// <summary>The chosen option's index.</summary>
-		public int value { get { return m_Value; } }
+		public int value { get { return m_Value; } set { m_Value = value; RefreshShownValue(); } }
 
 		public void RefreshShownValue()
 		{
