@@ -37,9 +37,8 @@ public class SaveFileUpgraderV2 : SaveFileUpgraderBase
 		SaveDataV1 oldSaveData = JsonConvert.DeserializeObject<SaveDataV1>(saveJSON);
 
 		Dictionary<string, CharacterSaveDataV2> charactersUnlocked = new Dictionary<string, CharacterSaveDataV2>();
-		// A missing charactersUnlocked array in the old JSON makes this loop throw, and nothing
-		// here catches it.
-		foreach (var charInfo in oldSaveData.charactersUnlocked)
+		// A missing charactersUnlocked array in the old JSON carries no unlocks over.
+		foreach (var charInfo in oldSaveData.charactersUnlocked ?? new Dictionary<string, bool>())
 		{
 			CharacterSaveDataV2 data = new CharacterSaveDataV2();
 			data.unlocked = charInfo.Value;

@@ -23,8 +23,6 @@ public class SaveFileUpgraderV3 : SaveFileUpgraderBase
 	public override string ConvertJSONToNewFormat(string oldJSON)
 	{
 		Debug.Log($"Upgrading old save format to version {this.outputVersion}");
-		// The old JSON is not read, so version 2 progress is replaced with fresh defaults at
-		// version 3.
 		SaveDataV2 saveData = ConvertOldJSONToSaveDataV3(oldJSON);
 		saveData.version = this.outputVersion;
 		return JsonConvert.SerializeObject(saveData);
@@ -32,6 +30,9 @@ public class SaveFileUpgraderV3 : SaveFileUpgraderBase
 
 	public SaveDataV2 ConvertOldJSONToSaveDataV3(string saveJSON)
 	{
+		// Version 2 shares this shape, so its data carries over; the defaults below stand only where
+		// it has none.
+		SaveDataV2 oldSaveData = TryGetSaveData(saveJSON);
 		Dictionary<string, CharacterSaveDataV2> charactersUnlocked = new Dictionary<string, CharacterSaveDataV2>();
 
 		// These defaults differ from V2's (2 and true rather than 5 and false).
@@ -50,26 +51,26 @@ public class SaveFileUpgraderV3 : SaveFileUpgraderBase
 																	lastCooldownSkip: 0);
 
 		return new SaveDataV2(this.outputVersion,
-															"1.0.0",
-															1,
-															0,
-															1,
-															0,
-															0,
-															false,
-															null,
-															charactersUnlocked,
-															optionsSaveDataV2,
-															questSaveDataV2,
-															new StatsSaveDataV2(null, null),
-															default(int?),
-															false,
-															false,
-															0L,
-															null,
-															null,
-															false,
-															false
+															oldSaveData.gameVersion ?? "1.0.0",
+															oldSaveData.level,
+															oldSaveData.levelKeys,
+															oldSaveData.rewardedLevel,
+															oldSaveData.coins,
+															oldSaveData.completedTutorial,
+															oldSaveData.ratedTheGame,
+															oldSaveData.currentCharacter,
+															oldSaveData.characters ?? charactersUnlocked,
+															oldSaveData.optionSettings ?? optionsSaveDataV2,
+															oldSaveData.quests ?? questSaveDataV2,
+															oldSaveData.stats ?? new StatsSaveDataV2(null, null),
+															oldSaveData.preferredLanguage,
+															oldSaveData.askedForNotifications,
+															oldSaveData.disabledNotifications,
+															oldSaveData.dailyChestTimer,
+															oldSaveData.purchaseState,
+															oldSaveData.dynamicConfigs,
+															oldSaveData.rewardedBonusCoinsForPirate,
+															oldSaveData.rewardedBonusCoinsForDungeonMaster
 															);
 	}
 	/// <summary>

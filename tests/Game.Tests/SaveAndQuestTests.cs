@@ -31,13 +31,17 @@ public class SaveAndQuestTests : GameTestBase
 			var upgraded = upgrade.HandleSaveDataJSON(v1);
 			Assert.NotNull(upgraded);
 			Assert.Equal(3, upgraded.version);
+			Assert.Equal(321, upgraded.coins);
 		}
+		// An old save with no unlock map keeps its coins.
+		Assert.Equal(12, upgrade.HandleSaveDataJSON("{\"version\":0,\"coins\":12}").coins);
 
 		var v2 = new SaveDataV2(2, "1.0.0", 4, 1, 3, 99, 5, false, "archer", new Dictionary<string, CharacterSaveDataV2>(),
 			null, null, new StatsSaveDataV2(null, null), null, false, false, 0L, null, null);
 		var fromV2 = upgrade.HandleSaveDataJSON(JsonConvert.SerializeObject(v2));
 		Assert.NotNull(fromV2);
 		Assert.Equal(3, fromV2.version);
+		Assert.Equal(new object[] { 4, 99, 5, "archer" }, new object[] { fromV2.level, fromV2.coins, fromV2.completedTutorial, fromV2.currentCharacter });
 	}
 
 	[Fact]
