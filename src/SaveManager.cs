@@ -236,6 +236,8 @@ public class SaveManager : Singleton<SaveManager> {
 		{
 			if (!TryLoadSaveData())
 			{
+				// A save that is there but failed to load is kept aside rather than overwritten.
+				if (File.Exists(SaveDataPath)) { File.Copy(SaveDataPath, SaveDataPath + ".bak", true); }
 				Debug.Log("Creating save data for (hopefully) the first time.");
 				ResetSaveData(true, true, true, false);
 				TryLoadSaveData();
@@ -337,7 +339,7 @@ public class SaveManager : Singleton<SaveManager> {
 				{
 					var rewardHeroes = ResourcesManager.GetAllPlayers()
 						.Where(x => x.localizationID == questData.RewardHero).ToList();
-					var unlockPlayer = rewardHeroes.First();
+					var unlockPlayer = rewardHeroes.FirstOrDefault();
 
 					if (unlockPlayer != null)
 					{
@@ -433,7 +435,8 @@ public class SaveManager : Singleton<SaveManager> {
 		coins -= coinsToRemove;
 		if (coins < 0) { coins = 0; }
 
-		if (!TutorialManager.IsTutorialInProgress)
+		// The hero raffle reports its own sink, with the hero it gave.
+		if (!TutorialManager.IsTutorialInProgress && sinkReason != CoinSinkReason.HeroRaffle)
 		{
 			GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, "Gold", coinsToRemove, sinkReason.ToString(), extraInfo);
 		}
@@ -494,6 +497,7 @@ public class SaveManager : Singleton<SaveManager> {
 		else
         {
             this.charactersSaveData[hero.id] = new CharacterSaveDataV2();
+            this.charactersSaveData[hero.id].announced = true;
         }
     }
 
@@ -736,6 +740,8 @@ public class SaveManager : Singleton<SaveManager> {
 		}
 	}
 	public void SyncData(Action<SyncResult> callback = null, bool startTimeout = true, bool forceReload = false) {
+		// Stored first, so that the failures below reach it too.
+		if (callback != null) { SyncDataCallback = callback; }
 		if (!Yodo1Manager.Instance.SaveGameToCloudSupport)
 		{
 			Debug.LogWarning("Saving game to cloud is not supported!");
@@ -1255,8 +1261,11 @@ public class SaveManager : Singleton<SaveManager> {
 		));
 
 		bool alreadyUnlocked = IsHeroUnlocked(newPlayer);
-		GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, "Gold",
-			coinsToUnlockCharacters, "HeroRaffle", (alreadyUnlocked ? "OldHero" : "NewHero"));
+		if (useCoins)
+		{
+			GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, "Gold",
+				coinsToUnlockCharacters, "HeroRaffle", (alreadyUnlocked ? "OldHero" : "NewHero"));
+		}
 
 		PlayerUnlockResult newUnlockResults;
 		if (alreadyUnlocked)

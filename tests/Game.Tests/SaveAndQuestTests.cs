@@ -45,6 +45,17 @@ public class SaveAndQuestTests : GameTestBase
 	}
 
 	[Fact]
+	public void AnUnreadableSaveIsKeptAsideWhenAFreshOneIsMade()
+	{
+		const string truncated = "{\"version\":3,\"level\":4,\"coins\":640,\"characters\":{\"knight\":{\"unlocked\":true";
+		Directory.CreateDirectory(DataPath);
+		File.WriteAllText(DataPath + "/save.dat", truncated);
+		Boot();
+		Assert.Equal(1, Save.Level);
+		Assert.Equal(truncated, File.ReadAllText(DataPath + "/save.dat.bak"));
+	}
+
+	[Fact]
 	public void EncryptedSaveReadsBackWithItsKey()
 	{
 		Boot();
@@ -98,6 +109,15 @@ public class SaveAndQuestTests : GameTestBase
 		Assert.True(Save.IsHeroUnlocked(locked));
 		Assert.Equal(500, Save.GetHighscore(knight));
 		Assert.Equal(700, Save.GetHighscore(locked));
+	}
+
+	[Fact]
+	public void SyncingWhileSignedOutAnswersTheCallback()
+	{
+		Boot();
+		SyncResult? result = null;
+		Save.SyncData(r => result = r);
+		Assert.Equal(SyncResult.SaveFailed, result);
 	}
 
 	static Quest MakeQuest(string id, int dataId, int goal, int keys = 1, string target = "", string preQuestId = "")
@@ -196,6 +216,19 @@ public class SaveAndQuestTests : GameTestBase
 		Assert.Equal(0, Save.LevelKeys);
 		Assert.Equal(-1, Save.AddLevelKeys(1));
 		Assert.Equal(1, Save.LevelKeys);
+	}
+
+	[Fact]
+	public void ReissuedLevelRewardsPassOverAHeroNoPlayerHas()
+	{
+		Boot();
+		QuestsManager.GetQuestLevelData(2).RewardHero = "player_gone";
+		Save.AddLevelKeys(3);
+		Save.AddLevelKeys(4);
+		int coins = Save.Coins;
+		Save.ReissueRewardedLevel();
+		Assert.Equal(2, Save.RewardedLevel);
+		Assert.Equal(coins + 50 + 75, Save.Coins);
 	}
 
 	/// <summary>A run from the start screen that completes a room and defeats a slime, back to the start.</summary>
