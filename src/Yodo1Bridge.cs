@@ -139,6 +139,7 @@ public class Yodo1Bridge : MonoBehaviour
 				break;
 			}
 			if (!nextAdvert) {
+				Singleton<AudioManager>.Instance.SetMutedByAd(false);
 				if (videoAdCallback != null) {
 					videoAdCallback (sendCallback);
 				}
@@ -400,9 +401,9 @@ public class Yodo1Bridge : MonoBehaviour
 		if (IsVideoAdReady) {
 			Instance.videoAdCallback = callback;
 			
-			Yodo1U3dAdvert.showRewardVideo();
+			Singleton<AudioManager>.Instance.SetMutedByAd(true);
 
-			Singleton<AudioManager>.Instance.SetMutedByAd(false);
+			Yodo1U3dAdvert.showRewardVideo();
 		} else {
 			if (callback != null) {
 				callback (false);
@@ -823,7 +824,7 @@ public class Yodo1Bridge : MonoBehaviour
 			}
 			else
 			{
-				Singleton<SaveManager>.Instance.setConfig(type.ToString(), "-1", "UnlockAchievementStep");
+				Singleton<SaveManager>.Instance.setConfig(achievementID, "-1", "UnlockAchievementStep");
 			}
 		}
 	}
@@ -1139,7 +1140,7 @@ public class Yodo1Bridge : MonoBehaviour
 				languageCode = "ja-JP";
 				break;
 			case SystemLanguage.Korean:
-				languageCode = "ko-KP";
+				languageCode = "ko-KR";
 				break;
 			default:
 				languageCode = "en-US";
