@@ -46,11 +46,14 @@ public class AmbientEffectsManager : Singleton<AmbientEffectsManager>
         // Subscribed in Awake so rooms created before any Start still get props and the activation
         // listener.
         Singleton<LevelDirector>.Instance.OnCreateRoom += OnRoomCreated;
-        QualityManager.OnSetQualityLevel += OnSetQualityLevel;
     }
 
     void Start()
     {
+        // Subscribed in Start, after every Awake, so the MaterialManager has swapped the quality's
+        // shaders by the time the theme's materials are painted again.
+        QualityManager.OnSetQualityLevel += OnSetQualityLevel;
+
         // Back up our src materials so we can reset them after
         _srcTilesAndWallsBackup = MaterialManager.CloneMaterialWithShader(SrcTilesAndWallsMaterial);
         _srcGridObjectsMaterialBackup = MaterialManager.CloneMaterialWithShader(SrcGridObjectsMaterial);
@@ -61,6 +64,11 @@ public class AmbientEffectsManager : Singleton<AmbientEffectsManager>
         // Reset our sources to the default theme so we don't keep tweaks
         MaterialManager.PaintMaterialWithShader(ref SrcTilesAndWallsMaterial, _srcTilesAndWallsBackup);
         MaterialManager.PaintMaterialWithShader(ref SrcGridObjectsMaterial, _srcGridObjectsMaterialBackup);
+    }
+
+    void OnDestroy()
+    {
+        QualityManager.OnSetQualityLevel -= OnSetQualityLevel;
     }
 
     void OnRoomCreated(Room room)
@@ -92,14 +100,14 @@ public class AmbientEffectsManager : Singleton<AmbientEffectsManager>
             int theme = 0;
             if(themeQueue.Count == 0)
             {
-                theme = Random.Range(0, EnvironmentThemes.Length - 1);
+                theme = Random.Range(0, EnvironmentThemes.Length);
             }
             else
             {
                 // Random.Range with ints excludes the upper bound. Values at or above the previous
                 // index shift up one to skip it. With 5 themes and a previous index of 2, Range(0,
-                // 3) yields 0, 1 or 2, and 2 becomes 3.
-                theme = Random.Range(0, EnvironmentThemes.Length - 2);
+                // 4) yields 0, 1, 2 or 3, and 2 and 3 become 3 and 4.
+                theme = Random.Range(0, EnvironmentThemes.Length - 1);
                 if(theme >= themeQueue.Last())
                 {
                     ++theme;
@@ -158,7 +166,8 @@ public class AmbientEffectsManager : Singleton<AmbientEffectsManager>
 
     public void SetTheme(EnvironmentTheme theme)
     {
-        // Re-applying the current theme is a no-op, including its sound.
+        // Re-applying the current theme is a no-op, including its sound; a quality change clears
+        // CurrentTheme first to apply it again.
         if(CurrentTheme == theme) { return; }
 
         CurrentTheme = theme;
@@ -187,18 +196,15 @@ public class AmbientEffectsManager : Singleton<AmbientEffectsManager>
             return;
         }
 
-        if (theme.ColorizableGridObjectsMaterial)
+        // Falls back to the tile material when the theme gives no grid object material.
+        Material gridObjMaterial = (theme.ColorizableGridObjectsMaterial ? theme.ColorizableGridObjectsMaterial.GetMaterial() : null) ?? tileMaterial;
+        if (gridObjMaterial)
         {
-            // Falls back to the tile material when the theme gives no grid object material.
-            Material gridObjMaterial = theme.ColorizableGridObjectsMaterial.GetMaterial() ?? tileMaterial;
-            if (gridObjMaterial)
-            {
-                MaterialManager.PaintMaterialWithShader(ref SrcGridObjectsMaterial, gridObjMaterial);
-            }
-            else
-            {
-                Debug.LogWarning(string.Format("Missing reference to ColorizableGridObjectsMaterial for theme \"{0}\"", theme));
-            }
+            MaterialManager.PaintMaterialWithShader(ref SrcGridObjectsMaterial, gridObjMaterial);
+        }
+        else
+        {
+            Debug.LogWarning(string.Format("Missing reference to ColorizableGridObjectsMaterial for theme \"{0}\"", theme));
         }
 
         // Start up (or switch over to) the ambience loop for the new theme
@@ -296,6 +302,8 @@ public class AmbientEffectsManager : Singleton<AmbientEffectsManager>
 
     void OnSetQualityLevel(RentenorDungeon.QualityLevel level)
     {
-        SetTheme(CurrentTheme);
+        EnvironmentTheme theme = CurrentTheme;
+        CurrentTheme = null;
+        SetTheme(theme);
     }
 }

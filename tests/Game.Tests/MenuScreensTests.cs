@@ -68,6 +68,8 @@ public class MenuScreensTests : GameTestBase
 		Assert.Equal(QualityOptionSetting.Fast, SaveManager.Instance.optionSettings.quality);
 		Assert.Equal(RentenorDungeon.QualityLevel.Fast, QualityManager.QualityLevel);
 		Assert.Equal("Voxel Fast", AmbientEffectsManager.Instance.DefaultEnvironmentTheme.TileAndWallsMaterial.GetMaterial().shader.name);
+		// The starting room's theme is painted again with the new shaders.
+		Assert.Equal("Voxel Fast", AmbientEffectsManager.Instance.SrcTilesAndWallsMaterial.shader.name);
 	}
 
 	[Fact]
