@@ -136,7 +136,7 @@ public class DungeonCutout : Room
                         else
                         {
                             // After the turn, "forward" leads back toward startPos.
-                            gridObject.movement.TryMoveTo(gridObject.gridPos + gridObject.facingDirection, visual: false, forceMovement: false);
+                            gridObject.movement.TryMoveTo(gridObject.gridPos + gridObject.facingDirection, visual: true, forceMovement: false);
 
                             CoAnimator.Callback(() =>
                             {

@@ -53,6 +53,21 @@ public class CharacterSelectTests : GameTestBase
 	}
 
 	[Fact]
+	public void TheMovingDummyGlidesBackToItsCellAsItSteppedUp()
+	{
+		BootWithKnight();
+		Taps.Run(Open, 1);
+		var dummy = Object.FindObjectOfType<DungeonCutout>().gridObjects.Single(x => x.id == "preview_dummy" && x.facingDirection == IntVector2.up);
+		IntVector2 start = dummy.gridPos;
+
+		// Up to the knight, turned about, and back on its cell: the model is still on its way.
+		Assert.True(EngineLoop.RunUntil(() => dummy.gridPos == start && dummy.facingDirection == IntVector2.down, 5));
+		Assert.NotEqual(start.ToVector3X0Z(), dummy.transform.localPosition);
+		EngineLoop.Run(0.5f);
+		Assert.Equal(start.ToVector3X0Z(), dummy.transform.localPosition);
+	}
+
+	[Fact]
 	public void SelectSavesTheHeroAndTheNextRunStartsWithIt()
 	{
 		BootWithKnight();
