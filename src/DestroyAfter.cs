@@ -8,7 +8,10 @@ public class DestroyAfter : MonoBehaviour, IPoolableComponent {
 	
     // Use this for initialization
     void Start () {
-        StartCoroutine(DestroyAfterTime());
+        // Started by name, so the pool's StopCoroutine("DestroyAfterTime") can stop it; a timer that
+        // BecomeActiveFromPool started before this Start gives way to this one.
+        StopCoroutine("DestroyAfterTime");
+        StartCoroutine("DestroyAfterTime");
 	}
 
     /// <summary>
@@ -55,7 +58,7 @@ public class DestroyAfter : MonoBehaviour, IPoolableComponent {
 
         if (gameObject.activeInHierarchy)
         {
-            StartCoroutine(DestroyAfterTime());
+            StartCoroutine("DestroyAfterTime");
         }
     }
 }

@@ -44,7 +44,8 @@ public class DuckCompanion : CompanionBase, IPoolable
         Vector3 targetPos = _targetHealth ? _targetHealth.transform.position : _owner.transform.position + _followOffset;
         float distToTarget = Vector3.Distance(transform.position, targetPos);
         // Proportional speed capped at the fly speed. Example: distance 2, lerp 5, deltaTime 0.02
-        // gives 0.2, and fly speed 3 caps it at 0.06.
+        // gives 0.2, and fly speed 3 caps it at 0.06. While paused no time passes, so it has not
+        // arrived.
         float speed = Mathf.Min(distToTarget * _lerpSpeed * Time.deltaTime, _flySpeed * Time.deltaTime);
         if(speed > 0.01f)
         {
@@ -52,7 +53,7 @@ public class DuckCompanion : CompanionBase, IPoolable
             Vector3 newPos = Vector3.MoveTowards(transform.position, targetPos, speed);
             transform.position = newPos;
         }
-        else
+        else if (Time.deltaTime > 0f)
         {
             transform.position = targetPos; // fix rounding errors when doing lerp when not moving
             if (_targetHealth)
@@ -167,6 +168,7 @@ public class DuckCompanion : CompanionBase, IPoolable
             if (!room.isActiveAndEnabled)
             {
                 yield return new WaitForSeconds(3);
+                continue;
             }
             if (_targetHealth == null)
             {
@@ -189,7 +191,7 @@ public class DuckCompanion : CompanionBase, IPoolable
         _isAttacking = false;
 
         // AttackRoutine runs after the decrement in Attack, so the final attack triggers the exit.
-        if (_attacksRemaining == 0)
+        if (_attacksRemaining <= 0)
         {
             Exit();
         }

@@ -72,7 +72,7 @@ public class ParrotCompanion : CompanionBase, IPoolable
         float moveDist = Mathf.Min(lerpDist, flyDist);
 
         // Below 0.01 per frame the parrot counts as arrived; this also keeps LookRotation away
-        // from a near-zero direction.
+        // from a near-zero direction. While paused no time passes, so it has not arrived.
         if (moveDist > 0.01f)
         {
             var rot = Quaternion.LookRotation(targetPos - transform.position);
@@ -80,7 +80,7 @@ public class ParrotCompanion : CompanionBase, IPoolable
 
             transform.position = Vector3.MoveTowards(transform.position, targetPos, moveDist);
         }
-        else
+        else if (Time.deltaTime > 0f)
         {
             // Just snap to target pos if really close to it
             transform.position = targetPos;
@@ -190,6 +190,7 @@ public class ParrotCompanion : CompanionBase, IPoolable
             if (!room.isActiveAndEnabled)
             {
                 yield return new WaitForSeconds(3f);
+                continue;
             }
 
             if (_targetPickup == null)

@@ -5,13 +5,23 @@ using Xunit;
 
 /// <summary>
 /// The dungeon's objects in a run: the daily chest and the mailbox of the starting room, the
-/// pressure pad's touch hint, the duck companion, the crate and a secret hero's blocker.
+/// pressure pad's touch hint, the duck and parrot companions, the crate, a secret hero's blocker
+/// and an object timed to go.
 /// </summary>
 public class DungeonObjectsTests : GameTestBase
 {
 	static readonly string[] UpToTheCorridor = { "0 StartOfRun Screen StartClick", "1 key UpArrow", "1.5 key UpArrow", "2 key UpArrow", "2.5 key UpArrow", "3 key UpArrow", "4 key UpArrow" };
 
 	Player Hero { get { return PlayerManager.Instance.CurrentPlayer; } }
+
+	/// <summary>Past the tutorial, on a new run with the hero (and his companion).</summary>
+	void BootWithHero(string id)
+	{
+		BootAfterTutorial();
+		SaveManager.Instance.UnlockSpecificCharacter(id);
+		SaveManager.Instance.SetSelectedPlayer(id);
+		Singleton<LevelDirector>.Instance.Reset(false);
+	}
 
 	[Fact]
 	public void TheDailyChestOpensOnceAndAgainOnlyWhenItsCountdownHasRunOut()
@@ -60,10 +70,7 @@ public class DungeonObjectsTests : GameTestBase
 	[Fact]
 	public void TheMonksDuckDefeatsTheCorridorsMonsterAndLeavesTheCrateAlone()
 	{
-		BootAfterTutorial();
-		SaveManager.Instance.UnlockSpecificCharacter("monk");
-		SaveManager.Instance.SetSelectedPlayer("monk");
-		Singleton<LevelDirector>.Instance.Reset(false);
+		BootWithHero("monk");
 
 		// The hero waits below the slime; it never attacks.
 		Taps.Run(UpToTheCorridor, 8);
@@ -72,6 +79,34 @@ public class DungeonObjectsTests : GameTestBase
 		Assert.Equal("slime", PlayerManager.Instance.MonstersDefeated.Single().id);
 		Health crate = Hero.room.gridObjects.Single(x => x.id == "crate").health;
 		Assert.Equal(crate.MaxHearts, crate.hearts);
+	}
+
+	[Fact]
+	public void TheMonksDuckBackWithTheHeroBeforeItFlewOffAttacksOnceInTheNextRoomAndLeaves()
+	{
+		BootWithHero("monk");
+		var duck = Object.FindObjectOfType<DuckCompanion>();
+
+		// Its attack on the corridor's slime done, the hero walks into the next room as it flies off.
+		Taps.Run(UpToTheCorridor.Concat(new[] { "6.5 key UpArrow", "7 key UpArrow", "7.5 key UpArrow", "8.5 key UpArrow" }), 13);
+
+		Assert.Equal(2, Hero.room.roomNumber);
+		Assert.Equal(2, PlayerManager.Instance.MonstersDefeated.Count);
+		Assert.True(duck.poolable);
+	}
+
+	[Fact]
+	public void ThePiratesParrotLeavesACoinAloneWhileTheRunIsPaused()
+	{
+		BootWithHero("pirate");
+		var coin = ResourcesManager.InstantiatePoolable(ResourcesManager.GetAllGridObjects().Single(x => x.id == "coin"));
+		Hero.room.AddGridObject(coin, new IntVector2(4, 3), false);
+
+		// The parrot is on its way to the coin when the back key pauses the run.
+		Taps.Run(new[] { "0 StartOfRun Screen StartClick", "2.4 key Escape" }, 3);
+
+		Assert.Equal(0, Time.timeScale);
+		Assert.False(coin.GetComponent<Pickup>().PickedUp);
 	}
 
 	[Fact]
@@ -103,5 +138,21 @@ public class DungeonObjectsTests : GameTestBase
 		Assert.True(PlayerManager.Instance.SecretHeroBlockerSpawnedThisRun);
 		// The swapped-out crate's setup does not cut off the making of its room.
 		Assert.True(made[0].nextRoomReady);
+	}
+
+	[Fact]
+	public void AnObjectBackFromThePoolWaitsItsWholeTimeAgainBeforeItGoes()
+	{
+		var timed = new GameObject("Timed").AddComponent<DestroyAfter>();
+		timed.destroyAfter = 1;
+		EngineLoop.Run(0.5f);
+
+		// Back to the pool and out again, as the pool does.
+		timed.BecomePoolableAndDisable();
+		timed.BecomeActiveFromPool();
+		EngineLoop.Run(0.7f);
+		Assert.True(timed != null);
+		EngineLoop.Run(0.5f);
+		Assert.True(timed == null);
 	}
 }
