@@ -169,7 +169,7 @@ public class GridObjectSpawner : MonoBehaviour
 			item.enabled = false;
 		
 		
-		foreach (Renderer renderer in newGhost.GetComponentsInChildren<Renderer>())
+		foreach (Renderer renderer in actualGhost.GetComponentsInChildren<Renderer>())
 			originalMaterials.Add(renderer, renderer.sharedMaterial);
 		
 		currentGhost.gameObject.AddComponent(typeof(DestroyOnLoad));

@@ -25,7 +25,9 @@ public class MaterialManager : MonoBehaviour {
 
     private void OnDestroy()
     {
-        // Restores every material from its backup when this component goes away.
+        // Restores every material from its backup when this component goes away, and stops
+        // following the quality.
+        QualityManager.OnSetQualityLevel -= OnSetQualityLevel;
         RevertMaterials();
     }
 

@@ -92,8 +92,10 @@ public class PlayerPressurePad : MonoBehaviour, IPoolableComponent
 
     public void BecomePoolableAndDisable()
     {
-        // Unsubscribes from the spawn event; the current player's movement handler stays attached.
+        // Unsubscribes from the spawn event and lets go of the player; once back from the pool, the
+        // player's next spawn sets it again.
         Singleton<PlayerManager>.Instance.onPlayerSpawned -= SetPlayer;
+        SetPlayer( null );
     }
 
     public void BecomeActiveFromPool()

@@ -97,10 +97,11 @@ public partial class ResourcesManager : MonoBehaviour
         lists = new HashSet<GameObjectList>();
 
         // Returned objects wait here until PoolAllObjects moves them into their type containers.
-        waitContainer = new GameObject("Wait").GetComponent<Transform>();
+        // Containers an earlier Awake made (saved with the scene in the editor) are used again.
+        waitContainer = transform.Find("Wait") ?? new GameObject("Wait").GetComponent<Transform>();
         waitContainer.parent = transform;
 
-        poolContainer = new GameObject("Pool").GetComponent<Transform>();
+        poolContainer = transform.Find("Pool") ?? new GameObject("Pool").GetComponent<Transform>();
         poolContainer.parent = transform;
         // An inactive pool container deactivates every pooled instance under it, whatever its own
         // active flag.
@@ -405,7 +406,8 @@ public partial class ResourcesManager : MonoBehaviour
         var allPooled = new List<PoolableObject>();
 
         frameCount = 0;
-        loadingTime += dt;
+        // The preparation is counted already; only the time since then is added.
+        loadingTime += Time.unscaledTime - loadTime;
         loadTime = Time.unscaledTime;
         // The last stage takes whatever remains, so the final report reaches 1.0.
         progressRange = 1.0f - progress;

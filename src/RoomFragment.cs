@@ -42,6 +42,9 @@ public class RoomFragment : MonoBehaviour {
 		}
 	}
 
+	// Serialized so that a script reload or a reopened scene finds its floor again rather than
+	// making another.
+	[SerializeField][HideInInspector]
 	Transform floorContainer;
 
 	RoomFragmentType lastType;
@@ -163,8 +166,8 @@ public class RoomFragment : MonoBehaviour {
 
 			GridObject spawnable = spawner.customSpawnable;
 			if (spawnable == null) {
-				// With no custom spawnable, only one randomly picked option is checked.
-				spawnable = spawner.spawnableOptions != null ? spawner.spawnableOptions.RandomGridObject() : null;
+				// With no custom spawnable, the first unfinished option, if any, is checked.
+				spawnable = spawner.spawnableOptions != null ? spawner.spawnableOptions.gridObjects.FirstOrDefault(x => x != null && x.unfinished) : null;
 			}
 			if (spawnable != null && spawnable.unfinished) {
 				canBeFinished = false;

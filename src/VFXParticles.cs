@@ -51,7 +51,7 @@ public class VFXParticles : VFXObject
     {
         // Stop with default arguments ends emission but lets live particles finish during the
         // delay.
-        particleSystem.Stop();
+        if (particleSystem != null) particleSystem.Stop();
         Invoke("BecomePoolableAndDisableComponents", delay);
     }
     
