@@ -137,7 +137,7 @@ public class OptionsInterfaceScreen : InterfaceScreen
                 break;
         }
 
-        recordingButton.IconSprite = recordingOn;
+        recordingButton.IconSprite = RecordingManager.EnabledRecording ? recordingOn : recordingOff;
 
         playSoundsButton.IconSprite = AudioManager.Instance.MutedByUser ? playSoundsOff : playSoundsOn;
         // Music shows as off whenever all sound is muted, even if ambience itself is not. The
