@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Starts pulsing when the image becomes enabled and stops when it is disabled; it polls the
-/// Image's enabled flag, not this component's.
+/// Image's enabled flag, and also stops while this component is disabled.
 /// </summary>
 public class PulseImage : MonoBehaviour
 {
@@ -32,6 +32,14 @@ public class PulseImage : MonoBehaviour
     {
         // Reset so the next Update restarts the pulse if the image is showing.
         active = false;
+    }
+    private void OnDisable()
+    {
+        // Stops the pulse while disabled; OnEnable lets the next Update start it again.
+        if (active)
+        {
+            StartAnimation(false);
+        }
     }
     void Update()
     {

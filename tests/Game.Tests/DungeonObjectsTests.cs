@@ -58,6 +58,26 @@ public class DungeonObjectsTests : GameTestBase
 	}
 
 	[Fact]
+	public void TheTouchHintsHandStopsPulsingWhileItsPulseIsDisabled()
+	{
+		Boot();
+		PulseImage pulse = Singleton<TouchHinter>.Instance.GetComponent<PulseImage>();
+		pulse.image.enabled = true;
+		EngineLoop.RunFrames(10);
+
+		pulse.enabled = false;
+		EngineLoop.RunFrames(10);
+		Assert.Equal(Color.white, pulse.image.color);
+
+		// Enabled again it pulses anew, and stops with the hand hidden.
+		pulse.enabled = true;
+		EngineLoop.RunFrames(10);
+		pulse.image.enabled = false;
+		EngineLoop.RunFrames(10);
+		Assert.Equal(Color.white, pulse.image.color);
+	}
+
+	[Fact]
 	public void TheMonksDuckDefeatsTheCorridorsMonsterAndLeavesTheCrateAlone()
 	{
 		BootAfterTutorial();
