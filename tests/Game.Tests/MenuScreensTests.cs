@@ -71,6 +71,30 @@ public class MenuScreensTests : GameTestBase
 	}
 
 	[Fact]
+	public void RecordingShowsOffWhereThePlatformCannotRecord()
+	{
+		Boot();
+		Open<OptionsInterfaceScreen>(InterfaceScreenType.Options).ToggleRecording();
+
+		Assert.False(RecordingManager.EnabledRecording);
+		Assert.Equal("recordingOff", GameObject.Find("recordingButton").GetComponent<RentenorButton>().IconSprite.name);
+	}
+
+	[Fact]
+	public void ATextWhoseOverrideFontIsDestroyedShowsTheLanguagesFont()
+	{
+		Boot();
+		var text = Interface.CurrentScreen.GetComponentInChildren<RentenorText>();
+		var font = new TMPro.TMP_FontAsset();
+		text.OverrideFontAsset = font;
+		Assert.Same(font, text.TextMesh.font);
+
+		Object.DestroyImmediate(font);
+		text.Prefix = string.Empty;
+		Assert.Same(Interface.GetCurrentLanguageFont(), text.TextMesh.font);
+	}
+
+	[Fact]
 	public void RestoringPurchasesWithTheUnpaidStoreGrantsNothing()
 	{
 		Boot();
