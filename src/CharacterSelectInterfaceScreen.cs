@@ -576,11 +576,11 @@ public class CharacterSelectInterfaceScreen : InterfaceScreen
             if (touch != null)
             {
                 // A tap is short (under 0.25s), slow (under 100) and started on the scroll area in
-                // an earlier frame. If the line is still coasting right above 0.125, the tap only
-                // stops it; otherwise it steps one hero toward the tapped half of the screen.
+                // an earlier frame. If the line is still coasting either way above 0.125, the tap
+                // only stops it; otherwise it steps one hero toward the tapped half of the screen.
                 if (touch.TouchEnded && touch.Duration < 0.25f && touch.Velocity.magnitude < 100f && this.lastTapWasValid)
                 {
-                    if (this.freeHorizontalMovement > 0.125f)
+                    if (Mathf.Abs(this.freeHorizontalMovement) > 0.125f)
                     {
                         this.freeHorizontalMovement = 0f;
                         doNotDoOtherRealignment = false;
@@ -628,8 +628,8 @@ public class CharacterSelectInterfaceScreen : InterfaceScreen
         if (this.freeHorizontalMovement != 0f)
         {
             float slowdownModifier = 1f;
-            // Pushing past the first or last hero in allPlayers moves at a quarter of the speed.
-            if ((this.freeHorizontalMovement > 0f && this.allPlayers.Last() == this.SelectedPlayer) || (this.freeHorizontalMovement < 0f && this.allPlayers.First() == this.SelectedPlayer))
+            // Pushing past the first or last hero of the line moves at a quarter of the speed.
+            if ((this.freeHorizontalMovement > 0f && this.currentLineOfPlayers.Last() == this.SelectedPlayer) || (this.freeHorizontalMovement < 0f && this.currentLineOfPlayers.First() == this.SelectedPlayer))
             {
                 slowdownModifier = 0.25f;
             }
