@@ -50,7 +50,7 @@ public class HighscoreInterfaceScreen : InterfaceScreen
         scoreText.UnlocalizedTitle = "" + latestScore;
         rentenorScoreText.UnlocalizedTitle = "" + totalRentenorScore;
         rentenorScoreLabel.ReplaceNumber100 = InterfaceManager.Instance.GetLocalizedString("rentenor_score");
-        rentenorScoreTip.LocalizationID = "rentenor_score_tip" + UnityEngine.Random.Range(1, 2);
+        rentenorScoreTip.LocalizationID = "rentenor_score_tip" + UnityEngine.Random.Range(1, 3);
         // Returns any hero still parked in the slot to the pool before spawning the new one, so
         // only one hero is ever displayed.
         playerPosition.GetComponentsInChildren<PoolableObject>()
