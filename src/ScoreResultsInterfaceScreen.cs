@@ -318,7 +318,7 @@ public class ScoreResultsInterfaceScreen : InterfaceScreen
 		// 0.6, 0.65 and 0.7s, and the text at (3 + 1) * 0.05 + 0.6 = 0.8s.
 		CoAnimatorHelper.LerpLocalScaleTo(scoreText.transform,Vector3.one,scaleInDuration,(delay + 1) * scaleDelayAmount + initialDelay,scaleEasing);
 		
-		currentDelay += monsters.Count() + 1; // for the score text
+		currentDelay += end + 1; // for the score text
 
 	}
 	
@@ -457,9 +457,9 @@ public class ScoreResultsInterfaceScreen : InterfaceScreen
 
 			
 			int expValue = Singleton<SaveManager>.Instance.GetHeroExperience(hero);
-			// Read after adding, so after a level-up this is the new level's requirement, and the
-			// label during the fill to 1 uses that value.
-			int expToGo = Singleton<PlayerManager>.Instance.GetExperienceToLevelUp(Singleton<SaveManager>.Instance.GetHeroLevel(hero));
+			// Read after adding; after a level-up it is the old level's requirement, which the label
+			// shows during the fill to 1.
+			int expToGo = Singleton<PlayerManager>.Instance.GetExperienceToLevelUp(Singleton<SaveManager>.Instance.GetHeroLevel(hero) - (result == HeroAddExperienceResult.LeveledUp ? 1 : 0));
 			
 			
 			switch(result) {
