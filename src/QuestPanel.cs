@@ -64,6 +64,10 @@ public class QuestPanel : MonoBehaviour
         }
         else
         {
+            if (this.quest != null)
+            {
+                this.quest.onProgress -= QuestProgress;
+            }
             this.quest = quest;
             quest.onProgress += QuestProgress;
             this.skip.interactable = true;
