@@ -40,7 +40,7 @@ public class ProgressBar : UIBehaviour
     protected override void Awake()
     {
         base.Awake();
-        bar = (RectTransform)transform.GetChild(0);
+        bar = transform.childCount > 0 ? (RectTransform)transform.GetChild(0) : null;
         if(bar == null)
         {
             Debug.LogError($"HEY! {this} is missing child!");
