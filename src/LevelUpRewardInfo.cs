@@ -19,7 +19,7 @@ public struct LevelUpRewardInfo
 					// Any other reward type maps to "stat_" plus the lowercased enum name, so a
 					// member named Health gives "stat_health"; renaming an enum member changes its
 					// translation key.
-					return "stat_" + RewardType.ToString().ToLower() ;
+					return "stat_" + RewardType.ToString().ToLowerInvariant() ;
 				}
 		}
 	}
