@@ -26,6 +26,11 @@ public class StartOfRunInterfaceScreen : InterfaceScreen
         SaveManager.Instance.onSyncDataUpdate += UpdateScore;
     }
 
+    private void OnDestroy()
+    {
+        SaveManager.Instance.onSyncDataUpdate -= UpdateScore;
+    }
+
     public override void PrepareToEnter(InterfaceScreen previousScreen)
     {
         base.PrepareToEnter(previousScreen);
