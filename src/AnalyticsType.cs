@@ -1,6 +1,3 @@
-/// <summary>
-/// Event values run 0 (EventStart) to 33 (EventEnd), and Currency values continue from 34.
-/// </summary>
 public enum AnalyticsType
 {
 	EventStart,
@@ -37,10 +34,6 @@ public enum AnalyticsType
 	EventShowTicketAd,
 	EventClickWall,
 	EventEnd,
-	/// <summary>
-	/// Pinned to 34, one past EventEnd; inserting an event above would push EventEnd onto 34 and
-	/// duplicate it.
-	/// </summary>
 	CurrencyCostStart = 34,
 	CurrencyCostGacha,
 	CurrencyEarnStart,

@@ -1,6 +1,3 @@
-/// <summary>
-/// Numbered 0 to 21 by position; append new switches so existing numbers stay the same.
-/// </summary>
 public enum CheatSwitchType
 {
 	NoTutorial,

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
- /// <summary>
- /// Enum values follow declaration order from 0, so inserting or reordering members changes the
- /// stored numbers.
- /// </summary>
  public enum AchievementType {
   TheBeginner,
   BrokenShoes,
@@ -22,9 +18,6 @@ using UnityEngine;
   Cooldown,
   Failed,
  }
- /// <summary>
- /// Declared without an access modifier, so it is internal.
- /// </summary>
  enum Axis {
   Horizontal,
   Vertical,
@@ -42,10 +35,6 @@ using UnityEngine;
   InfoUpdated,
   NotPlayAfterUpdated,
  }
- /// <summary>
- /// Unity stores enum fields as their integer value, so reordering these members changes the
- /// meaning of values already saved in scenes and assets.
- /// </summary>
  [System.Serializable]
  public enum CharacterSelectAction {
   Nothing,
@@ -100,9 +89,6 @@ using UnityEngine;
   Leaderboard
  }
  public enum Direction {
-  /// <summary>
-  /// NONE is -1, so LEFT is 0 and DOWN is 3.
-  /// </summary>
   NONE = -1,
   LEFT,
   RIGHT,
@@ -110,9 +96,6 @@ using UnityEngine;
   DOWN,
  }
  public enum Ease {
-  /// <summary>
-  /// Values follow order; for example, Linear is 21.
-  /// </summary>
   EaseInQuad,
   EaseOutQuad,
   EaseInOutQuad,
@@ -158,18 +141,12 @@ using UnityEngine;
   MonsterCreatedDamage,
  }
  public enum EffectType {
-  /// <summary>
-  /// Alert is implicitly 0, NoStun 1, Stun 2 and Halo 4; 3 has no name.
-  /// </summary>
   Alert,
   NoStun = 1 + 0,
   Stun = 1 + 1,
   Halo = 1 + 3,
  }
  public enum ExperienceRewardType {
-  /// <summary>
-  /// 0 is the default of an unassigned field, so such a field reads as None.
-  /// </summary>
   None = 0,
   EasyMonster,
   MediumMonster,
@@ -181,9 +158,6 @@ using UnityEngine;
   Coin,
  }
  public enum GK_CollectionType {
-  /// <summary>
-  /// The numbers, not the declaration order, carry the meaning: FRIENDS is 0.
-  /// </summary>
   GLOBAL = 1,
   FRIENDS = 0
  }
@@ -208,9 +182,6 @@ using UnityEngine;
  }
  public enum GK_TimeSpan
  {
-  /// <summary>
-  /// Declared in reverse: TODAY is 0 and ALL_TIME is 2.
-  /// </summary>
   ALL_TIME = 2, WEEK = 1, TODAY = 0
  }
  public enum GK_TurnBasedMatchOutcome
@@ -247,9 +218,6 @@ using UnityEngine;
   public int Value;
  }
  public enum GridObjectType {
-  /// <summary>
-  /// An unassigned field defaults to Undecided.
-  /// </summary>
   Undecided = 0,
   Monster,
   Boss,
@@ -281,9 +249,6 @@ using UnityEngine;
  }
  public enum IOSDateTimePickerMode
  {
-  /// <summary>
-  /// Starts at 1, so Date is 2 and CountdownTimer is 4; the default 0 has no name.
-  /// </summary>
   Time = 1, Date, DateAndTime, CountdownTimer
  }
  public enum IOSDialogResult
@@ -304,9 +269,6 @@ using UnityEngine;
   SKErrorStoreProductNotAvailable,
   SKErrorPaymentNoPurchasesToRestore,
   SKErrorPaymentServiceNotInitialized,
-  /// <summary>
-  /// SKErrorNone is 8, not 0; the default value is SKErrorUnknown.
-  /// </summary>
   SKErrorNone
  }
  /// <summary>
@@ -349,9 +311,6 @@ using UnityEngine;
  }
  public enum ISN_InterfaceIdiom
  {
-  /// <summary>
-  /// Undefined is -1, Phone 0 and Pad 1.
-  /// </summary>
   Phone, Pad, Undefined = -1
  }
  public enum ISN_SoomlaAction
@@ -364,9 +323,6 @@ using UnityEngine;
  }
  public enum ISN_SoomlaEvent
  {
-  /// <summary>
-  /// Starts at 1; the default 0 has no name.
-  /// </summary>
   STARTED = 1, FINISHED = 2, CANCELLED = 3, FAILED = 4
  }
  public enum ISN_SoomlaProvider
@@ -434,9 +390,6 @@ using UnityEngine;
  }
  namespace GameAnalyticsSDK {
   public enum GAErrorSeverity {
-   /// <summary>
-   /// Numbering starts at 1, so Debug is 1 and Critical is 5; the default 0 has no name.
-   /// </summary>
    Debug = 1,
    Info,
    Warning,
@@ -453,10 +406,6 @@ using UnityEngine;
    Android
   }
   public enum GAPlatformSignUp {
-   /// <summary>
-   /// With no None member, iOS is 0 here but 1 in GAPlatform, so a cast between them shifts the
-   /// meaning.
-   /// </summary>
    iOS,
    Android
   }
@@ -514,9 +463,6 @@ using UnityEngine;
   OldCharacterUnlocked
  }
  [System.Serializable]public enum QualityOptionSetting {
-  /// <summary>
-  /// Unspecified shifts the rest by one: Fast is 1 here but 0 in RentenorDungeon.QualityLevel.
-  /// </summary>
   Unspecified,
   /// <summary>
   /// The same value as Unspecified: no quality chosen, so the device's level is used.
@@ -614,16 +560,10 @@ using UnityEngine;
   PrivacyPallcy,
  }
  public enum SoundEffectPriority {
-  /// <summary>
-  /// The values are not contiguous; UI at 98 and PLAYER at 99 sit far above HIGH at 2.
-  /// </summary>
   LOW = 0, NORMAL = 1, HIGH = 2,
   UI = 98, PLAYER = 99,
  }
  public enum SoundEffectType {
-  /// <summary>
-  /// Values are explicit, so reordering the members keeps the numbers.
-  /// </summary>
   SFX = 0, SFX_FOOTSTEPS = 1, SFX_VOICES = 2,
   UI = 3,
   TRAPS = 4,

@@ -1,7 +1,3 @@
-/// <summary>
-/// Each value is a separate power of two, so values can be OR-ed into one mask; the next one would
-/// be 64.
-/// </summary>
 public enum PlatformSwitchType
 {
 	GoogleService = 1,

@@ -1,15 +1,9 @@
 using System;
 
-/// <summary>
-/// Serialized fields store the number, so existing values must not change.
-/// </summary>
 [Serializable]
 public enum QuestEventType
 {
 	Unknown,
-	/// <summary>
-	/// Groups start at multiples of 20, which leaves room to append within a group.
-	/// </summary>
 	BossRoomDrugPool = 10,
 	BossRoomPiano,
 	BossRoomSandBag,
@@ -39,9 +33,6 @@ public enum QuestEventType
 	StepSpiderWeb,
 	QuestEventTypeEnd = 500,
 	CollectCoin,
-	/// <summary>
-	/// Underscored kinds run from 601 up, with a separate block starting at 620.
-	/// </summary>
 	HiddenQuest = 600,
 	_CompleteQuest,
 	_PlayerDied,
