@@ -142,9 +142,9 @@ using UnityEngine;
  }
  public enum EffectType {
   Alert,
-  NoStun = 1 + 0,
-  Stun = 1 + 1,
-  Halo = 1 + 3,
+  NoStun = 1,
+  Stun = 2,
+  Halo = 4,
  }
  public enum ExperienceRewardType {
   None = 0,
