@@ -98,13 +98,13 @@ public class Quest
             
             // Normalises the target into a localization key with the kind as a prefix. For
             // example, "Fire Boss" becomes "fire_boss" and then "boss_fire".
-            string questId = target.Trim().ToLower().Replace(" ", "_");
-            if (questId.EndsWith("_boss")) {
-                questId = "boss_" + questId.Substring(0, questId.Length - 5);
-            } else if (questId.EndsWith("_enemy")) {
-                questId = "enemy_" + questId.Substring(0, questId.Length - 6);
+            string localizationId = target.Trim().ToLower().Replace(" ", "_");
+            if (localizationId.EndsWith("_boss")) {
+                localizationId = "boss_" + localizationId.Substring(0, localizationId.Length - 5);
+            } else if (localizationId.EndsWith("_enemy")) {
+                localizationId = "enemy_" + localizationId.Substring(0, localizationId.Length - 6);
             }
-            return questId;
+            return localizationId;
         }
     }
     
@@ -378,28 +378,28 @@ public class QuestLevelData
         maxMedium -= mediumCount;
         maxHard -= hardCount;
         
-        List<QuestDifficulty> excludedTypes = new List<QuestDifficulty>();
-        for (int i = 0; i < maxEasy; ++i) {excludedTypes.Add(QuestDifficulty.Easy);}
-        for (int i = 0; i < maxMedium; ++i) {excludedTypes.Add(QuestDifficulty.Medium);}
-        for (int i = 0; i < maxHard; ++i) {excludedTypes.Add(QuestDifficulty.Hard);}
+        List<QuestDifficulty> openSlots = new List<QuestDifficulty>();
+        for (int i = 0; i < maxEasy; ++i) {openSlots.Add(QuestDifficulty.Easy);}
+        for (int i = 0; i < maxMedium; ++i) {openSlots.Add(QuestDifficulty.Medium);}
+        for (int i = 0; i < maxHard; ++i) {openSlots.Add(QuestDifficulty.Hard);}
 
         // With no slots left, including a DifficultyLevel outside 1..6 where every max stays 0,
         // Easy is returned.
-        if (excludedTypes.Count <= 0)
+        if (openSlots.Count <= 0)
         {
             return QuestDifficulty.Easy;
         }
 
         // A single open slot is returned directly, without any weighted draw.
-        if (excludedTypes.Count == 1)
+        if (openSlots.Count == 1)
         {
-            return excludedTypes[0];
+            return openSlots[0];
         }
 
         var random = dictionary.Random();
-        // Each entry in excludedTypes is a remaining slot, so draws repeat until the weighted pick
+        // Each entry in openSlots is a remaining slot, so draws repeat until the weighted pick
         // lands on a difficulty that still has room. Weights only bias which open difficulty wins.
-        while (!excludedTypes.Contains(random))
+        while (!openSlots.Contains(random))
         {
             random = dictionary.Random();
         }
