@@ -363,7 +363,7 @@ public class SaveManager : Singleton<SaveManager> {
 		}
 		//拾取的金币3倍
 		var multiplier = PurchaseRewardAvailable(PurchasePackage.PurchaseRewardType.CoinPickupsTripled) && sourceReason == CoinSourceReason.Pickup? 3:1;
-		var pudding = multiplier *  coinsToAdd;
+		var multipliedCoins = multiplier *  coinsToAdd;
 
 		if (TutorialManager.IsTutorialInProgress)
 		{
@@ -372,11 +372,11 @@ public class SaveManager : Singleton<SaveManager> {
 		}
 		else
 		{
-			coins += pudding;
+			coins += multipliedCoins;
 
-			if ((sourceReason != CoinSourceReason.Pickup) && (pudding != CostToUnlockNewCharacter))
+			if ((sourceReason != CoinSourceReason.Pickup) && (multipliedCoins != CostToUnlockNewCharacter))
 			{
-				GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "Gold", pudding, sourceReason.ToString(), extraInfo);
+				GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "Gold", multipliedCoins, sourceReason.ToString(), extraInfo);
 			}
 			if (onCoinsChanged != null) { onCoinsChanged(coins); }
 		}
@@ -385,10 +385,10 @@ public class SaveManager : Singleton<SaveManager> {
 		{
 			case CoinSourceReason.Pickup:
 				Singleton<InterfaceSoundsList>.Instance.getACoin.Play();
-				coinsThisRun += pudding;
+				coinsThisRun += multipliedCoins;
 				break;
 			case CoinSourceReason.Quest:
-				coinsThisRun += pudding; 
+				coinsThisRun += multipliedCoins; 
 				Singleton<InterfaceSoundsList>.Instance.getALotOfCoins.Play();
 				break;
 			case CoinSourceReason.Ad:
@@ -407,22 +407,22 @@ public class SaveManager : Singleton<SaveManager> {
 		switch (sourceReason)
 		{
 			case CoinSourceReason.Pickup:
-				Yodo1Manager.Instance.AnalyticsReward(pudding, AnalyticsType.CurrencyEarnGame);
+				Yodo1Manager.Instance.AnalyticsReward(multipliedCoins, AnalyticsType.CurrencyEarnGame);
 				break;
 			case CoinSourceReason.Ad:
-				Yodo1Manager.Instance.AnalyticsReward(pudding, AnalyticsType.CurrencyEarnAd, extraInfo);
+				Yodo1Manager.Instance.AnalyticsReward(multipliedCoins, AnalyticsType.CurrencyEarnAd, extraInfo);
 				break;
 			case CoinSourceReason.Quest:
-				Yodo1Manager.Instance.AnalyticsReward(pudding, AnalyticsType.CurrencyEarnQuest);
+				Yodo1Manager.Instance.AnalyticsReward(multipliedCoins, AnalyticsType.CurrencyEarnQuest);
 				break;
 			case CoinSourceReason.PurchaseBonus:
-				Yodo1Manager.Instance.AnalyticsReward(pudding, AnalyticsType.CurrencyEarnBuy);
+				Yodo1Manager.Instance.AnalyticsReward(multipliedCoins, AnalyticsType.CurrencyEarnBuy);
 				break;
 			case CoinSourceReason.SocialReward:
-				Yodo1Manager.Instance.AnalyticsReward(pudding, AnalyticsType.CurrencyEarnSocial, extraInfo);
+				Yodo1Manager.Instance.AnalyticsReward(multipliedCoins, AnalyticsType.CurrencyEarnSocial, extraInfo);
 				break;
 			case CoinSourceReason.Activity:
-                Yodo1Manager.Instance.AnalyticsReward(pudding, AnalyticsType.CurrencyEarnActivity, extraInfo);
+                Yodo1Manager.Instance.AnalyticsReward(multipliedCoins, AnalyticsType.CurrencyEarnActivity, extraInfo);
                 break;
 		}
 	}
