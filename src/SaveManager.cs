@@ -246,14 +246,14 @@ public class SaveManager : Singleton<SaveManager> {
 			QuestsManager.onNewQuestsGenerated += () => this.SaveData();
 		};
 		//Generate a debug menu for saveManager
-		DebugUIComponent d = gameObject.AddComponent<DebugUIComponent>();
-		d.AddMethodCall(() => { ResetSaveData(true, false, false, true); }, "Reset Coins SaveData");
-		d.AddMethodCall(() => { AddCoins(CostToUnlockNewCharacter, CoinSourceReason.Cheating, "DebugMenu"); }, "Gain 500 Gold");
-		d.AddMethodCall(() => { ToggleAllCharactersUnlocked(); }, "Toggle All Characters Unlocked");
-		d.AddMethodCall(() => { ResetSaveData(false, true, false, true); }, "Reset Unlocked Characers SavaData");
-		d.AddMethodCall(() => { ResetSaveData(true, true, true, true); }, "Reset All SaveData");
-		d.AddMethodCall(() => { optionSettings.freeCreditsLeft = 5; SaveData(); }, "Reset free credits");
-		d.AddMethodCall(() => {
+		DebugUIComponent debugComponent = gameObject.AddComponent<DebugUIComponent>();
+		debugComponent.AddMethodCall(() => { ResetSaveData(true, false, false, true); }, "Reset Coins SaveData");
+		debugComponent.AddMethodCall(() => { AddCoins(CostToUnlockNewCharacter, CoinSourceReason.Cheating, "DebugMenu"); }, "Gain 500 Gold");
+		debugComponent.AddMethodCall(() => { ToggleAllCharactersUnlocked(); }, "Toggle All Characters Unlocked");
+		debugComponent.AddMethodCall(() => { ResetSaveData(false, true, false, true); }, "Reset Unlocked Characers SavaData");
+		debugComponent.AddMethodCall(() => { ResetSaveData(true, true, true, true); }, "Reset All SaveData");
+		debugComponent.AddMethodCall(() => { optionSettings.freeCreditsLeft = 5; SaveData(); }, "Reset free credits");
+		debugComponent.AddMethodCall(() => {
 						Player player = Singleton<PlayerManager>.Instance.CurrentPlayer;
 						if (player == null)
 						{
@@ -1146,7 +1146,7 @@ public class SaveManager : Singleton<SaveManager> {
 	private string SaveData()
 	{
 		Debug.Log("Data Saving...");
-		Formatting f = Application.isEditor? Formatting.Indented : Formatting.None;
+		Formatting formatting = Application.isEditor? Formatting.Indented : Formatting.None;
 		try
 		{
 			SaveDataV2 saveBlob = new SaveDataV2(
@@ -1172,7 +1172,7 @@ public class SaveManager : Singleton<SaveManager> {
 				}).ToList(),
 				dynamicConfigs);
 
-			string dataJSON = JsonConvert.SerializeObject(saveBlob, f);
+			string dataJSON = JsonConvert.SerializeObject(saveBlob, formatting);
 			if (isEncrypt)
 			{
 				File.WriteAllBytes(SaveDataPath, EncryptString(dataJSON));
@@ -1197,18 +1197,18 @@ public class SaveManager : Singleton<SaveManager> {
 	public byte[] EncryptString(string str)
 	{
 		System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-        var s = encoding.GetBytes(str);
-        var k = encoding.GetBytes(sceretKey);
+        var bytes = encoding.GetBytes(str);
+        var key = encoding.GetBytes(sceretKey);
 
-		return EncryptBytes(s, k);
+		return EncryptBytes(bytes, key);
 	}
 
 	public string DecryptString(byte[] bytes)
 	{
 		System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-        var b = encoding.GetBytes(sceretKey);
+        var key = encoding.GetBytes(sceretKey);
 
-		byte[] decrypted = DecryptBytes(bytes, b);
+		byte[] decrypted = DecryptBytes(bytes, key);
 		return encoding.GetString(decrypted);
 	}
 
@@ -1275,9 +1275,9 @@ public class SaveManager : Singleton<SaveManager> {
 		else
 		{
 			List<Player> all = ResourcesManager.GetAllPlayers();
-			IEnumerable<Player> many = all.Where(x => IsHeroUnlocked(x));
+			IEnumerable<Player> unlocked = all.Where(x => IsHeroUnlocked(x));
 			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("UnlockedHeroes",
-				(float)many.Count() / (float)all.Count());
+				(float)unlocked.Count() / (float)all.Count());
 
 			UnlockCharacterSaveDataAndSave(newPlayer.id);
 			newUnlockResults = new PlayerUnlockResult(PlayerUnlockResultType.NewCharacterUnlocked, newPlayer);
