@@ -1020,7 +1020,7 @@ public class SaveManager : Singleton<SaveManager> {
 
 				//解决老玩家进入新手教程残留BUG
 				if (level > 2 || loadedSaveData.completedTutorial == 1) {
-					this.tutorialCompleted = 5;
+					this.tutorialCompleted = (int)TutorialStage.Completed;
 				}
 
 				if (TutorialManager.IsTutorialInProgress)
