@@ -91,7 +91,6 @@ public class DungeonCutout : Room
             player.transform.parent = playerSpot;
             player.transform.localPosition = new Vector3(2, 0, 3);
             player.gridPos = new IntVector2(2, 3);
-            player.gridPos = new IntVector2(2, 3);
         }
         else
         {
