@@ -108,8 +108,7 @@ public class RoomDoor : MonoBehaviour, IPoolableComponent, IUsesAudioResource {
 		// One hinter is created on first use, reused after that, and destroyed when the door
 		// returns to the pool.
 		if (!_hinter) {
-			var prefab = HinterPrefab;
-			_hinter = Instantiate(prefab, transform.position, Quaternion.identity) as LockedDoorHinter;
+			_hinter = Instantiate(HinterPrefab, transform.position, Quaternion.identity);
 		}
 
 		List<GridObject> monsters = room.gridObjects.Where(x => x != null && (x.type == GridObjectType.Monster || x.type == GridObjectType.Boss)).ToList();
