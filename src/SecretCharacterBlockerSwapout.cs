@@ -28,7 +28,7 @@ public class SecretCharacterBlockerSwapout : MonoBehaviour, IPoolableComponent {
 
             if( gridObject.room == null )
             {
-                Debug.LogWarning(string.Concat("GridObject's room was null for secret blocker! ", this));
+                Debug.LogWarning("GridObject's room was null for secret blocker! " + this);
                 return;
             }
 
