@@ -3,10 +3,6 @@ using UnityEngine;
 [RequireComponent(typeof(GridObject))]
 public class SecretCharacterBlockerSwapout : MonoBehaviour, IPoolableComponent {
 
-    public SecretCharacterBlockerSwapout()
-    {
-    }
-
     private void Awake()
     {
         GetComponent<GridObject>().OnInitialized += GridObjectInitialized;
