@@ -217,8 +217,7 @@ public partial class ResourcesManager : MonoBehaviour
         foreach (JValue v in fragmentList) {
             // Each fragment entry holds a JSON string that is parsed a second time into its own
             // object.
-            RoomFragmentData tmp = JsonConvert.DeserializeObject<RoomFragmentData>(v.ToString());
-            fragments.Add(tmp);
+            fragments.Add(JsonConvert.DeserializeObject<RoomFragmentData>(v.ToString()));
             ++count;
             if ((count % poolSpawnRate) == 0) {
                 yield return UpdateProgress((float) count / (float) allResCount);
