@@ -413,8 +413,8 @@ public partial class ResourcesManager : MonoBehaviour
         poolSpawnRate = 20;
 
         foreach (var poolable in toSpawn.Keys.ToList()) {
-            var nextPool = toSpawn[poolable];
-            for (var i = 0; i < nextPool; ++i) {
+            var amount = toSpawn[poolable];
+            for (var i = 0; i < amount; ++i) {
                 // The pool starts empty, so each of these increments created and counts toward
                 // needToClear.
                 var result = InstantiatePoolable(poolable, waitContainer);
