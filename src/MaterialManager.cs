@@ -66,8 +66,7 @@ public class MaterialManager : MonoBehaviour {
 
     public static Material CloneMaterialWithShader(Material srcMaterial)
     {
-        var newMaterial = new Material(srcMaterial) { shader = srcMaterial.shader };
-        return newMaterial;
+        return new Material(srcMaterial) { shader = srcMaterial.shader };
     }
 
     /// <summary>
