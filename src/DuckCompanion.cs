@@ -50,8 +50,7 @@ public class DuckCompanion : CompanionBase, IPoolable
         if(speed > 0.01f)
         {
             transform.rotation = Quaternion.LookRotation(targetPos - transform.position);
-            Vector3 newPos = Vector3.MoveTowards(transform.position, targetPos, speed);
-            transform.position = newPos;
+            transform.position = Vector3.MoveTowards(transform.position, targetPos, speed);
         }
         else if (Time.deltaTime > 0f)
         {

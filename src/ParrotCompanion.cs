@@ -75,8 +75,7 @@ public class ParrotCompanion : CompanionBase, IPoolable
         // from a near-zero direction. While paused no time passes, so it has not arrived.
         if (moveDist > 0.01f)
         {
-            var rot = Quaternion.LookRotation(targetPos - transform.position);
-            transform.rotation = rot;
+            transform.rotation = Quaternion.LookRotation(targetPos - transform.position);
 
             transform.position = Vector3.MoveTowards(transform.position, targetPos, moveDist);
         }
