@@ -148,8 +148,8 @@ public class RoomFragment : MonoBehaviour {
 
 			for (int w = 0; w < width; w++) {
 
-				var container = DalritoHelper.Instantiate<Transform>(tile, floorContainer, true, true, false);
-				container.transform.localPosition = new Vector3(w, 0, f);
+				var floorTile = DalritoHelper.Instantiate<Transform>(tile, floorContainer, true, true, false);
+				floorTile.transform.localPosition = new Vector3(w, 0, f);
 
 			}
 		}
@@ -197,8 +197,8 @@ public class RoomFragment : MonoBehaviour {
 			}
 			// Local XZ must fall in [0, width) by [0, length). With length 3, a spawner at x = 5
 			// or z = 3 is out and drawn red.
-			var fluff = new Rect(0, 0, width, length);
-			if (fluff.Contains(child.localPosition.ToVector2XZ())) {
+			var bounds = new Rect(0, 0, width, length);
+			if (bounds.Contains(child.localPosition.ToVector2XZ())) {
 				// Clearing the colour lets a spawner moved back inside lose its red gizmo.
 				spawner.overwriteGizmoColor = null;
 				continue;
