@@ -65,8 +65,8 @@ public class Room : MonoBehaviour
 
 	/// <summary>
 	/// Places the object in the room at the cell: it is kept in gridObjects, put in the container at
-	/// the cell and initialized with the room and cell. additionalDirtyType is not read yet: nothing
-	/// in the room is marked dirty until the run (path finding) comes.
+	/// the cell and initialized with the room and cell. additionalDirtyType is not read: nothing in
+	/// the room is marked dirty.
 	/// </summary>
 	public void AddGridObject(GridObject gridObject, IntVector2 pos, bool additionalDirtyType)
 	{
