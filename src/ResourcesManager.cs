@@ -508,7 +508,7 @@ public partial class ResourcesManager : MonoBehaviour
             var behaviour = all[i];
             // The returned container is unused; the lookup below throws if no entry exists for the
             // id.
-            var container = GetTypeContainer(behaviour);
+            GetTypeContainer(behaviour);
 
             // With worldPositionStays false the local transform values are kept as they are.
             behaviour.transform.SetParent(Instance.poolTypeContainer[behaviour.id], false);
