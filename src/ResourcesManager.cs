@@ -217,8 +217,7 @@ public partial class ResourcesManager : MonoBehaviour
         foreach (JValue v in fragmentList) {
             // Each fragment entry holds a JSON string that is parsed a second time into its own
             // object.
-            RoomFragmentData tmp = JsonConvert.DeserializeObject<RoomFragmentData>(v.ToString());
-            fragments.Add(tmp);
+            fragments.Add(JsonConvert.DeserializeObject<RoomFragmentData>(v.ToString()));
             ++count;
             if ((count % poolSpawnRate) == 0) {
                 yield return UpdateProgress((float) count / (float) allResCount);
@@ -414,8 +413,8 @@ public partial class ResourcesManager : MonoBehaviour
         poolSpawnRate = 20;
 
         foreach (var poolable in toSpawn.Keys.ToList()) {
-            var nextPool = toSpawn[poolable];
-            for (var i = 0; i < nextPool; ++i) {
+            var amount = toSpawn[poolable];
+            for (var i = 0; i < amount; ++i) {
                 // The pool starts empty, so each of these increments created and counts toward
                 // needToClear.
                 var result = InstantiatePoolable(poolable, waitContainer);
@@ -509,7 +508,7 @@ public partial class ResourcesManager : MonoBehaviour
             var behaviour = all[i];
             // The returned container is unused; the lookup below throws if no entry exists for the
             // id.
-            var container = GetTypeContainer(behaviour);
+            GetTypeContainer(behaviour);
 
             // With worldPositionStays false the local transform values are kept as they are.
             behaviour.transform.SetParent(Instance.poolTypeContainer[behaviour.id], false);

@@ -3,10 +3,6 @@ using UnityEngine;
 [RequireComponent(typeof(GridObject))]
 public class SecretCharacterBlockerSwapout : MonoBehaviour, IPoolableComponent {
 
-    public SecretCharacterBlockerSwapout()
-    {
-    }
-
     private void Awake()
     {
         GetComponent<GridObject>().OnInitialized += GridObjectInitialized;
@@ -28,7 +24,7 @@ public class SecretCharacterBlockerSwapout : MonoBehaviour, IPoolableComponent {
 
             if( gridObject.room == null )
             {
-                Debug.LogWarning(string.Concat("GridObject's room was null for secret blocker! ", this));
+                Debug.LogWarning("GridObject's room was null for secret blocker! " + this);
                 return;
             }
 
