@@ -172,11 +172,11 @@ public class RentenorText : MonoBehaviour
         }
         // The override font wins; otherwise the current language's font is used, so a language
         // switch can change glyph coverage.
-        TMP_FontAsset tmp_FontAsset = this.overrideFontAsset != null ? this.overrideFontAsset : Singleton<InterfaceManager>.Instance.GetCurrentLanguageFont();
+        TMP_FontAsset font = this.overrideFontAsset != null ? this.overrideFontAsset : Singleton<InterfaceManager>.Instance.GetCurrentLanguageFont();
         // Assigning only on change avoids needless mesh rebuilds.
-        if (this.TextMesh.font != tmp_FontAsset)
+        if (this.TextMesh.font != font)
         {
-            this.TextMesh.font = tmp_FontAsset;
+            this.TextMesh.font = font;
         }
         if (this.overrideMaterial != null)
         {
