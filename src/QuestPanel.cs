@@ -126,16 +126,16 @@ public class QuestPanel : MonoBehaviour
 
         // Before the end-of-run animation the bar shows start-of-run progress, and after it
         // current progress.
-        int num = beforeAnimation ? quest.progressAtStartOfRun : quest.currentProgress;
+        int shownProgress = beforeAnimation ? quest.progressAtStartOfRun : quest.currentProgress;
         if (AnimateOnProgress) { 
-            num = quest.currentProgress;
+            shownProgress = quest.currentProgress;
         }
-        progressTitle.Prefix = num + " ";
+        progressTitle.Prefix = shownProgress + " ";
         progressTitle.Suffix = " " + quest.progressGoal;
         
         // 3 of 10 gives 0.3. Float division means a goal of 0 yields Infinity or NaN rather than
         // throwing.
-        float progress = (float)num / (float)quest.progressGoal;
+        float progress = (float)shownProgress / (float)quest.progressGoal;
         progressBar.value = progress;
 
         if(quest.rewarded)
@@ -173,12 +173,12 @@ public class QuestPanel : MonoBehaviour
     public bool AnimateAndReward(float offset, Image targetKey)
     {
         // Captured now because the callback runs offset seconds later.
-        bool Complete = quest.completed;
+        bool completed = quest.completed;
         int keyReward = quest.keyReward;
         CoAnimator.Callback(() =>
         {
             // Completed with no keys left: the panel fades to half alpha.
-            if (Complete && keyReward <= 0)
+            if (completed && keyReward <= 0)
             {
                 Singleton<InterfaceSoundsList>.Instance.questComplete.Play(); 
                 CanvasGroup cg = GetComponent<CanvasGroup>();
