@@ -58,8 +58,8 @@ public class GameplayInterface : MonoBehaviour {
             
             // Each frame adds an eighth of the gap, at least 2. A gap of 100 adds 12, then 11 and
             // so on. A gap of 3 adds 2, and the clamp below stops overshoot.
-            int dt = Mathf.Max((this.coinsTarget - this.coinsDisplay) / 8, 2);
-            this.coinsDisplay += dt;
+            int step = Mathf.Max((this.coinsTarget - this.coinsDisplay) / 8, 2);
+            this.coinsDisplay += step;
             if (this.coinsDisplay > this.coinsTarget) { this.coinsDisplay = this.coinsTarget; }
             this.coinsText.text = "" + this.coinsDisplay;
 
