@@ -31,10 +31,10 @@ public class InGamePushOverlay : MonoBehaviour
             // The stored value is a DateTime.ToBinary number as a string. A value that fails to
             // parse logs an error and blocks showing.
             DateTime lastTime = DateTime.FromBinary(Int64.Parse(PlayerPrefs.GetString(LAST_SHOW_TIME)));
-            TimeSpan delt = UnbiasedTime.Instance.Now() - lastTime;
+            TimeSpan elapsed = UnbiasedTime.Instance.Now() - lastTime;
             // This needs a full 24 hours: after a show at 20:00, the next is allowed at 20:00 the
             // following day, not at midnight.
-            return delt.TotalDays >= 1;
+            return elapsed.TotalDays >= 1;
         }
         catch(Exception e)
         {
