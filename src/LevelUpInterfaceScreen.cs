@@ -33,7 +33,7 @@ public class LevelUpInterfaceScreen : InterfaceScreen
     /// </summary>
     public void SetHero(Player hero)
     {
-        this.hero = ResourcesManager.InstantiatePoolable<Player>(hero, null, false, false, false) as Player;
+        this.hero = ResourcesManager.InstantiatePoolable<Player>(hero, null, false, false, false);
 		this.hero.isDummy = true;
     }
     public override void Enter()
