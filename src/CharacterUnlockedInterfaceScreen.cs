@@ -357,15 +357,13 @@ public class CharacterUnlockedInterfaceScreen : InterfaceScreen
 			overrideEnterDuration = 0.1f;
 
 			// the title-on-top spawns at the same time as the hero
-			var titlePosition = GetComponentsInChildren<AnimateInterfacePosition>();
-			DalritoHelper.ForEach<AnimateInterfacePosition>(titlePosition, delegate (AnimateInterfacePosition x)
+			DalritoHelper.ForEach(GetComponentsInChildren<AnimateInterfacePosition>(), delegate (AnimateInterfacePosition x)
 			{
 				x.overrideEnterDuration = 0.05f;
 			});
 
 			// and the hero text appears with it
-			var titleOpacity = GetComponentsInChildren<AnimateInterfaceAlpha>();
-			DalritoHelper.ForEach<AnimateInterfaceAlpha>(titleOpacity, delegate (AnimateInterfaceAlpha x)
+			DalritoHelper.ForEach(GetComponentsInChildren<AnimateInterfaceAlpha>(), delegate (AnimateInterfaceAlpha x)
 			{
 				x.overrideEnterDuration = 0.05f;
 			});
