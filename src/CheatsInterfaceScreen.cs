@@ -181,8 +181,7 @@ public class CheatsInterfaceScreen : InterfaceScreen
         PlayerPrefs.SetString(CHEAT_TAB, button.name);
         
         DalritoHelper.DestroyChildren(buttonContainer);
-        List<string> keys = allCheats[button.name];
-        keys.ForEach(delegate (string key)
+        allCheats[button.name].ForEach(delegate (string key)
         {
 
             RentenorButton btn = new GameObject(key, typeof(RentenorButton)).GetComponent<RentenorButton>();
