@@ -135,8 +135,7 @@ public class QuestPanel : MonoBehaviour
         
         // 3 of 10 gives 0.3. Float division means a goal of 0 yields Infinity or NaN rather than
         // throwing.
-        float progress = (float)shownProgress / (float)quest.progressGoal;
-        progressBar.value = progress;
+        progressBar.value = (float)shownProgress / (float)quest.progressGoal;
 
         if(quest.rewarded)
         {
@@ -181,8 +180,7 @@ public class QuestPanel : MonoBehaviour
             if (completed && keyReward <= 0)
             {
                 Singleton<InterfaceSoundsList>.Instance.questComplete.Play(); 
-                CanvasGroup cg = GetComponent<CanvasGroup>();
-                CoAnimatorHelper.LerpAlphaTo(cg, 0.5f, 0.35f, 0.5f, Ease.EaseInOutCubic, true);
+                CoAnimatorHelper.LerpAlphaTo(GetComponent<CanvasGroup>(), 0.5f, 0.35f, 0.5f, Ease.EaseInOutCubic, true);
             }
             else
             {
@@ -232,8 +230,7 @@ public class QuestPanel : MonoBehaviour
                 if (quest.completed) { Singleton<InterfaceSoundsList>.Instance.questComplete.Play(); }
                 else { Singleton<InterfaceSoundsList>.Instance.questProgress.Play(); }
 
-                CanvasGroup cg = GetComponent<CanvasGroup>();
-                CoAnimatorHelper.LerpAlphaTo(cg, 0.5f, 0.35f, 0.5f, Ease.EaseInOutCubic, true);
+                CoAnimatorHelper.LerpAlphaTo(GetComponent<CanvasGroup>(), 0.5f, 0.35f, 0.5f, Ease.EaseInOutCubic, true);
             }
             else if(AnimateOnProgress && quest.completed) 
             { 
