@@ -53,8 +53,7 @@ public class InGamePushOverlay : MonoBehaviour
             {
                 return;
             }
-            CanvasGroup group = GetComponent<CanvasGroup>();
-            DalritoHelper.SetVisibleAndInteractable(group, true);
+            DalritoHelper.SetVisibleAndInteractable(GetComponent<CanvasGroup>(), true);
             gameObject.SetActive(true);
             DalritoHelper.ForEach(GetComponentsInChildren<AnimateInterfaceElement>(),
                 x => x.Enter(null));
@@ -71,8 +70,7 @@ public class InGamePushOverlay : MonoBehaviour
         // The 0.6 s delay lets the child exit animations play before the overlay is hidden and
         // deactivated.
         CoAnimator.Callback(() => {
-            CanvasGroup group = GetComponent<CanvasGroup>();
-            DalritoHelper.SetVisibleAndInteractable(group, false);
+            DalritoHelper.SetVisibleAndInteractable(GetComponent<CanvasGroup>(), false);
             gameObject.SetActive(false);
         },0.6f);
     }
