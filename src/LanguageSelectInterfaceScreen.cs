@@ -31,7 +31,7 @@ public class LanguageSelectInterfaceScreen : InterfaceScreen
         buttonContainer.DestroyChildren();
         InterfaceManager.Instance.LanguageNames.ForEach(languageTranslation =>
         {
-            TogglableRentenorButton button = new GameObject(languageTranslation.Key + " button", new System.Type[] { typeof(TogglableRentenorButton) })
+            TogglableRentenorButton button = new GameObject(languageTranslation.Key + " button", typeof(TogglableRentenorButton))
                     .GetComponent<TogglableRentenorButton>();
             button.rectTransform.AttachTo(buttonContainer, true, true, false);
             button.UnlocalizedTitle = languageTranslation.Value;
