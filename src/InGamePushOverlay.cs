@@ -31,10 +31,10 @@ public class InGamePushOverlay : MonoBehaviour
             // The stored value is a DateTime.ToBinary number as a string. A value that fails to
             // parse logs an error and blocks showing.
             DateTime lastTime = DateTime.FromBinary(Int64.Parse(PlayerPrefs.GetString(LAST_SHOW_TIME)));
-            TimeSpan delt = UnbiasedTime.Instance.Now() - lastTime;
+            TimeSpan elapsed = UnbiasedTime.Instance.Now() - lastTime;
             // This needs a full 24 hours: after a show at 20:00, the next is allowed at 20:00 the
             // following day, not at midnight.
-            return delt.TotalDays >= 1;
+            return elapsed.TotalDays >= 1;
         }
         catch(Exception e)
         {
@@ -53,8 +53,7 @@ public class InGamePushOverlay : MonoBehaviour
             {
                 return;
             }
-            CanvasGroup group = GetComponent<CanvasGroup>();
-            DalritoHelper.SetVisibleAndInteractable(group, true);
+            DalritoHelper.SetVisibleAndInteractable(GetComponent<CanvasGroup>(), true);
             gameObject.SetActive(true);
             DalritoHelper.ForEach(GetComponentsInChildren<AnimateInterfaceElement>(),
                 x => x.Enter(null));
@@ -71,8 +70,7 @@ public class InGamePushOverlay : MonoBehaviour
         // The 0.6 s delay lets the child exit animations play before the overlay is hidden and
         // deactivated.
         CoAnimator.Callback(() => {
-            CanvasGroup group = GetComponent<CanvasGroup>();
-            DalritoHelper.SetVisibleAndInteractable(group, false);
+            DalritoHelper.SetVisibleAndInteractable(GetComponent<CanvasGroup>(), false);
             gameObject.SetActive(false);
         },0.6f);
     }
