@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class FirstFilesTests : GameTestBase
+public class OpeningMovieAndPropTests : GameTestBase
 {
 	[Fact]
 	public void OpeningMoviePlaysOnceAndIsRememberedInPlayerPrefs()
